@@ -1,0 +1,49 @@
+using System;
+using System.Security.Cryptography;
+using System.Text;
+
+namespace UWPUnityUtilities
+{
+    public class Security
+    {
+        public static byte[] AesEncrypt(string key, byte[] input)
+        {
+            if (string.IsNullOrEmpty(key) || key.Length != 16)
+            {
+                throw new Exception("Invalid Key, must provide 16bit string as key.");
+            }
+            if (input == null || input.Length == 0)
+            {
+                throw new Exception("Invalid input, input can't be null or empty.");
+            }
+            using (AesManaged aes = new AesManaged())
+            {
+                byte[] keyBytes = Encoding.UTF8.GetBytes(key);
+                return aes.CreateEncryptor(keyBytes, keyBytes).TransformFinalBlock(input, 0, input.Length);
+            }
+        }
+        public static byte[] AesDecrypt(string key, byte[] input)
+        {
+            if (string.IsNullOrEmpty(key) || key.Length != 16)
+            {
+                throw new Exception("Invalid Key, must provide 16bit string as key.");
+            }
+            if (input == null || input.Length == 0)
+            {
+                throw new Exception("Invalid input, input can't be null or empty.");
+            }
+            using (AesManaged aes = new AesManaged())
+            {
+                byte[] keyBytes = Encoding.UTF8.GetBytes(key);
+                return aes.CreateDecryptor(keyBytes, keyBytes).TransformFinalBlock(input, 0, input.Length);
+            }
+        }
+        public static byte[] Md5(string input)
+        {
+            using (MD5 md5 = MD5.Create())
+            {
+                return md5.ComputeHash(Encoding.UTF8.GetBytes(input));
+            }
+        }
+    }
+}

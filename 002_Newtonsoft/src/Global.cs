@@ -1,0 +1,132 @@
+using UnityEngine;
+
+public class Global
+{
+	public delegate void AchieveDelegate(AchieveType at);
+
+	public static StoreTab StoreTab;
+
+	public static bool BackToSelect = false;
+
+	public static int LevelPackage = 1;
+
+	public static int Level = 1;
+
+	public static GameMode Mode = GameMode.teach;
+
+	public static bool showHelp = false;
+
+	public static bool getIPSecc = false;
+
+	public static bool LoginComplete = false;
+
+	public static bool LoginSecc = false;
+
+	public static bool Pause = false;
+
+	public static int chshing = 0;
+
+	public static bool Strike = false;
+
+	public static string backScene;
+
+	public static bool Init = false;
+
+	public static bool Login = false;
+
+	public static bool DailyPopup = false;
+
+	public static bool Loading = true;
+
+	public static float LoadingProgress = 0f;
+
+	public static string UserIp = string.Empty;
+
+	public static bool ShowShop = false;
+
+	public static int Force = 65;
+
+	public static int Aim = 50;
+
+	public static bool LevelWin = false;
+
+	public static bool LevelFail = false;
+
+	public static bool Drag = false;
+
+	public static PropertyType ShopShowType = PropertyType.Gold;
+
+	public static int lastMode = 360;
+
+	public static bool CheckSleep = false;
+
+	public static int QualityLevel = -1;
+
+	public static int DefaultRoom = 0;
+
+	public static bool TapjoyAD = false;
+
+	public static string VersionCode = "1";
+
+	public static string Country = "unknown";
+
+	public static string AndroidVersion = "6.0";
+
+	public static SplashState splashState;
+
+	public static float LoginProgress;
+
+	public static Texture2D clothTexture;
+
+	public static Texture2D frameTexture;
+
+	public static GameObject frame;
+
+	public static byte[] portraitbytes;
+
+	public static Sprite portrait;
+
+	public static string otherName;
+
+	public static Sprite otherPortrait;
+
+	public static int otherCue;
+
+	public static Global.AchieveDelegate GetAchieve;
+
+	public static void CheckAchieve(AchieveType at, AchieveValueType vt = AchieveValueType.add, params object[] args)
+	{
+		if (args.Length > 0)
+		{
+			int num = (int)at;
+			if (vt == AchieveValueType.add)
+			{
+				GameDataManager.GameData.PlayerAchieve.Value[num] += (int)args[0];
+			}
+			else if (vt == AchieveValueType.cover)
+			{
+				GameDataManager.GameData.PlayerAchieve.Value[num] = (int)args[0];
+			}
+			else
+			{
+				int num2 = (int)args[0];
+				if (num2 > GameDataManager.GameData.PlayerAchieve.Value[num])
+				{
+					GameDataManager.GameData.PlayerAchieve.Value[num] = num2;
+				}
+			}
+			for (int i = 0; i < 3; i++)
+			{
+				if (!GameDataManager.GameData.PlayerAchieve.LevelData[num].IsAchieved[i] && GameDataManager.GameData.PlayerAchieve.Value[num] >= XmlConfigManager.Init._XmlConfig.AchievementList.AItem[num].ALevel[i].Target)
+				{
+					GameDataManager.GameData.PlayerAchieve.LevelData[num].IsAchieved[i] = true;
+					if (Global.GetAchieve != null)
+					{
+						Global.GetAchieve(at);
+					}
+					break;
+				}
+			}
+		}
+	}
+}

@@ -1,0 +1,23 @@
+namespace Newtonsoft.Json
+{
+    /// <summary>
+    /// Specifies how objects are created during deserialization.
+    /// </summary>
+    public enum ObjectCreationHandling
+    {
+        /// <summary>
+        /// Reuse existing objects, create new objects when needed.
+        /// </summary>
+        Auto,
+
+        /// <summary>
+        /// Only reuse existing objects.
+        /// </summary>
+        Reuse,
+
+        /// <summary>
+        /// Always create new objects.
+        /// </summary>
+        Replace,
+    }
+}

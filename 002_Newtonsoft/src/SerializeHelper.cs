@@ -1,0 +1,92 @@
+using System;
+using System.Xml;
+using System.Xml.Serialization;
+using System.IO;
+using System.Text;
+using UnityEngine;
+
+
+public class SerializeHelper<T>
+{
+	
+	private XmlHelper xmlHelper =new XmlHelper();
+	public SerializeHelper ()
+	{
+	}
+	
+	public void SerializeObjectToFile(T pObject, string pXmlizedFile)
+	{
+		//Write Xml file
+		XmlSerializer xs = new XmlSerializer(typeof(T));
+
+		FileStream streamw = new FileStream(pXmlizedFile,FileMode.Create);
+		xs.Serialize(streamw, pObject);
+		
+		streamw.Close();
+	}
+	
+	public string SerializeObjectToString(T pObject)
+	{
+		string outXml = null;
+		MemoryStream streamw =new MemoryStream();
+		XmlSerializer xs = new XmlSerializer(typeof(T));
+        XmlTextWriter textwriter = new XmlTextWriter(streamw, Encoding.UTF8); 
+        xs.Serialize(textwriter, pObject);
+   		streamw = (MemoryStream) textwriter.BaseStream;
+        outXml = xmlHelper.UTF8ByteArrayToString(streamw.ToArray());
+
+		return outXml;
+	}
+	
+	public T DeserializeObjectToFile(string pXmlizedFile) 
+	{
+		
+		XmlSerializer xs = new XmlSerializer(typeof(T));
+		FileStream streamr = new FileStream(pXmlizedFile,FileMode.Open);
+		T save = (T)xs.Deserialize(streamr);
+		streamr.Close();
+		return save;
+		
+	}
+	
+	public T DeserializeObjectToString(string pXmlizedString)
+	{
+		XmlSerializer xs = new XmlSerializer(typeof(T)); 
+		MemoryStream memoryStream = new MemoryStream(xmlHelper.StringToUTF8ByteArray(pXmlizedString));  
+		XmlTextWriter xmlTextWriter = new XmlTextWriter(memoryStream, Encoding.UTF8);  
+		T save =(T) xs.Deserialize(memoryStream);
+		memoryStream.Close();
+		xmlTextWriter.Close();
+		return save;
+	}
+	
+	
+	
+	public T ReadData( string _fileNameEx)
+	{
+		string fileName = Application.persistentDataPath + "//" + _fileNameEx;  
+		FileInfo fileinfo =new FileInfo(fileName);
+		T save = default (T) ;
+
+		if (fileinfo.Exists) {
+			save = DeserializeObjectToFile (fileName);
+		} else {
+			
+			string sString = _fileNameEx.Substring(0, _fileNameEx.LastIndexOf("."));
+			UnityEngine.Object sLessonInfo = Resources.Load<UnityEngine.Object>("AD/" + sString);
+
+			FileStream sFileStream = File.OpenWrite(fileName);
+			try {
+				var sInfo = new UTF8Encoding(true).GetBytes(sLessonInfo.ToString());
+				sFileStream.Write(sInfo, 0, sInfo.Length);
+			} finally {
+				if (sFileStream != null)
+					sFileStream.Dispose();
+			}
+			
+			save = DeserializeObjectToFile (fileName);
+		}
+
+		return save;
+	}
+}
