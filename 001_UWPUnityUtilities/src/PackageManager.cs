@@ -20,6 +20,38 @@ namespace UWPUnityUtilities
             Console.WriteLine("Fake GetPackageName()");
             return "Unknown";
         }
+        /// <returns>
+        /// Just returns Unknown.
+        /// </returns>
+        public static string GetAndroidOSModel()
+        {
+            Console.WriteLine("Fake GetAndroidOSModel()");
+            return "Unknown";
+        }
+        /// <returns>
+        /// Just returns Unknown.
+        /// </returns>
+        public static string GetAndroidOSVersion()
+        {
+            Console.WriteLine("Fake GetAndroidOSVersion()");
+            return "Unknown";
+        }
+        /// <returns>
+        /// Just returns Unknown.
+        /// </returns>
+        public static string GetDeviceSoftwareVersion()
+        {
+            Console.WriteLine("Fake GetDeviceSoftwareVersion()");
+            return "Unknown";
+        }
+        /// <returns>
+        /// Just returns Unknown.
+        /// </returns>
+        public static string GetCountry()
+        {
+            Console.WriteLine("Fake GetCountry()");
+            return "Unknown";
+        }
         public static void RateUs()
         {
             Console.WriteLine("Fake RateUs()");

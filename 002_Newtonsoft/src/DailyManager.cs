@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System;
 using System.Linq;
 using UnityEngine.UI;
-using UnityEngine.SocialPlatforms;
 
 public class DailyManager : MonoBehaviour
 {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using UnityUtilities;
+using UWPUnityUtilities;
 
 public class GameHelper
 {

@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using App;
-using GamePlatform;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;

@@ -94,12 +94,12 @@ public class Global
 
 	public static Global.AchieveDelegate GetAchieve;
 
-	public static void CheckAchieve(AchieveType at, AchieveValueType vt = AchieveValueType.add, params object[] args)
+	public static void CheckAchieve(AchieveType at, AchieveValueType vt = AchieveValueType.accumulative, params object[] args)
 	{
 		if (args.Length > 0)
 		{
 			int num = (int)at;
-			if (vt == AchieveValueType.add)
+			if (vt == AchieveValueType.accumulative)
 			{
 				GameDataManager.GameData.PlayerAchieve.Value[num] += (int)args[0];
 			}

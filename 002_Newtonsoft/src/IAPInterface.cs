@@ -6,6 +6,7 @@ using UnityEngine.Purchasing;
 using UnityEngine.SceneManagement;
 using UnityUtilities;
 using UnityUtilities.Models;
+using UWPUnityUtilities;
 
 public class IAPInterface : MonoBehaviour
 {

@@ -6,7 +6,6 @@ using System.Collections;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
-using UnityEngine.Assertions;
 using UnityEngine.SceneManagement;
 using UnityUtilities;
 using UnityEngine.Purchasing;

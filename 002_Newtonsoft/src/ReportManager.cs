@@ -77,7 +77,7 @@ public class ReportManager : MonoBehaviour
         loginForm.AddField("DeviceId", SystemInfo.deviceUniqueIdentifier);
         loginForm.AddField("OrderId", OrderId);
         loginForm.AddField("Time", TimeManager.Init.UtcNow().ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture.DateTimeFormat));
-        loginForm.AddField("Version", UnityUtilities.PackageManager.GetAppVersion());
+        loginForm.AddField("Version", UWPUnityUtilities.PackageManager.GetAppVersion());
         loginForm.AddField("Country", string.IsNullOrEmpty(GameDataManager.GameData.Country) ? Global.Country : GameDataManager.GameData.Country);
         loginForm.AddField("PayType", PayType);
         loginForm.AddField("Lang", Application.systemLanguage.ToString());
@@ -93,7 +93,7 @@ public class ReportManager : MonoBehaviour
         var guid = Guid.NewGuid().ToString();
         WWWForm loginForm = new WWWForm();
         loginForm.AddField("userid", GameDataManager.GameData.DataID.ToString());
-        loginForm.AddField("versionid", UnityUtilities.PackageManager.GetAppVersion());
+        loginForm.AddField("versionid", UWPUnityUtilities.PackageManager.GetAppVersion());
         // Encodes package and level as one number, e.g. lp 2, level 15 gives 215; level must stay
         // below 100 for this to be unique.
         loginForm.AddField("level", (lp * 100 + level).ToString());
@@ -136,7 +136,7 @@ public class ReportManager : MonoBehaviour
         loginForm.AddField("Binding", (GameDataManager.GameData.state == (int) InterfaceType.Facebook).ToString());
         if (!string.IsNullOrEmpty(GameDataManager.GameData.Email))
             loginForm.AddField("Facebook", GameDataManager.GameData.Email);
-        loginForm.AddField("version", Filter(UnityUtilities.PackageManager.GetAppVersion()));
+        loginForm.AddField("version", Filter(UWPUnityUtilities.PackageManager.GetAppVersion()));
         loginForm.AddField("Gem", GameDataManager.GameData.Diamond.ToString());
         loginForm.AddField("Coin", GameDataManager.GameData.Gold.ToString());
         loginForm.AddField("Model", Filter(SystemInfo.deviceName));
@@ -328,7 +328,7 @@ public class ReportManager : MonoBehaviour
         loginForm.AddField("Brand", SystemInfo.deviceName);
         loginForm.AddField("OsVersion", Filter(SystemInfo.operatingSystem));
         loginForm.AddField("Resolution", Screen.width + "x" + Screen.height);
-        loginForm.AddField("Version", Filter(UnityUtilities.PackageManager.GetAppVersion()));
+        loginForm.AddField("Version", Filter(UWPUnityUtilities.PackageManager.GetAppVersion()));
         StartCoroutine(Report2WWWUpload("Login", loginForm));
     }
 
@@ -349,7 +349,7 @@ public class ReportManager : MonoBehaviour
         loginForm.AddField("UserId", GameDataManager.GameData.DataID.ToString());
 
         loginForm.AddField("OrderId", OrderId);
-        loginForm.AddField("Version", Filter(UnityUtilities.PackageManager.GetAppVersion()));
+        loginForm.AddField("Version", Filter(UWPUnityUtilities.PackageManager.GetAppVersion()));
         loginForm.AddField("Country", Filter(string.IsNullOrEmpty(GameDataManager.GameData.Country) ? Global.Country : GameDataManager.GameData.Country));
         loginForm.AddField("PayType", Filter(PayType));
         loginForm.AddField("Lang", Application.systemLanguage.ToString());
@@ -422,7 +422,7 @@ public class ReportManager : MonoBehaviour
             loginForm.AddField("PackageId", getPackageName());
             loginForm.AddField("ServerId", XmlConfigManager.Init.Group.ToString());
             loginForm.AddField("UserId", GameDataManager.GameData.DataID.ToString());
-            loginForm.AddField("Version", Filter(UnityUtilities.PackageManager.GetAppVersion()));
+            loginForm.AddField("Version", Filter(UWPUnityUtilities.PackageManager.GetAppVersion()));
             loginForm.AddField("Lang", Filter(Application.systemLanguage.ToString()));
             if (!string.IsNullOrEmpty(LostItem))
                 loginForm.AddField("LostItem", LostItem);

@@ -53,7 +53,7 @@ public class SerializeHelper<T>
 	{
 		XmlSerializer xs = new XmlSerializer(typeof(T)); 
 		MemoryStream memoryStream = new MemoryStream(xmlHelper.StringToUTF8ByteArray(pXmlizedString));  
-		XmlTextWriter xmlTextWriter = new XmlTextWriter(memoryStream, Encoding.UTF8);  
+		XmlTextWriter xmlTextWriter = new XmlTextWriter(memoryStream, new UTF8Encoding(false));  
 		T save =(T) xs.Deserialize(memoryStream);
 		memoryStream.Close();
 		xmlTextWriter.Close();

@@ -5,7 +5,6 @@ using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using System.Collections.Generic;
 using UnityEngine.SceneManagement;
-using Tapjoy;
 using Language;
 
 public class ShopScript : MonoBehaviour

@@ -1,4 +1,3 @@
-using Conf;
 using DG.Tweening;
 using Language;
 using System.Collections;

@@ -286,7 +286,7 @@ public class XmlConfigManager : MonoBehaviour
                 byte[] bytesDecrypt = null;
                 try
                 {
-                    bytesDecrypt = GameDataManager.Decrypt(bundle.bytes, "YOUR_CONFIG_KEY");
+                    bytesDecrypt = GameDataManager.Decrypt(bundle.bytes, "BilliardsCfgKey1");
                 }
                 catch
                 {
@@ -373,7 +373,7 @@ public class XmlConfigManager : MonoBehaviour
     public T ParseLocalConfig<T>(string path)
     {
         TextAsset ta = Resources.Load(path) as TextAsset;
-        byte[] bytesTmp = GameDataManager.Decrypt(ta.bytes, "YOUR_CONFIG_KEY");
+        byte[] bytesTmp = GameDataManager.Decrypt(ta.bytes, "BilliardsCfgKey1");
         AssetBundle xmlbundle = AssetBundle.LoadFromMemory(bytesTmp);
         TextAsset ta2 = xmlbundle.mainAsset as TextAsset;
         SerializeHelper<T> config = new SerializeHelper<T>();

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using BilliardsGame;
 using GameStates;
-using PoolGame;
 using UnityEngine.EventSystems;
 using DG.Tweening;
 

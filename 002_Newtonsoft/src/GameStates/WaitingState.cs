@@ -1,6 +1,4 @@
 using UnityEngine;
-using BilliardsGame;
-using PoolGame;
 using GameStates;
 
 namespace  GameStates

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using GoogleMobileAds.Api;
 using UnityEngine;
 using UnityUtilities.Models;
+using UWPUnityUtilities;
 
 namespace UnityUtilities
 {

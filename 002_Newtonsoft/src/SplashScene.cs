@@ -1,0 +1,17 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+/// <summary>
+/// Controller of the Splash scene: waits until the persistent managers have loaded, then opens the Menu.
+/// </summary>
+public class SplashScene : MonoBehaviour
+{
+    private void Update()
+    {
+        if (!Global.Loading)
+        {
+            enabled = false;
+            SceneManager.LoadScene("Menu");
+        }
+    }
+}
