@@ -51,7 +51,7 @@ namespace Example
                 case "Menu":
                     GameObject main = Root("cvs_Main", typeof(MenuScene));
                     Child(main, "money", typeof(PropertyUIScript));
-                    Child(main, "diamond", typeof(PropertyUIScript));
+                    Child(main, "diamond", typeof(PropertyUIScript)).GetComponent<PropertyUIScript>().propertyType = PropertyType.Diamond;
                     break;
             }
         }

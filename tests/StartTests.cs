@@ -1,0 +1,49 @@
+using Example;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    public class StartTests
+    {
+        [Fact]
+        public void StartsThroughSplashToMenu()
+        {
+            Game.NewDataDir();
+            Game.StartToMenu();
+            Assert.Equal("Menu", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+            Assert.Empty(Engine.Errors);
+            Assert.True(TimeManager.Init.Sync);
+            Assert.Equal(1000, XmlConfigManager.Init._XmlConfig.Common.SetUpGoldCount);
+            Assert.Equal("Guest", Program.Find("cvs_Main/portrait/bg/Name_Text").GetComponent<UnityEngine.UI.Text>().text);
+            Program.Execute("back");
+            Assert.True(Program.Find("cvs_Main/Quit").activeSelf);
+        }
+
+        [Fact]
+        public void SaveIsKeptAcrossStarts()
+        {
+            Game.NewDataDir();
+            Game.StartToMenu();
+            Assert.Equal(1, GameDataManager.GameData.LaunchCount);
+            GameDataManager.GameData.Name = "Kept";
+            Game.Quit();
+            Game.StartToMenu();
+            Assert.Equal(2, GameDataManager.GameData.LaunchCount);
+            Assert.Equal("Kept", GameDataManager.GameData.Name);
+        }
+
+        [Fact]
+        public void ConfigComesFromEncryptedResourceUnlessCacheVersionIs100()
+        {
+            Game.NewDataDir();
+            Game.StartToMenu();
+            XmlConfigManager config = XmlConfigManager.Init;
+            CryptoPrefs.SetString("TestConfig", "<XmlConfig><Common><SetUpGoldCount>7</SetUpGoldCount></Common></XmlConfig>");
+            CryptoPrefs.SetInt("TestVersion", 99);
+            Assert.Equal(1000, config.ParseCacheConfig<XmlConfig>("TestConfig", "DataConfig/config1", "TestVersion").Common.SetUpGoldCount);
+            CryptoPrefs.SetInt("TestVersion", 100);
+            Assert.Equal(7, config.ParseCacheConfig<XmlConfig>("TestConfig", "DataConfig/config1", "TestVersion").Common.SetUpGoldCount);
+        }
+    }
+}
