@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using Example;
 using UnityEngine;
 using Xunit;
@@ -18,16 +20,45 @@ namespace Tests
             return dir;
         }
 
-        /// <summary>Starts afresh (keeping the data folder) and runs until the Menu is open.</summary>
+        /// <summary>Starts afresh as a new process would (keeping the data folder and the server) and runs until the Menu is open.</summary>
         public static void StartToMenu()
         {
             Engine.Reset();
+            ResetStatics();
             Program.Start();
             for (int i = 0; i < 500 && Engine.FindScript("MenuScene") == null; i++)
             {
                 Engine.Frame();
             }
             Program.Run(1f);
+        }
+
+        static Dictionary<FieldInfo, object> initial;
+
+        /// <summary>Puts the game assembly's static fields back to their start values, except the web server's (values, strings and nulls; readonly ones stay).</summary>
+        static void ResetStatics()
+        {
+            if (initial == null)
+            {
+                initial = new Dictionary<FieldInfo, object>();
+                foreach (Type type in typeof(GameDataManager).Assembly.GetTypes())
+                {
+                    foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                    {
+                        if (type.Namespace != "Server" && !type.ContainsGenericParameters && !field.IsLiteral && !field.IsInitOnly)
+                        {
+                            initial[field] = field.GetValue(null);
+                        }
+                    }
+                }
+            }
+            foreach (KeyValuePair<FieldInfo, object> pair in initial)
+            {
+                if (pair.Value == null || pair.Value is string || pair.Key.FieldType.IsValueType)
+                {
+                    pair.Key.SetValue(null, pair.Value);
+                }
+            }
         }
 
         public static void Quit()
