@@ -33,6 +33,7 @@ namespace Example
             if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_SERVER")))
             {
                 Environment.SetEnvironmentVariable("GAME_SERVER", Server.WebServer.Start());
+                Console.WriteLine("Web server: " + Environment.GetEnvironmentVariable("GAME_SERVER"));
             }
             Scenes.Install();
             Engine.LoadScene("Splash");
