@@ -52,6 +52,12 @@ namespace Example
                     GameObject main = Root("cvs_Main", typeof(MenuScene));
                     Child(main, "money", typeof(PropertyUIScript));
                     Child(main, "diamond", typeof(PropertyUIScript)).GetComponent<PropertyUIScript>().propertyType = PropertyType.Diamond;
+                    Child(main, "Daily", typeof(DailyManager));
+                    Child(main, "FacebookRemind", typeof(FacebookRemind)).SetActive(false);
+                    Child(main, "AchieveMsg", typeof(AchieveMsgControler));
+                    break;
+                case "Achievement":
+                    Root("Achievement", typeof(AchievementScene));
                     break;
             }
         }
@@ -61,7 +67,11 @@ namespace Example
             switch (path)
             {
                 case "MenuScene.Info":
-                    return Root("Info", typeof(InfoManager));
+                    GameObject info = Root("Info", typeof(InfoManager));
+                    Child(info, "choisePortrait").SetActive(false);
+                    return info;
+                case "SelectScene.Rate":
+                    return Root("Rate", typeof(RateScript));
                 case "GameDataManager.ChooseData":
                     return Root("ChooseData", typeof(ChooseDataScript));
                 case "GameDataManager.LowVersion":

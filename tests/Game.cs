@@ -45,7 +45,7 @@ namespace Tests
                 {
                     foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
                     {
-                        if (type.Namespace != "Server" && !type.ContainsGenericParameters && !field.IsLiteral && !field.IsInitOnly)
+                        if (type.Namespace != "Server" && type != typeof(Engine) && !type.ContainsGenericParameters && !field.IsLiteral && !field.IsInitOnly)
                         {
                             initial[field] = field.GetValue(null);
                         }

@@ -12,7 +12,7 @@ public class switchScript : MonoBehaviour
 	{
 	}
 
-	public void SetState(bool on_off, bool anim)
+	public void SetState(bool on_off, bool anim = false)
 	{
 		// An unchanged state is ignored, so neither the sprite nor the knob tween restarts.
 		if (this.On != on_off)

@@ -75,9 +75,9 @@ namespace UnityEngine
             }
             else if (obj is GameObject go)
             {
+                go.DestroyNow();
                 go.transform.SetParent(null, false);
                 Engine.roots.Remove(go);
-                go.DestroyNow();
             }
             else
             {
