@@ -314,7 +314,7 @@ public class HiLoScene : MonoBehaviour
         float Prob = (Hi ? 14 - currentBall : currentBall) / 14f;
         switch (type)
         {
-            case ProbType.noNeed:
+            case ProbType.natural:
                 winProb = Prob;
                 break;
             case ProbType.fixation:
@@ -322,9 +322,9 @@ public class HiLoScene : MonoBehaviour
                 // configured value unchanged.
                 winProb = Prob == 0 ? Prob : winProb;
                 break;
-            case ProbType.stable:
+            case ProbType.enhance:
             default:
-                // For stable, the configured value is added to the natural odds. For example, 0.29
+                // For enhance, the configured value is added to the natural odds. For example, 0.29
                 // + 0.1 gives 0.39.
                 winProb = Prob + winProb;
                 break;

@@ -1,4 +1,3 @@
-using LevelData;
 using UnityEngine;
 
 public class PaytableScript : MonoBehaviour

@@ -114,7 +114,7 @@ public class ShopScript : MonoBehaviour
             mask_coin.gameObject.SetActive(false);
             mask_diamond.gameObject.SetActive(true);
         }
-        else if (Global.ShopShowType == PropertyType.Coins)
+        else if (Global.ShopShowType == PropertyType.Gold)
         {
             am_buoy.SetTrigger("torightquick");
 
