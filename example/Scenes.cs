@@ -21,6 +21,16 @@ namespace Example
             Engine.ArrayLengths["SlotManager.costButton"] = 3;
             Engine.ArrayLengths["SlotManager.btn_Sprite"] = 2;
             Engine.ArrayLengths["SlotManager.frame"] = 3;
+            Engine.ArrayLengths["HiLoScene.sprite"] = 15;
+            Engine.ArrayLengths["HiLoScene.table_sprite"] = 3;
+            Engine.ArrayLengths["HiLoScene.point_sprite"] = 2;
+            Engine.ArrayLengths["HiLoScene.light_sprite"] = 3;
+            Engine.ArrayLengths["HiLoScene.costButton"] = 3;
+            Engine.ArrayLengths["HiLoScene.btn_Sprite"] = 2;
+            Engine.ArrayLengths["HiLoScene.costText"] = 2;
+            Engine.ArrayLengths["switchScript.OnOffSprite"] = 2;
+            Engine.ArrayLengths["PoolGameController.BallSprite"] = 15;
+            Engine.ArrayLengths["PoolGameController.TeachAnim"] = 8;
         }
 
         static GameObject Root(string name, params Type[] scripts)
@@ -40,10 +50,68 @@ namespace Example
             return go;
         }
 
+        /// <summary>Makes an object a ball: rigidbody, sphere collider (scaled to the diameter) and ball script.</summary>
+        static GameObject Ball(GameObject ball, string name, SnookerBallController.BallType type)
+        {
+            ball.name = name;
+            ball.tag = "Ball";
+            ball.transform.localScale = Vector3.one * PoolGameController.Diameter;
+            Rigidbody body = ball.AddComponent<Rigidbody>();
+            body.mass = 0.2f;
+            body.drag = 2f;
+            ball.AddComponent<SphereCollider>();
+            ball.AddComponent<SnookerBallController>().ballType = type;
+            return ball;
+        }
+
+        static void Player(BasePlayer player, int n)
+        {
+            player.name = player.PlayerName = "Player" + n;
+            player.ScorePanel.AddComponent<Portrait8ballScript>();
+        }
+
+        /// <summary>The table: the controller's scene objects (its fields) get their parts here.</summary>
+        static void BuildMain()
+        {
+            PoolGameController game = Root("PoolGameController", typeof(PoolGameController), typeof(LoadLevel)).GetComponent<PoolGameController>();
+            game.mainCamera.AddComponent<Camera>().transform.position = new Vector3(0f, 30f, -10f);
+            game.mainCamera.transform.LookAt(Vector3.zero);
+            game.topCamera.AddComponent<Camera>().transform.position = new Vector3(0f, 30f, 0f);
+            game.topCamera.transform.LookAt(Vector3.zero, Vector3.forward);
+            Ball(game.cueBall, "CueBall", SnookerBallController.BallType.WHITE).AddComponent<CueBallScript>();
+            game.cueBall.tag = "Untagged";
+            game.cueBall.transform.position = new Vector3(0f, 0.42f, -8.5f);
+            game.redBalls.name = "Balls";
+            for (int i = 1; i <= 15; i++)
+            {
+                Ball(Child(game.redBalls, ""), "Ball" + i, i < 8 ? SnookerBallController.BallType.SOLID : i == 8 ? SnookerBallController.BallType.BLACK : SnookerBallController.BallType.STRIPE);
+            }
+            game.redBalls.AddComponent<RackScript>();
+            game.cue.AddComponent<Renderer>();
+            game.cue.AddComponent<cueScript>();
+            game.forceBar.transform.SetParent(game.controlBar.transform, false);
+            Child(game.controlBar, "side", typeof(sideBtnScript));
+            Child(game.controlBar, "minitrim", typeof(minitrimScript));
+            Child(game.controlBar, "strike", typeof(Button), typeof(strikeBtnScript));
+            Player(game.CurrentPlayer, 1);
+            Player(game.OtherPlayer, 2);
+            for (int i = 1; i <= 6; i++)
+            {
+                Root("Pocket" + i, typeof(PocketsController), typeof(TriggerController));
+            }
+            Root("Score", typeof(Text), typeof(ScoreController));
+            Root("GameOverAlone", typeof(GameOverAloneScript));
+        }
+
         static void Build(string scene)
         {
             switch (scene)
             {
+                case "Store":
+                    GameObject store = Root("Store", typeof(StoreScene));
+                    Child(store, "money", typeof(PropertyUIScript));
+                    Child(store, "diamond", typeof(PropertyUIScript)).GetComponent<PropertyUIScript>().propertyType = PropertyType.Diamond;
+                    break;
                 case "Shop":
                     // The pack buttons call OnClick(2) (gold for diamonds) or OnClick(3) (diamonds), as wired in the scene.
                     ShopScript shop = Root("Shop", typeof(ShopScript)).GetComponent<ShopScript>();
@@ -59,6 +127,9 @@ namespace Example
                     slot.btn_play.transform.position = new Vector3(Screen.width / 2, Screen.height / 2, 0);
                     slot.paytable.AddComponent<PaytableScript>();
                     slot.paytable.SetActive(false);
+                    break;
+                case "HiLo":
+                    Root("HiLo", typeof(HiLoScene));
                     break;
                 case "Splash":
                     foreach (Type manager in new[] { typeof(GameDataManager), typeof(XmlConfigManager), typeof(ABManager), typeof(TimeManager),
@@ -82,6 +153,9 @@ namespace Example
                 case "Achievement":
                     Root("Achievement", typeof(AchievementScene));
                     break;
+                case "Main":
+                    BuildMain();
+                    break;
             }
         }
 
@@ -94,11 +168,21 @@ namespace Example
                     Child(info, "choisePortrait").SetActive(false);
                     return info;
                 case "SelectScene.Rate":
+                case "PoolGameController.Rate":
                     return Root("Rate", typeof(RateScript));
+                case "Prefabs/Red":
+                    return Ball(Root(""), "Red", SnookerBallController.BallType.Red);
                 case "GameDataManager.ChooseData":
                     return Root("ChooseData", typeof(ChooseDataScript));
+                case "MenuScene.SettingPrefabs":
+                    GameObject setting = Root("Setting", typeof(SettingScript));
+                    Child(setting, "changeLanguage", typeof(ChangeLanguageScript)).SetActive(false);
+                    Child(setting, "languageIcon", typeof(languageIcon));
+                    return setting;
                 case "GameDataManager.LowVersion":
                     return Root("LowVersion", typeof(LowVersion));
+                case "StoreScene.CueRepair":
+                    return Root("CueRepair", typeof(RepairScript));
                 case "ShopScript.msgPanel":
                     return Root("MessagePanel", typeof(MessagePanel));
                 case "ShopScript.Effect":
@@ -107,7 +191,10 @@ namespace Example
                 case "ADScript.Go_MsgBox":
                     return Root("MsgBox", typeof(ADCMsgBoxScript));
                 case "SlotManager.chipFly":
+                case "HiLoScene.chipFly":
                     return Root("ChipErupt", typeof(ChipErupt));
+                case "HiLoScene.HelpPrefab":
+                    return Root("Help", typeof(HelpScript));
             }
             return null;
         }

@@ -76,7 +76,7 @@ namespace Tests
             Assert.InRange(draws.Count(b => b == Bonus.NULL) / 3000.0, 0.70, 0.77);
         }
 
-        [Fact(Skip = "PENDING issue 7")]
+        [Fact]
         public void HiLoChargesTheStakeGuessesByTheRoundRuleChangesAndCashesOut()
         {
             Open("sec_mode2", "HiLoScene");
@@ -106,7 +106,7 @@ namespace Tests
             Assert.NotNull(Engine.FindScript("ChipErupt"));
         }
 
-        [Fact(Skip = "PENDING issue 7")]
+        [Fact]
         public void HiLoRoundOddsFollowTheProbType()
         {
             Component hilo = Open("sec_mode2", "HiLoScene");

@@ -20,7 +20,7 @@ namespace Tests
             return GameObject.Find("Store").transform.Cast<Transform>().Where(t => t.name == "Panel(Clone)").ElementAt(panel).Find("Panel/Item" + i);
         }
 
-        [Fact(Skip = "PENDING issue 7")]
+        [Fact]
         public void StoreBuildsRowsFromTheBundlesBuysAndEquipsAndSendsTheShortToTheShop()
         {
             Game.NewDataDir();
@@ -50,7 +50,7 @@ namespace Tests
                 GameObject.Find("Store").GetComponentsInChildren<Text>(true).Where(t => t.name == "Name").Select(t => t.text));
         }
 
-        [Fact(Skip = "PENDING issue 7")]
+        [Fact]
         public void UsingABrokenCueOpensTheRepairAndRepairingRestoresIt()
         {
             Game.NewDataDir();

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using DG.Tweening;
 
 /// <summary>
-/// Paged help pop-up. It pauses the game and, outside single, solo practice and VS modes, also
+/// Paged help pop-up. It pauses the game and, outside solo practice and VS modes, also
 /// freezes time until it is closed.
 /// </summary>
 public class HelpScript : MonoBehaviour {
@@ -21,7 +21,7 @@ public class HelpScript : MonoBehaviour {
 		Global.Pause = true;
 		show ();
 
-        if (Global.Mode != GameMode.single && Global.Mode != GameMode.one_person_practice && Global.Mode != GameMode.VS)
+        if (Global.Mode != GameMode.one_person_practice && Global.Mode != GameMode.VS)
 		{
             Time.timeScale = 0;
 		}

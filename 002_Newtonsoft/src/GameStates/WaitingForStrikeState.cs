@@ -79,7 +79,7 @@ namespace  GameStates
                 gameController.Cross();
             }
 
-			if (Global.Mode == GameMode.single || Global.Mode== GameMode.VS)
+			if (Global.Mode == GameMode.one_person_practice || Global.Mode== GameMode.VS)
 			{
 				// A retry re-enters the state for the same turn, so the stroke is not counted
 				// again and the target display is not rebuilt.
@@ -186,7 +186,7 @@ namespace  GameStates
                     // of its centre, which makes it easier to grab on small screens.
                     if ((collidername == "CueBall" || Vector3.Distance(cueBall.transform.position, hitInfo.point) < 1.2f))
                     {
-                        if (pressed && gameController.CurrentPlayer.resetCueBall != BasePlayer.FreeHitting.no)
+                        if (pressed && gameController.CurrentPlayer.resetCueBall != BasePlayer.FreeHitting.NULL)
                         {
                             gameController.FreeBallFrame.SetActive(true);
                             moveCueBall = true;

@@ -1,0 +1,436 @@
+using GameStates;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+/// <summary>
+/// The Main scene's table: holds its objects, runs the current game state and applies the rules of
+/// Global.Mode at each pocket and at the end of each turn.
+/// </summary>
+public partial class PoolGameController : MonoBehaviour
+{
+    public static PoolGameController GameInstance;
+
+    public const float Diameter = 0.7f;
+
+    public GameObject cueBall;
+    public GameObject cueBall2;
+    public GameObject cue;
+    public GameObject mainCamera;
+    public GameObject topCamera;
+    public GameObject redBalls;
+    public GameObject pocket;
+    public GameObject Shadow;
+    public GameObject FreeBallFrame;
+    public GameObject controlBar;
+    public GameObject Rate;
+    public forceBarScript forceBar;
+    public PortraitAloneScript portraitAlone;
+    public LineRenderer Line, Line2, Line3, insideLine, insideLine2, insideLine3;
+    public Sprite[] BallSprite;
+    /// <summary>One hint per Teach step, indexed by the step.</summary>
+    public GameObject[] TeachAnim;
+    /// <summary>Pocket triggers the AI player aims at.</summary>
+    public GameObject[] AITriggerTarget;
+
+    /// <summary>Outside the two-player modes both are the same player.</summary>
+    public BasePlayer CurrentPlayer;
+    public BasePlayer OtherPlayer;
+
+    public IGameObjectState currentState;
+    public Vector3 strikeDirection;
+    public Vector3 hitPoint;
+    public Vector3 ExpectedV2;
+    public Transform HitBall;
+    public bool collideBall;
+    public bool cross;
+    public bool currentPlayerContinuesToPlay;
+    public int view;
+    public int Target_9Ball;
+    public bool IsVSEndMatch;
+
+    public Teach TeachState { get; private set; }
+
+    private Vector3 cueBallStart;
+    private bool eightPocketed;
+
+    void Awake()
+    {
+        GameInstance = this;
+    }
+
+    void Start()
+    {
+        cueBallStart = cueBall.transform.position;
+        // Outside the tutorial the cue, guide lines and bar appear with the first aim (InitCue).
+        Global.Init = Global.Mode == GameMode.teach;
+        if (Global.Mode != GameMode.two_person_practice && Global.Mode != GameMode.VS)
+        {
+            OtherPlayer = CurrentPlayer;
+        }
+        InitBar();
+        InitCue(Global.Init);
+        if (Global.Mode == GameMode.teach)
+        {
+            foreach (Transform ball in redBalls.transform)
+            {
+                Destroy(ball.gameObject);
+            }
+            GameObject red = (GameObject)Instantiate(Resources.Load("Prefabs/Red"));
+            red.name = "Red";
+            red.transform.SetParent(redBalls.transform, false);
+            red.transform.position = new Vector3(0f, 0.42f, 6f);
+            SetTeachState(Teach.Start);
+        }
+        else
+        {
+            // The break is played from behind the head string.
+            CurrentPlayer.resetCueBall = BasePlayer.FreeHitting.limit;
+        }
+        currentState = new WaitingForStrikeState(this);
+    }
+
+    void Update()
+    {
+        if (Global.Pause)
+        {
+            return;
+        }
+        currentState.Update();
+        // The tutorial's intro steps move on with a tap.
+        if (Global.Mode == GameMode.teach && (TeachState == Teach.Start || TeachState == Teach.Start2) && Input.GetMouseButtonUp(0))
+        {
+            SetTeachState(TeachState + 1);
+        }
+    }
+
+    void FixedUpdate()
+    {
+        if (!Global.Pause)
+        {
+            currentState.FixedUpdate();
+        }
+    }
+
+    public void Aim(Vector3 direction, float force)
+    {
+        strikeDirection = direction;
+        if (Global.Mode == GameMode.teach && (TeachState == Teach.WaitAim || TeachState == Teach.WaitTrim))
+        {
+            SetTeachState(TeachState + 1);
+        }
+    }
+
+    /// <summary>
+    /// Finds the first ball the cue ball meets along strikeDirection (or the cushion) and draws the
+    /// guide: the ghost ball there, the cue ball's path to it and both balls' paths after.
+    /// </summary>
+    public void Cross()
+    {
+        Vector3 from = cueBall.transform.position;
+        float distance = Mathf.Min(ToCushion(from.x, strikeDirection.x, 5.8f), ToCushion(from.z, strikeDirection.z, 12.1f));
+        HitBall = null;
+        foreach (SphereCollider ball in redBalls.GetComponentsInChildren<SphereCollider>())
+        {
+            Vector3 offset = ball.transform.position - from;
+            offset.y = 0f;
+            float along = Vector3.Dot(offset, strikeDirection);
+            float side = offset.sqrMagnitude - along * along;
+            if (ball.enabled && along > 0f && side < Diameter * Diameter && along - Mathf.Sqrt(Diameter * Diameter - side) < distance)
+            {
+                distance = along - Mathf.Sqrt(Diameter * Diameter - side);
+                HitBall = ball.transform;
+            }
+        }
+        hitPoint = from + strikeDirection * distance;
+        collideBall = HitBall != null;
+        Vector3 normal = collideBall ? HitBall.position - hitPoint : Vector3.zero;
+        normal.y = 0f;
+        normal = normal.normalized;
+        // An object ball leaves along the line of centres and the cue ball slides off square to it;
+        // a StaticBall (like a cushion) bounces the cue ball back.
+        ExpectedV2 = collideBall && HitBall.tag != "StaticBall" ? (strikeDirection - normal * Vector3.Dot(strikeDirection, normal)).normalized
+            : strikeDirection - normal * (2f * Vector3.Dot(strikeDirection, normal));
+        cueBall2.transform.position = hitPoint;
+        cueBall2.SetActive(true);
+        Draw(Line, insideLine, from, hitPoint);
+        if (collideBall)
+        {
+            Draw(Line2, insideLine2, HitBall.position, HitBall.position + normal * 3f);
+            Draw(Line3, insideLine3, hitPoint, hitPoint + ExpectedV2 * 3f);
+        }
+        Line2.enabled = Line3.enabled = insideLine2.enabled = insideLine3.enabled = collideBall;
+    }
+
+    static float ToCushion(float position, float direction, float limit)
+    {
+        return direction == 0f ? float.MaxValue : ((direction > 0f ? limit : -limit) - position) / direction;
+    }
+
+    static void Draw(LineRenderer line, LineRenderer inside, Vector3 from, Vector3 to)
+    {
+        foreach (LineRenderer l in new[] { line, inside })
+        {
+            l.positionCount = 2;
+            l.SetPosition(0, from);
+            l.SetPosition(1, to);
+        }
+    }
+
+    /// <summary>Shows or hides the cue, the guide and the control bar.</summary>
+    public void InitCue(bool show)
+    {
+        cue.GetComponent<Renderer>().enabled = show;
+        cueBall2.SetActive(show);
+        Line.enabled = show;
+        insideLine.enabled = show;
+        ControlBarVisable(show);
+    }
+
+    public void ControlBarVisable(bool visible = true)
+    {
+        controlBar.SetActive(visible);
+    }
+
+    /// <summary>Puts the power bar on the side the settings name.</summary>
+    public void InitBar()
+    {
+        Vector3 position = forceBar.transform.localPosition;
+        position.x = Mathf.Abs(position.x) * (GameDataManager.GameData.PowerBarLeft ? -1f : 1f);
+        forceBar.transform.localPosition = position;
+        forceBar.Reset();
+    }
+
+    /// <summary>The table's cue plays with the equipped cue's force and aim, or cue 0's once it is worn out.</summary>
+    public void EquipCue()
+    {
+        CueData cueData = GameDataManager.GameData.Cue[GameDataManager.GameData.currentCue];
+        CueItem item = XmlConfigManager.Init._CueSetting.cueItem[cueData.Durability <= 0 ? 0 : GameDataManager.GameData.currentCue];
+        Global.Force = item.force * 10;
+        Global.Aim = item.aim;
+    }
+
+    /// <summary>
+    /// changed: the cue's stats changed (it just broke, or another was taken), so they apply at once;
+    /// save: its wear is written to the save.
+    /// </summary>
+    public void RefreshCueState(bool changed = false, bool save = false)
+    {
+        if (changed)
+        {
+            EquipCue();
+        }
+        if (save)
+        {
+            GameDataManager.Init.SaveData();
+        }
+    }
+
+    public void HideTargetBall()
+    {
+        foreach (SnookerBallController ball in redBalls.GetComponentsInChildren<SnookerBallController>())
+        {
+            ball.ShowTarget(false);
+        }
+    }
+
+    public void ShowTargetBall(SnookerBallController.BallType ballType)
+    {
+        foreach (SnookerBallController ball in redBalls.GetComponentsInChildren<SnookerBallController>())
+        {
+            if (ball.ballType == ballType)
+            {
+                ball.ShowTarget(true);
+            }
+        }
+    }
+
+    public void ShowTargetBall(int ballNumber)
+    {
+        foreach (SnookerBallController ball in redBalls.GetComponentsInChildren<SnookerBallController>())
+        {
+            if (ball.name == "Ball" + ballNumber)
+            {
+                ball.ShowTarget(true);
+            }
+        }
+    }
+
+    public void SetTeachState(Teach state)
+    {
+        TeachState = state;
+        for (int i = 0; i < TeachAnim.Length; i++)
+        {
+            TeachAnim[i].SetActive(i == (int)state);
+        }
+    }
+
+    public void HideTeachAnim()
+    {
+        foreach (GameObject anim in TeachAnim)
+        {
+            anim.SetActive(false);
+        }
+    }
+
+    /// <summary>
+    /// Ends a turn (the balls have stopped, or the shot timed out): counts the combo, ends the game
+    /// when the mode's goal is met, and passes the turn after a foul or a shot that pocketed nothing
+    /// of the player's own.
+    /// </summary>
+    public void NextPlayer()
+    {
+        BasePlayer player = CurrentPlayer;
+        if (currentPlayerContinuesToPlay && !player.Foul && !player.CombeFail)
+        {
+            player.ValidShot++;
+            player.Combe++;
+            player.CombeMax = Mathf.Max(player.CombeMax, player.Combe);
+        }
+        else
+        {
+            player.Combe = 0;
+        }
+        switch (Global.Mode)
+        {
+            case GameMode.teach:
+                if (TeachState == Teach.End)
+                {
+                    GameDataManager.GameData.Teach = true;
+                    SceneManager.LoadScene("Menu");
+                }
+                else
+                {
+                    SetTeachState(Teach.Start2);
+                }
+                return;
+            case GameMode.one_person_practice:
+                if (redBalls.transform.childCount == 0)
+                {
+                    currentState = new GamePauseState(this);
+                    GameOverAloneScript.Instance.GameOver(portraitAlone.time, player.CombeMax, (float)player.ValidShot / player.Shot);
+                    GameDataManager.Init.SaveData();
+                    return;
+                }
+                break;
+            case GameMode.two_person_practice:
+                // Pocketing the 8 wins only for a player on the black who did not foul.
+                if (eightPocketed)
+                {
+                    player.FoulFailed = player.TargetBall != BasePlayer.Target.Black || player.Foul;
+                    EndMatch();
+                    return;
+                }
+                break;
+        }
+        if (player.Foul || !currentPlayerContinuesToPlay)
+        {
+            CurrentPlayer = OtherPlayer;
+            OtherPlayer = player;
+        }
+        player.Foul = false;
+    }
+
+    /// <summary>The cue ball went into a pocket: it goes back to its spot and the next player has it in hand.</summary>
+    public void ResetTheCueBall()
+    {
+        cueBall.GetComponent<CueBallScript>().collisionAdjusting = false;
+        cueBall.transform.position = cueBallStart;
+        cueBall.GetComponent<Rigidbody>().Sleep();
+        CurrentPlayer.Foul = true;
+        OtherPlayer.resetCueBall = BasePlayer.FreeHitting.general;
+    }
+
+    /// <summary>
+    /// In 8-ball the first ball pocketed from the open table gives the player its group (1-7 solids,
+    /// 9-15 stripes); each ball is collected by its group's owner, and clearing a group leaves the black.
+    /// </summary>
+    public void BallPocketed(int ballNumber)
+    {
+        if (Global.Mode == GameMode.one_person_practice)
+        {
+            CurrentPlayer.Collect(ballNumber);
+            currentPlayerContinuesToPlay = true;
+            return;
+        }
+        if (ballNumber == 8)
+        {
+            eightPocketed = true;
+            return;
+        }
+        BasePlayer.Target group = ballNumber < 8 ? BasePlayer.Target.SOLID : BasePlayer.Target.STRIPE;
+        if (CurrentPlayer.TargetBall == BasePlayer.Target.Choosing)
+        {
+            CurrentPlayer.TargetBall = group;
+            OtherPlayer.TargetBall = ballNumber < 8 ? BasePlayer.Target.STRIPE : BasePlayer.Target.SOLID;
+        }
+        BasePlayer owner = CurrentPlayer.TargetBall == group ? CurrentPlayer : OtherPlayer;
+        owner.Collect(ballNumber);
+        if (owner.Points == 7)
+        {
+            owner.TargetBall = BasePlayer.Target.Black;
+        }
+        currentPlayerContinuesToPlay |= owner == CurrentPlayer;
+    }
+
+    public void BallPocketedTeach()
+    {
+        SetTeachState(Teach.End);
+    }
+
+    /// <summary>Ends the match: the current player wins unless it lost by a foul or by leaving.</summary>
+    public void EndMatch()
+    {
+        BasePlayer winner = CurrentPlayer.FoulFailed || CurrentPlayer.FoulFailedLeave ? OtherPlayer : CurrentPlayer;
+        currentState = new GamePauseState(this);
+        ShowWinner(winner);
+    }
+
+    /// <summary>Filled by PoolGameController.Panels.cs, which compiles once GameOverScript does.</summary>
+    partial void ShowWinner(BasePlayer winner);
+
+    public void PopupRate()
+    {
+        if (!GameDataManager.GameData.Rated && TimeManager.Init.Now() > GameDataManager.GameData.RateTime)
+        {
+            Instantiate(Rate);
+        }
+    }
+
+    // Level and 9-ball rules (the level mode's part).
+    public void BallPocketedLevel(string ballName)
+    {
+    }
+
+    public void BallPocketed9Ball(int ballNumber)
+    {
+    }
+
+    // Online VS sync (the VS mode's part).
+    public void VSCueForce(float force)
+    {
+    }
+
+    public void VSCueTransition()
+    {
+    }
+
+    public void VSEndStrike()
+    {
+    }
+
+    public void VSBallPocket(string ballName)
+    {
+    }
+
+    public void VSChangePlayer()
+    {
+    }
+
+    public void VSEndMatch(string reason)
+    {
+    }
+
+    public void VSReMatch()
+    {
+    }
+}

@@ -1,0 +1,240 @@
+using System.Linq;
+using Example;
+using GameStates;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Tests
+{
+    public class TableTests
+    {
+        static PoolGameController Open(string mode)
+        {
+            Game.NewDataDir();
+            Game.StartToMenu();
+            Program.Execute("call MenuScene.OnClick Mode1");
+            Program.Execute("call MenuScene.OnClick " + mode);
+            return PoolGameController.GameInstance;
+        }
+
+        static Transform Ball(PoolGameController game, string name)
+        {
+            return game.redBalls.GetComponentsInChildren<Transform>(true).First(t => t.name == name);
+        }
+
+        static void Tap(PoolGameController game, Transform ball)
+        {
+            Camera camera = (game.view > 1 ? game.topCamera : game.mainCamera).GetComponent<Camera>();
+            Vector3 p = camera.WorldToScreenPoint(ball.position);
+            Program.Execute(string.Format(System.Globalization.CultureInfo.InvariantCulture, "tap {0} {1}", p.x, p.y));
+        }
+
+        static void Strike()
+        {
+            Program.Execute("drag PoolGameController/controlBar/forceBar 0 -400");
+        }
+
+        static void Pocket(GameObject ball)
+        {
+            Engine.Send(PocketsController.Instance, "OnCollisionEnter", new Collision(ball));
+        }
+
+        static void UntilTurn(PoolGameController game)
+        {
+            for (int i = 0; i < 2000 && !(game.currentState is WaitingForStrikeState || game.currentState is GamePauseState); i++)
+            {
+                Engine.Frame();
+            }
+        }
+
+        /// <summary>The ball the cue ball meets first when aimed straight up the table (the rack's apex).</summary>
+        static Transform Apex(PoolGameController game)
+        {
+            return game.redBalls.GetComponentsInChildren<SnookerBallController>().OrderBy(b => b.transform.position.z).First().transform;
+        }
+
+        [Fact]
+        public void SinglePracticeShotMovesTheCueBallWearsTheCueAndRunsTheShotTimer()
+        {
+            Game.NewDataDir();
+            Game.StartToMenu();
+            GameDataManager.GameData.Cue[1].Purchased = true;
+            GameDataManager.GameData.Cue[1].Durability = 5;
+            GameDataManager.GameData.currentCue = 1;
+            Program.Execute("call MenuScene.OnClick Mode1");
+            Program.Execute("call MenuScene.OnClick sec_mode1");
+            PoolGameController game = PoolGameController.GameInstance;
+            Assert.Equal(1000 - XmlConfigManager.Init._XmlConfig.Common.SingleCost, GameDataManager.GameData.Gold);
+            Assert.Equal(15, game.redBalls.GetComponentsInChildren<SnookerBallController>().Count(b => b.transform.position.z > 5.8f));
+            Vector3 start = game.cueBall.transform.position;
+            Assert.True(game.CurrentPlayer.time < 30);
+            Tap(game, Apex(game));
+            Strike();
+            UntilTurn(game);
+            Assert.NotEqual(start, game.cueBall.transform.position);
+            Assert.Equal(1, game.CurrentPlayer.Shot);
+            Assert.Same(game.CurrentPlayer, game.OtherPlayer);
+            Assert.Equal(4, GameDataManager.GameData.Cue[1].Durability);
+            Assert.Empty(Engine.Errors);
+            Game.StartToMenu();
+            Assert.Equal(4, GameDataManager.GameData.Cue[1].Durability);
+        }
+
+        [Fact]
+        public void ClearingTheTableEndsSinglePracticeAndPaysTheNewBestTime()
+        {
+            Game.NewDataDir();
+            Game.StartToMenu();
+            GameDataManager.GameData.BestTime_Alone = 300f;
+            Program.Execute("call MenuScene.OnClick Mode1");
+            Program.Execute("call MenuScene.OnClick sec_mode1");
+            PoolGameController game = PoolGameController.GameInstance;
+            int gold = GameDataManager.GameData.Gold;
+            Tap(game, Apex(game));
+            Strike();
+            foreach (SnookerBallController ball in game.redBalls.GetComponentsInChildren<SnookerBallController>())
+            {
+                Pocket(ball.gameObject);
+            }
+            UntilTurn(game);
+            float time = GameDataManager.GameData.BestTime_Alone;
+            Assert.True(time < 300f);
+            Assert.True(GameOverAloneScript.Instance.gameObject.activeSelf);
+            Assert.Equal(0f, Time.timeScale);
+            // 5000·((400−t)/400)^4 − 5000·((400−old)/400)^4 + 10
+            int reward = (int)(5000 * Mathf.Pow((400f - time) / 400f, 4) - 5000 * Mathf.Pow(100f / 400f, 4)) + 10;
+            Assert.Equal(gold + reward, GameDataManager.GameData.Gold);
+            Assert.NotNull(Engine.FindScript("RateScript"));
+            Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
+        public void WrongFirstContactIsAFoulGivingBallInHandToTheOtherPlayer()
+        {
+            PoolGameController game = Open("sec_mode2");
+            BasePlayer player1 = game.CurrentPlayer;
+            Transform apex = Apex(game);
+            bool solid = apex.GetComponent<SnookerBallController>().ballType == SnookerBallController.BallType.SOLID;
+            player1.TargetBall = solid ? BasePlayer.Target.STRIPE : BasePlayer.Target.SOLID;
+            game.OtherPlayer.TargetBall = solid ? BasePlayer.Target.SOLID : BasePlayer.Target.STRIPE;
+            Tap(game, apex);
+            Strike();
+            UntilTurn(game);
+            Assert.Same(player1, game.OtherPlayer);
+            Assert.Equal(BasePlayer.FreeHitting.generalNoReset, game.CurrentPlayer.resetCueBall);
+            Assert.False(player1.Foul);
+        }
+
+        [Fact]
+        public void PottingOwnBallKeepsTheTurnAndScratchingPassesItWithTheCueBallInHand()
+        {
+            PoolGameController game = Open("sec_mode2");
+            BasePlayer player1 = game.CurrentPlayer;
+            Vector3 spot = game.cueBall.transform.position;
+            Tap(game, Apex(game));
+            Strike();
+            Pocket(Ball(game, "Ball3").gameObject);
+            UntilTurn(game);
+            Assert.Same(player1, game.CurrentPlayer);
+            Assert.Equal(BasePlayer.Target.SOLID, player1.TargetBall);
+            Assert.Equal(BasePlayer.Target.STRIPE, game.OtherPlayer.TargetBall);
+            Assert.Equal(1, player1.Points);
+            Tap(game, Ball(game, "Ball1"));
+            Strike();
+            Pocket(game.cueBall);
+            UntilTurn(game);
+            Assert.Same(player1, game.OtherPlayer);
+            Assert.Equal(BasePlayer.FreeHitting.general, game.CurrentPlayer.resetCueBall);
+            Assert.Equal(spot, game.cueBall.transform.position);
+        }
+
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void PottingTheEightEndsTheMatchWonOnlyFromTheBlack(bool onBlack)
+        {
+            PoolGameController game = Open("sec_mode2");
+            BasePlayer player1 = game.CurrentPlayer;
+            player1.TargetBall = onBlack ? BasePlayer.Target.Black : BasePlayer.Target.SOLID;
+            Transform apex = Apex(game), eight = Ball(game, "Ball8");
+            Vector3 front = apex.position;
+            apex.position = eight.position;
+            eight.position = front;
+            Tap(game, eight);
+            Strike();
+            Pocket(Ball(game, "Ball8").gameObject);
+            UntilTurn(game);
+            Assert.IsType<GamePauseState>(game.currentState);
+            Assert.Equal(!onBlack, player1.FoulFailed);
+            Assert.False(Ball(game, "Ball8").gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void ShotControlsAimTurnAndCancelBelowEightPercent()
+        {
+            PoolGameController game = Open("sec_mode1");
+            Transform apex = Apex(game);
+            Tap(game, apex);
+            Vector3 aimed = game.strikeDirection;
+            Assert.True(Vector3.Angle(aimed, apex.position - game.cueBall.transform.position) < 1f);
+            Assert.Equal(apex, game.HitBall);
+            Program.Execute("drag PoolGameController/controlBar/minitrim 0 200");
+            Assert.True(Vector3.Angle(aimed, game.strikeDirection) > 0.1f);
+            Program.Execute("drag PoolGameController/controlBar/forceBar 0 -10");
+            Assert.IsType<WaitingForStrikeState>(game.currentState);
+            Assert.True(game.cueBall.GetComponent<Rigidbody>().IsSleeping());
+        }
+
+        [Fact]
+        public void CueBreakingOnItsLastShotPlaysOnAsCueZero()
+        {
+            Game.NewDataDir();
+            Game.StartToMenu();
+            GameDataManager.GameData.Cue[2].Purchased = true;
+            GameDataManager.GameData.Cue[2].Durability = 1;
+            GameDataManager.GameData.currentCue = 2;
+            Program.Execute("call MenuScene.OnClick Mode1");
+            Program.Execute("call MenuScene.OnClick sec_mode1");
+            Assert.Equal(5500, Global.Force);
+            Tap(PoolGameController.GameInstance, Apex(PoolGameController.GameInstance));
+            Strike();
+            Assert.Equal(0, GameDataManager.GameData.Cue[2].Durability);
+            Assert.Equal(XmlConfigManager.Init._CueSetting.cueItem[0].force * 10, Global.Force);
+        }
+
+        [Fact]
+        public void TutorialAdvancesThroughItsSteps()
+        {
+            Game.NewDataDir();
+            Game.StartToMenu();
+            Global.Mode = GameMode.teach;
+            SceneManager.LoadScene("Main");
+            Program.Run(0.5f);
+            PoolGameController game = PoolGameController.GameInstance;
+            Transform red = Ball(game, "Red");
+            Assert.Single(game.redBalls.GetComponentsInChildren<SnookerBallController>());
+            Assert.Equal(Teach.Start, game.TeachState);
+            Tap(game, red);
+            Assert.Equal(Teach.WaitAim, game.TeachState);
+            Tap(game, red);
+            Assert.Equal(Teach.WaitShot, game.TeachState);
+            Strike();
+            UntilTurn(game);
+            Assert.Equal(Teach.Start2, game.TeachState);
+            Tap(game, red);
+            Tap(game, red);
+            Assert.Equal(Teach.WaitTrim, game.TeachState);
+            Program.Execute("drag PoolGameController/controlBar/minitrim 0 100");
+            Assert.Equal(Teach.WaitShot2, game.TeachState);
+            Strike();
+            Pocket(red.gameObject);
+            Assert.Equal(Teach.End, game.TeachState);
+            UntilTurn(game);
+            Program.Run(0.1f);
+            Assert.Equal("Menu", SceneManager.GetActiveScene().name);
+            Assert.True(GameDataManager.GameData.Teach);
+            Assert.Empty(Engine.Errors);
+        }
+    }
+}
