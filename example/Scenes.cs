@@ -111,6 +111,7 @@ namespace Example
                     GameObject store = Root("Store", typeof(StoreScene));
                     Child(store, "money", typeof(PropertyUIScript));
                     Child(store, "diamond", typeof(PropertyUIScript)).GetComponent<PropertyUIScript>().propertyType = PropertyType.Diamond;
+                    Child(store, "AchieveMsg", typeof(AchieveMsgControler));
                     break;
                 case "Shop":
                     // The pack buttons call OnClick(2) (gold for diamonds) or OnClick(3) (diamonds), as wired in the scene.
@@ -124,6 +125,7 @@ namespace Example
                 case "slot":
                     // The lever's knob rests at the middle of the screen, where the host's drag starts.
                     SlotManager slot = Root("slot", typeof(SlotManager)).GetComponent<SlotManager>();
+                    Child(slot.gameObject, "AchieveMsg", typeof(AchieveMsgControler));
                     slot.btn_play.transform.position = new Vector3(Screen.width / 2, Screen.height / 2, 0);
                     slot.paytable.AddComponent<PaytableScript>();
                     slot.paytable.SetActive(false);

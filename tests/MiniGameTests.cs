@@ -56,6 +56,7 @@ namespace Tests
                 Assert.Equal(gold, Gold);
                 Program.Execute("wait 10");
                 Assert.Equal(gold + cfg.SlotItem[0].Amount * multiples[k] * cfg.cost, Gold);
+                Assert.Equal(k + 1, GameDataManager.GameData.PlayerAchieve.Value[(int)AchieveType.GameMaster]);
                 Assert.Equal(new[] { "Ball4", "Ball4", "Ball4" }, balls.Cast<Transform>()
                     .Where(t => Mathf.Abs(t.localPosition.y + 3) < 1).Select(t => t.name));
             }
