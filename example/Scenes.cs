@@ -31,6 +31,7 @@ namespace Example
             Engine.ArrayLengths["switchScript.OnOffSprite"] = 2;
             Engine.ArrayLengths["PoolGameController.BallSprite"] = 15;
             Engine.ArrayLengths["PoolGameController.TeachAnim"] = 8;
+            Engine.ArrayLengths["LevelBtnScript.BtnBG"] = 4;
         }
 
         static GameObject Root(string name, params Type[] scripts)
@@ -101,6 +102,8 @@ namespace Example
             }
             Root("Score", typeof(Text), typeof(ScoreController));
             Root("GameOverAlone", typeof(GameOverAloneScript));
+            Root("GameOverLevel", typeof(GameOverLevelScript));
+            Root("MessageHelper", typeof(MessageHelper));
         }
 
         static void Build(string scene)
@@ -155,6 +158,12 @@ namespace Example
                 case "Achievement":
                     Root("Achievement", typeof(AchievementScene));
                     break;
+                case "Select":
+                    GameObject select = Root("Select", typeof(SelectScene));
+                    Child(select, "money", typeof(PropertyUIScript));
+                    Child(select, "diamond", typeof(PropertyUIScript)).GetComponent<PropertyUIScript>().propertyType = PropertyType.Diamond;
+                    Child(select, "StageUnlock").SetActive(false);
+                    break;
                 case "Main":
                     BuildMain();
                     break;
@@ -174,6 +183,10 @@ namespace Example
                     return Root("Rate", typeof(RateScript));
                 case "Prefabs/Red":
                     return Ball(Root(""), "Red", SnookerBallController.BallType.Red);
+                case "Prefabs/Punish":
+                    return Ball(Root(""), "Punish", SnookerBallController.BallType.Punish);
+                case "SelectScene.LevelBtnPrefabs":
+                    return Root("LevelBtn", typeof(LevelBtnScript));
                 case "GameDataManager.ChooseData":
                     return Root("ChooseData", typeof(ChooseDataScript));
                 case "MenuScene.SettingPrefabs":
@@ -197,6 +210,12 @@ namespace Example
                     return Root("ChipErupt", typeof(ChipErupt));
                 case "HiLoScene.HelpPrefab":
                     return Root("Help", typeof(HelpScript));
+            }
+            // 9-ball levels' balls: Prefabs/Ball1..Ball9.
+            int n;
+            if (path.StartsWith("Prefabs/Ball") && int.TryParse(path.Substring(12), out n))
+            {
+                return Ball(Root(""), "Ball" + n, n < 8 ? SnookerBallController.BallType.SOLID : n == 8 ? SnookerBallController.BallType.BLACK : SnookerBallController.BallType.STRIPE);
             }
             return null;
         }

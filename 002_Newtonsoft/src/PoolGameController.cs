@@ -1,3 +1,4 @@
+using System.Linq;
 using GameStates;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -80,6 +81,15 @@ public partial class PoolGameController : MonoBehaviour
             red.transform.SetParent(redBalls.transform, false);
             red.transform.position = new Vector3(0f, 0.42f, 6f);
             SetTeachState(Teach.Start);
+        }
+        else if (Global.Mode == GameMode.level || Global.Mode == GameMode.level_9Ball)
+        {
+            // The table waits for the level's layout (LevelLoaded).
+            Time.timeScale = 1f;
+            Global.LevelWin = Global.LevelFail = false;
+            currentState = new GamePauseState(this);
+            LoadLevel.Instance.ImportXML(Global.LevelPackage, Global.Level, LevelLoaded);
+            return;
         }
         else
         {
@@ -312,6 +322,13 @@ public partial class PoolGameController : MonoBehaviour
                     return;
                 }
                 break;
+            case GameMode.level:
+            case GameMode.level_9Ball:
+                if (EndLevelTurn(player))
+                {
+                    return;
+                }
+                break;
             case GameMode.two_person_practice:
                 // Pocketing the 8 wins only for a player on the black who did not foul.
                 if (eightPocketed)
@@ -396,13 +413,74 @@ public partial class PoolGameController : MonoBehaviour
         }
     }
 
-    // Level and 9-ball rules (the level mode's part).
-    public void BallPocketedLevel(string ballName)
+    /// <summary>The level is laid out: the cue ball's spot is the level's, and the counter starts at its stroke or time limit.</summary>
+    void LevelLoaded()
     {
+        LoadLevel level = LoadLevel.Instance;
+        cueBallStart = cueBall.transform.position;
+        CurrentPlayer.ScorePanel.GetComponent<PortraitLevelScript>().Restart(level.timeEnabled, level.timeEnabled ? level.myTime0 : level.star0);
+        currentState = new WaitingForStrikeState(this);
     }
 
+    public void BallPocketedLevel(string ballName)
+    {
+        currentPlayerContinuesToPlay = true;
+    }
+
+    /// <summary>In 9-ball pocketing the 9 wins the level.</summary>
     public void BallPocketed9Ball(int ballNumber)
     {
+        currentPlayerContinuesToPlay = true;
+        Global.LevelWin |= ballNumber == 9;
+    }
+
+    /// <summary>
+    /// Ends a level turn: the stroke (in a time level only a pocketed cue ball's penalty) comes off the counter.
+    /// With every ball but the Punish ones pocketed (in 9-ball the 9) the level ends with the stars the used
+    /// strokes or seconds earn, each star paying its reward; out of strokes or time it fails. The result is saved.
+    /// </summary>
+    bool EndLevelTurn(BasePlayer player)
+    {
+        LoadLevel level = LoadLevel.Instance;
+        bool time = level.timeEnabled;
+        PortraitLevelScript counter = player.ScorePanel.GetComponent<PortraitLevelScript>();
+        bool failed = !time && counter.Penalties(1);
+        if (player.Foul)
+        {
+            failed |= counter.Penalties(time ? level.foulTime1 : level.foulStrokes1);
+        }
+        Global.LevelFail |= failed;
+        int residue = redBalls.GetComponentsInChildren<SnookerBallController>().Count(b => b.ballType != SnookerBallController.BallType.Punish);
+        Global.LevelWin |= Global.Mode == GameMode.level && residue == 0;
+        if (!Global.LevelWin && !Global.LevelFail)
+        {
+            return false;
+        }
+        int value = (int)System.Math.Ceiling(counter.counter), used = (int)counter.upperLimit - value, star = -1, award = 0;
+        if (Global.LevelWin)
+        {
+            int[] limits = time ? new[] { level.myTime1, level.myTime2, level.myTime3 } : new[] { level.star1, level.star2, level.star3 };
+            int[] rewards = { level.reward1, level.reward2, level.reward3 };
+            for (star = 0; star < 3 && used <= limits[star]; star++)
+            {
+                award += rewards[star];
+            }
+        }
+        LevelData data = GameDataManager.GameData.LevelDataList.Find(d => d.package == Global.LevelPackage && d.id == Global.Level);
+        if (data == null)
+        {
+            data = new LevelData { package = Global.LevelPackage, id = Global.Level, star = -1 };
+            GameDataManager.GameData.LevelDataList.Add(data);
+        }
+        data.star = Mathf.Max(data.star, star);
+        data.tryCount++;
+        if (award > 0)
+        {
+            GameDataManager.Init.GoldIncomeAndExpenses(award, "Challenge,Reward");
+        }
+        currentState = new GamePauseState(this);
+        GameOverLevelScript.Instance.GameOver(star, award, time, value, player.CombeMax, (float)player.ValidShot / Mathf.Max(1, player.Shot), residue, used);
+        return true;
     }
 
     // Online VS sync (the VS mode's part).
