@@ -32,6 +32,7 @@ namespace Example
             Engine.ArrayLengths["PoolGameController.BallSprite"] = 15;
             Engine.ArrayLengths["PoolGameController.TeachAnim"] = 8;
             Engine.ArrayLengths["LevelBtnScript.BtnBG"] = 4;
+            Engine.ArrayLengths["RoomManageMoBe.roomSprite"] = 5;
         }
 
         static GameObject Root(string name, params Type[] scripts)
@@ -68,6 +69,7 @@ namespace Example
         static void Player(BasePlayer player, int n)
         {
             player.name = player.PlayerName = "Player" + n;
+            player.IsMe = n == 1;
             player.ScorePanel.AddComponent<Portrait8ballScript>();
         }
 
@@ -103,6 +105,11 @@ namespace Example
             Root("Score", typeof(Text), typeof(ScoreController));
             Root("GameOverAlone", typeof(GameOverAloneScript));
             Root("GameOverLevel", typeof(GameOverLevelScript));
+            Root("GameOver", typeof(GameOverScript));
+            if (Global.Mode == GameMode.VS)
+            {
+                Root("VSPoolGameController", typeof(VSPoolGameController));
+            }
             Root("MessageHelper", typeof(MessageHelper));
         }
 
@@ -167,6 +174,17 @@ namespace Example
                 case "Main":
                     BuildMain();
                     break;
+                case "VSSelectRoom":
+                    Root("cvs_VSSelectRoom", typeof(VSSelectRoomController));
+                    break;
+                case "VSMatch":
+                    Child(Root("cvs_VSMatch", typeof(VSMatchController)), "Me", typeof(PlayerMoBe)).GetComponent<PlayerMoBe>().IsMe = true;
+                    break;
+                case "Tip":
+                    GameObject tip = Root("cvs_Tip", typeof(TipController));
+                    Child(tip, "Tip").SetActive(false);
+                    Child(tip, "Tip_NeedChips").SetActive(false);
+                    break;
             }
         }
 
@@ -194,6 +212,8 @@ namespace Example
                     Child(setting, "changeLanguage", typeof(ChangeLanguageScript)).SetActive(false);
                     Child(setting, "languageIcon", typeof(languageIcon));
                     return setting;
+                case "PoolGameController.ReplaceCue":
+                    return Root("ReplaceCue", typeof(ReplaceCueScript));
                 case "GameDataManager.LowVersion":
                     return Root("LowVersion", typeof(LowVersion));
                 case "StoreScene.CueRepair":

@@ -168,6 +168,7 @@ namespace Tests
             Assert.IsType<GamePauseState>(game.currentState);
             Assert.Equal(!onBlack, player1.FoulFailed);
             Assert.False(Ball(game, "Ball8").gameObject.activeSelf);
+            Assert.True(GameOverScript.Instance.gameObject.activeSelf);
         }
 
         [Fact]

@@ -410,6 +410,7 @@ public class MenuScene : MonoBehaviour
                 }
                 break;
             case "Mode3":
+                SceneManager.LoadScene("VSSelectRoom");
                 break;
             case "Mode4":
                 break;

@@ -1,4 +1,5 @@
 using System.Linq;
+using Ball.Common.Models;
 using GameStates;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -7,9 +8,11 @@ using UnityEngine.SceneManagement;
 /// The Main scene's table: holds its objects, runs the current game state and applies the rules of
 /// Global.Mode at each pocket and at the end of each turn.
 /// </summary>
-public partial class PoolGameController : MonoBehaviour
+public class PoolGameController : MonoBehaviour
 {
     public static PoolGameController GameInstance;
+
+    public GameObject ReplaceCue;
 
     public const float Diameter = 0.7f;
 
@@ -89,6 +92,24 @@ public partial class PoolGameController : MonoBehaviour
             Global.LevelWin = Global.LevelFail = false;
             currentState = new GamePauseState(this);
             LoadLevel.Instance.ImportXML(Global.LevelPackage, Global.Level, LevelLoaded);
+            return;
+        }
+        else if (Global.Mode == GameMode.VS)
+        {
+            // Play starts when both sides are in the game (VSStart); a rematch starts at once.
+            CurrentPlayer.PlayerName = GameDataManager.GameData.Name;
+            OtherPlayer.PlayerName = Global.otherName;
+            currentState = new WaitingState(this);
+            if (PhotonPeerGameBehaviour.IsReMatch)
+            {
+                PhotonPeerGameBehaviour.IsReMatch = false;
+                VSStart(PhotonPeerBaseBehaviour.IsFirstHitUser);
+            }
+            else
+            {
+                TipController.Type = "WaitingForOtherSideJoin";
+                SceneManager.LoadScene("Tip", LoadSceneMode.Additive);
+            }
             return;
         }
         else
@@ -330,21 +351,30 @@ public partial class PoolGameController : MonoBehaviour
                 }
                 break;
             case GameMode.two_person_practice:
+            case GameMode.VS:
                 // Pocketing the 8 wins only for a player on the black who did not foul.
                 if (eightPocketed)
                 {
                     player.FoulFailed = player.TargetBall != BasePlayer.Target.Black || player.Foul;
                     EndMatch();
+                    VSEndMatch(player.FoulFailed ? "FoulFailed" : null);
                     return;
                 }
                 break;
         }
-        if (player.Foul || !currentPlayerContinuesToPlay)
+        bool change = player.Foul || !currentPlayerContinuesToPlay;
+        if (change)
         {
             CurrentPlayer = OtherPlayer;
             OtherPlayer = player;
         }
         player.Foul = false;
+        if (Global.Mode == GameMode.VS)
+        {
+            VSSend(CommandName.BallsMove, null, null, BallsData());
+            VSSend(change ? CommandName.ChangePlayer : CommandName.NoChangePlayer, CurrentPlayer.resetCueBall.ToString());
+            VSTurn();
+        }
     }
 
     /// <summary>The cue ball went into a pocket: it goes back to its spot and the next player has it in hand.</summary>
@@ -399,11 +429,18 @@ public partial class PoolGameController : MonoBehaviour
     {
         BasePlayer winner = CurrentPlayer.FoulFailed || CurrentPlayer.FoulFailedLeave ? OtherPlayer : CurrentPlayer;
         currentState = new GamePauseState(this);
-        ShowWinner(winner);
+        GameOverScript.Instance.GameOver(winner.name);
     }
 
-    /// <summary>Filled by PoolGameController.Panels.cs, which compiles once GameOverScript does.</summary>
-    partial void ShowWinner(BasePlayer winner);
+    /// <summary>The table's cue button opens the cue list, where a cue is bought, taken or repaired; play waits meanwhile.</summary>
+    public void OnClick(string btnName)
+    {
+        if (btnName == "btn_cue")
+        {
+            Global.Pause = true;
+            Instantiate(ReplaceCue).GetComponent<ReplaceCueScript>().Open();
+        }
+    }
 
     public void PopupRate()
     {
@@ -483,32 +520,249 @@ public partial class PoolGameController : MonoBehaviour
         return true;
     }
 
-    // Online VS sync (the VS mode's part).
+
+    // Online VS: the striker's side plays the shot and sends its aim, pockets, resting balls and the turn;
+    // the other side mirrors them with its input off (WaitingState).
+    static void VSSend(string command, string data = null, float[] poolData = null, float[][] ballsData = null)
+    {
+        if (Global.Mode == GameMode.VS)
+        {
+            PhotonPeerGameBehaviour.Instance.Gaming(command, data, poolData, ballsData);
+        }
+    }
+
+    /// <summary>Each ball on the table as { number (0 the cue ball), x, y, z }.</summary>
+    float[][] BallsData()
+    {
+        return redBalls.GetComponentsInChildren<SnookerBallController>().Select(b => b.transform).Concat(new[] { cueBall.transform })
+            .Select(t => new[] { t == cueBall.transform ? 0f : float.Parse(t.name.Substring(4)), t.position.x, t.position.y, t.position.z }).ToArray();
+    }
+
+    /// <summary>The current player plays: here with input, or the other side with this side's input off.</summary>
+    void VSTurn()
+    {
+        if (CurrentPlayer.IsMe)
+        {
+            currentState = new WaitingForStrikeState(this);
+        }
+        else
+        {
+            CurrentPlayer.Stroke();
+            currentState = new WaitingState(this);
+        }
+    }
+
+    /// <summary>Both sides are in the game; the first striker sends its rack.</summary>
+    public void VSStart(bool isFirstHitUser)
+    {
+        IsVSEndMatch = GameOverScript.IsOneSideLeaveGame = false;
+        if (TipController.IsShow && TipController.Type == "WaitingForOtherSideJoin")
+        {
+            TipController.Instance.WaitingForOtherSideJoinClose();
+        }
+        if (!isFirstHitUser)
+        {
+            BasePlayer player = CurrentPlayer;
+            CurrentPlayer = OtherPlayer;
+            OtherPlayer = player;
+        }
+        CurrentPlayer.resetCueBall = BasePlayer.FreeHitting.limit;
+        if (isFirstHitUser)
+        {
+            PhotonPeerGameBehaviour.Instance.GameStart(null, BallsData());
+        }
+        VSTurn();
+    }
+
+    public void OnVSStart(float[] poolData, float[][] ballsData)
+    {
+        OnVSBallsMoves(ballsData, false);
+    }
+
     public void VSCueForce(float force)
     {
+        if (CurrentPlayer.IsMe && currentState != null)
+        {
+            Vector3 direction = cueBall.transform.position - cue.transform.position;
+            direction.y = 0f;
+            direction = direction.normalized;
+            VSSend(CommandName.CueAim, null, new[] { direction.x, direction.y, direction.z, force });
+        }
+    }
+
+    public void OnVSCueAim(float[] poolData)
+    {
+        cue.GetComponent<cueScript>().VSAimAt(new Vector3(poolData[0], poolData[1], poolData[2]), poolData[3]);
     }
 
     public void VSCueTransition()
     {
+        Vector3 p = cue.transform.position;
+        VSSend(CommandName.Strike, null, new[] { p.x, p.y, p.z });
+    }
+
+    public void OnVSCueStrikeTransition(float[] poolData)
+    {
+        cue.transform.position = new Vector3(poolData[0], poolData[1], poolData[2]);
     }
 
     public void VSEndStrike()
     {
+        VSSend(CommandName.EndStrike);
+    }
+
+    public void OnVSEndStrike()
+    {
+        CurrentPlayer.Shot++;
+        CurrentPlayer.EndStroke();
+    }
+
+    public void OnVSMoveWhite(float[][] ballsData)
+    {
+        OnVSBallsMoves(ballsData, false);
+    }
+
+    /// <summary>moving: the balls still roll; else they rest there.</summary>
+    public void OnVSBallsMoves(float[][] ballsData, bool moving)
+    {
+        foreach (float[] b in ballsData)
+        {
+            Transform ball = b[0] == 0f ? cueBall.transform : redBalls.transform.Find("Ball" + b[0]);
+            ball.position = new Vector3(b[1], b[2], b[3]);
+            if (!moving)
+            {
+                ball.GetComponent<Rigidbody>().Sleep();
+            }
+        }
     }
 
     public void VSBallPocket(string ballName)
     {
+        if (CurrentPlayer.IsMe)
+        {
+            VSSend(CommandName.BallPocket, ballName);
+        }
     }
 
+    /// <summary>The other side pocketed a ball: scored here as PocketsController does.</summary>
+    public void OnVSBallPocket(string ballName)
+    {
+        if (ballName == cueBall.name)
+        {
+            ResetTheCueBall();
+            return;
+        }
+        GameObject ball = redBalls.transform.Find(ballName).gameObject;
+        int ballNumber = int.Parse(ballName.Substring(4));
+        BallPocketed(ballNumber);
+        if (ballNumber == 8)
+        {
+            ball.SetActive(false);
+        }
+        else
+        {
+            PocketsController.Instance.pocket(ball);
+        }
+    }
+
+    public void OnVSBreaking()
+    {
+        CurrentPlayer.resetCueBall = BasePlayer.FreeHitting.limit;
+    }
+
+    public void OnVSChangeCue(string cueId)
+    {
+        Global.otherCue = int.Parse(cueId);
+    }
+
+    /// <summary>This side's turn passes (a time-out).</summary>
     public void VSChangePlayer()
     {
+        NextPlayer();
     }
 
+    public void OnVSNoChangePlayer()
+    {
+        CurrentPlayer.Foul = false;
+        CurrentPlayer.EndStroke();
+        VSTurn();
+    }
+
+    public void OnVSChangePlayer(string freeHitting)
+    {
+        BasePlayer player = CurrentPlayer;
+        player.Foul = false;
+        player.EndStroke();
+        CurrentPlayer = OtherPlayer;
+        OtherPlayer = player;
+        CurrentPlayer.resetCueBall = (BasePlayer.FreeHitting)System.Enum.Parse(typeof(BasePlayer.FreeHitting), freeHitting);
+        VSTurn();
+    }
+
+    /// <summary>reason: "FoulFailed" or "FoulFailedLeave" when the sender lost, else null.</summary>
     public void VSEndMatch(string reason)
     {
+        IsVSEndMatch = true;
+        VSSend(CommandName.EndMatch, reason);
+    }
+
+    /// <summary>The other side's match ended on its shot.</summary>
+    public void OnVSEndMatch(string reason = null)
+    {
+        CurrentPlayer.FoulFailed = reason == "FoulFailed";
+        CurrentPlayer.FoulFailedLeave = reason == "FoulFailedLeave";
+        IsVSEndMatch = true;
+        EndMatch();
+    }
+
+    /// <summary>The other side left: it loses an unfinished match.</summary>
+    public void OnVSOneSideLeaveGame()
+    {
+        GameOverScript.IsOneSideLeaveGame = true;
+        if (IsVSEndMatch)
+        {
+            GameOverScript.Instance.OnOneSideLeave();
+            return;
+        }
+        (CurrentPlayer.IsMe ? OtherPlayer : CurrentPlayer).FoulFailedLeave = true;
+        IsVSEndMatch = true;
+        EndMatch();
+    }
+
+    /// <summary>No other side joined the game in time.</summary>
+    public void OnWaitingForOtherSideJoinTimeout()
+    {
+        TipController.Type = "WaitingForOtherSideJoinTimeout";
+        if (TipController.IsShow)
+        {
+            TipController.Instance.WaitingForOtherSideJoinTimeoutIntial();
+        }
+        else
+        {
+            SceneManager.LoadScene("Tip", LoadSceneMode.Additive);
+        }
     }
 
     public void VSReMatch()
     {
+        PhotonPeerGameBehaviour.Instance.ReMatch();
+    }
+
+    /// <summary>The server took the request; the answer comes as OneSideRematch or BothSideAgreeRematch.</summary>
+    public void OnVSReMatch()
+    {
+    }
+
+    public void OnVSOneSideRematch()
+    {
+        GameOverScript.Instance.OnOneSideRematch();
+    }
+
+    /// <summary>Both sides play again: the table reloads and starts at once on the open game connection.</summary>
+    public void OnVSBothSideAgreeRematch()
+    {
+        PhotonPeerGameBehaviour.IsReMatch = true;
+        Time.timeScale = 1f;
+        SceneManager.LoadScene("Main");
     }
 }

@@ -2,10 +2,16 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 
 /// <summary>
-/// Controller of the Splash scene: waits until the persistent managers have loaded, then opens the Menu.
+/// Controller of the Splash scene: connects the online master peer, waits until the persistent managers have loaded, then opens the Menu.
 /// </summary>
 public class SplashScene : MonoBehaviour
 {
+    private void Start()
+    {
+        PhotonPeerMasterBehaviour.Intial();
+        PhotonPeerMasterBehaviour.Instance.Connect();
+    }
+
     private void Update()
     {
         if (!Global.Loading)
