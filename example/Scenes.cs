@@ -213,7 +213,10 @@ namespace Example
                     Child(setting, "languageIcon", typeof(languageIcon));
                     return setting;
                 case "PoolGameController.ReplaceCue":
-                    return Root("ReplaceCue", typeof(ReplaceCueScript));
+                    ReplaceCueScript replaceCue = Root("ReplaceCue", typeof(ReplaceCueScript)).GetComponent<ReplaceCueScript>();
+                    Child(replaceCue.Panel, "money", typeof(PropertyUIScript));
+                    Child(replaceCue.Panel, "diamond", typeof(PropertyUIScript)).GetComponent<PropertyUIScript>().propertyType = PropertyType.Diamond;
+                    return replaceCue.gameObject;
                 case "GameDataManager.LowVersion":
                     return Root("LowVersion", typeof(LowVersion));
                 case "StoreScene.CueRepair":

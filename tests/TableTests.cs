@@ -55,6 +55,19 @@ namespace Tests
         }
 
         [Fact]
+        public void CueButtonOpensTheCueListWhereBuyingEquipsTheCueInGame()
+        {
+            PoolGameController game = Open("sec_mode1");
+            GameDataManager.GameData.Gold = 5000;
+            Program.Execute("call PoolGameController.OnClick btn_cue");
+            Assert.True(Global.Pause);
+            Program.Execute("click ReplaceCue(Clone)/itemList/Item1/btn_buy");
+            Assert.Equal(1, GameDataManager.GameData.currentCue);
+            Assert.Equal(5000 - XmlConfigManager.Init._CueSetting.cueItem[1].price, GameDataManager.GameData.Gold);
+            Assert.Equal(XmlConfigManager.Init._CueSetting.cueItem[1].force * 10, Global.Force);
+        }
+
+        [Fact]
         public void SinglePracticeShotMovesTheCueBallWearsTheCueAndRunsTheShotTimer()
         {
             Game.NewDataDir();
