@@ -113,14 +113,20 @@ namespace Example
             Root("MessageHelper", typeof(MessageHelper));
         }
 
+        /// <summary>The gold and diamond counters a screen shows.</summary>
+        static void Counters(GameObject parent)
+        {
+            Child(parent, "money", typeof(PropertyUIScript));
+            Child(parent, "diamond", typeof(PropertyUIScript)).GetComponent<PropertyUIScript>().propertyType = PropertyType.Diamond;
+        }
+
         static void Build(string scene)
         {
             switch (scene)
             {
                 case "Store":
                     GameObject store = Root("Store", typeof(StoreScene));
-                    Child(store, "money", typeof(PropertyUIScript));
-                    Child(store, "diamond", typeof(PropertyUIScript)).GetComponent<PropertyUIScript>().propertyType = PropertyType.Diamond;
+                    Counters(store);
                     Child(store, "AchieveMsg", typeof(AchieveMsgControler));
                     break;
                 case "Shop":
@@ -155,8 +161,7 @@ namespace Example
                     break;
                 case "Menu":
                     GameObject main = Root("cvs_Main", typeof(MenuScene));
-                    Child(main, "money", typeof(PropertyUIScript));
-                    Child(main, "diamond", typeof(PropertyUIScript)).GetComponent<PropertyUIScript>().propertyType = PropertyType.Diamond;
+                    Counters(main);
                     Child(main, "btn_video", typeof(ADScript));
                     Child(main, "Daily", typeof(DailyManager));
                     Child(main, "FacebookRemind", typeof(FacebookRemind)).SetActive(false);
@@ -167,8 +172,7 @@ namespace Example
                     break;
                 case "Select":
                     GameObject select = Root("Select", typeof(SelectScene));
-                    Child(select, "money", typeof(PropertyUIScript));
-                    Child(select, "diamond", typeof(PropertyUIScript)).GetComponent<PropertyUIScript>().propertyType = PropertyType.Diamond;
+                    Counters(select);
                     Child(select, "StageUnlock").SetActive(false);
                     break;
                 case "Main":
@@ -214,8 +218,7 @@ namespace Example
                     return setting;
                 case "PoolGameController.ReplaceCue":
                     ReplaceCueScript replaceCue = Root("ReplaceCue", typeof(ReplaceCueScript)).GetComponent<ReplaceCueScript>();
-                    Child(replaceCue.Panel, "money", typeof(PropertyUIScript));
-                    Child(replaceCue.Panel, "diamond", typeof(PropertyUIScript)).GetComponent<PropertyUIScript>().propertyType = PropertyType.Diamond;
+                    Counters(replaceCue.Panel);
                     return replaceCue.gameObject;
                 case "GameDataManager.LowVersion":
                     return Root("LowVersion", typeof(LowVersion));

@@ -57,11 +57,6 @@ namespace UnityEngine
             }
         }
 
-        public static void Destroy(Object obj, float t)
-        {
-            Destroy(obj);
-        }
-
         public static void DestroyImmediate(Object obj)
         {
             if (!obj)
@@ -90,7 +85,7 @@ namespace UnityEngine
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
             if (go != null)
             {
-                go.transform.root.gameObject.persistent = true;
+                go.persistent = true;
             }
         }
 
@@ -114,11 +109,6 @@ namespace UnityEngine
                 t.rotation = rotation;
             }
             return clone;
-        }
-
-        public static T FindObjectOfType<T>() where T : Object
-        {
-            return Engine.AllObjects().SelectMany(g => g.components).OfType<T>().FirstOrDefault(c => c);
         }
     }
 
@@ -167,11 +157,6 @@ namespace UnityEngine
             {
                 Engine.AwakeTree(this);
             }
-        }
-
-        public bool CompareTag(string t)
-        {
-            return tag == t;
         }
 
         internal void SetActiveSilently(bool value)
@@ -227,11 +212,6 @@ namespace UnityEngine
         public T[] GetComponents<T>()
         {
             return components.OfType<T>().ToArray();
-        }
-
-        public T GetComponentInChildren<T>()
-        {
-            return GetComponentsInChildren<T>().FirstOrDefault();
         }
 
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
@@ -305,19 +285,9 @@ namespace UnityEngine
             return gameObject.GetComponents<T>();
         }
 
-        public T GetComponentInChildren<T>()
-        {
-            return gameObject.GetComponentInChildren<T>();
-        }
-
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             return gameObject.GetComponentsInChildren<T>(includeInactive);
-        }
-
-        public bool CompareTag(string t)
-        {
-            return gameObject.tag == t;
         }
 
         internal virtual void PhysicsStep(float dt)
@@ -342,8 +312,6 @@ namespace UnityEngine
     public class Behaviour : Component
     {
         public bool enabled = true;
-
-        public bool isActiveAndEnabled { get { return enabled && gameObject.activeInHierarchy; } }
     }
 
     public class MonoBehaviour : Behaviour
@@ -362,32 +330,6 @@ namespace UnityEngine
             return StartCoroutine((IEnumerator)m.Invoke(this, new[] { value }));
         }
 
-        public Coroutine StartCoroutine(string methodName)
-        {
-            return StartCoroutine((IEnumerator)Engine.FindMethod(GetType(), methodName).Invoke(this, null));
-        }
-
-        public void StopAllCoroutines()
-        {
-            coroutines.ForEach(c => c.done = true);
-            coroutines.Clear();
-        }
-
-        public void Invoke(string methodName, float time)
-        {
-            StartCoroutine(InvokeLater(methodName, time));
-        }
-
-        IEnumerator InvokeLater(string methodName, float time)
-        {
-            yield return new WaitForSeconds(time);
-            Engine.Send(this, methodName);
-        }
-
-        public static void print(object message)
-        {
-            Debug.Log(message);
-        }
     }
 
     public class YieldInstruction
@@ -431,8 +373,6 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get { return true; } }
-
-        public float progress { get { return 1f; } }
     }
 
     public sealed class Coroutine : YieldInstruction
@@ -521,11 +461,6 @@ namespace UnityEngine
 
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class HideInInspector : Attribute
-    {
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class SerializeField : Attribute
     {
     }
 

@@ -14,7 +14,6 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; private set; }
         public static float time { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
-        public static int frameCount { get { return Engine.frameCount; } }
 
         internal static void Advance(float frame)
         {
@@ -112,8 +111,6 @@ namespace UnityEngine
         public static bool runInBackground;
         public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
         public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
-        public static string version { get { return "1.0.0"; } }
-        public static string dataPath { get { return AppContext.BaseDirectory; } }
         public static string streamingAssetsPath { get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
         public static string loadedLevelName { get { return Engine.activeScene; } }
 
@@ -161,7 +158,6 @@ namespace UnityEngine
     public static class SystemInfo
     {
         public static string deviceName { get { return Environment.MachineName; } }
-        public static string deviceModel { get { return "Host"; } }
         public static string operatingSystem { get { return Environment.OSVersion.ToString(); } }
 
         public static string deviceUniqueIdentifier
@@ -235,12 +231,6 @@ namespace UnityEngine
         public static void SetInt(string key, int value)
         {
             SetString(key, value.ToString());
-        }
-
-        public static void DeleteKey(string key)
-        {
-            Values.Remove(key);
-            Save();
         }
 
         public static void Save()

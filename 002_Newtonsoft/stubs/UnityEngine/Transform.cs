@@ -19,8 +19,6 @@ namespace UnityEngine
             set { SetParent(value); }
         }
 
-        public Transform root { get { return parentTransform == null ? this : parentTransform.root; } }
-
         public int childCount { get { return children.Count; } }
 
         public Transform GetChild(int index)
@@ -130,11 +128,6 @@ namespace UnityEngine
             }
         }
 
-        public int GetSiblingIndex()
-        {
-            return parentTransform == null ? 0 : parentTransform.children.IndexOf(this);
-        }
-
         public Vector3 position
         {
             get { return parentTransform == null ? localPosition : parentTransform.TransformPoint(localPosition); }
@@ -211,11 +204,6 @@ namespace UnityEngine
             {
                 rotation = Quaternion.LookRotation(dir, worldUp);
             }
-        }
-
-        public void LookAt(Transform target)
-        {
-            LookAt(target.position);
         }
     }
 
