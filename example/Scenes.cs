@@ -66,6 +66,23 @@ namespace Example
             return ball;
         }
 
+        /// <summary>Events the scene's inspector wires on an object, wired again on each copy of it, as Unity's persistent calls are.</summary>
+        public class Wiring : MonoBehaviour
+        {
+            public Action<GameObject> Wire;
+
+            void Awake()
+            {
+                Wire(gameObject);
+            }
+        }
+
+        static GameObject Wired(GameObject go, Action<GameObject> wire)
+        {
+            go.AddComponent<Wiring>().Wire = wire;
+            return go;
+        }
+
         static void Player(BasePlayer player, int n)
         {
             player.name = player.PlayerName = "Player" + n;
@@ -90,6 +107,10 @@ namespace Example
                 Ball(Child(game.redBalls, ""), "Ball" + i, i < 8 ? SnookerBallController.BallType.SOLID : i == 8 ? SnookerBallController.BallType.BLACK : SnookerBallController.BallType.STRIPE);
             }
             game.redBalls.AddComponent<RackScript>();
+            // The cloth: its top is the plane the balls rest on, reaching the cushions' edge.
+            GameObject table = Root("table", typeof(BoxCollider));
+            table.GetComponent<BoxCollider>().size = new Vector3(12.3f, 0f, 24.9f);
+            table.transform.position = new Vector3(0f, 0.42f - PoolGameController.Diameter / 2, 0f);
             game.cue.AddComponent<Renderer>();
             game.cue.AddComponent<cueScript>();
             game.forceBar.transform.SetParent(game.controlBar.transform, false);
@@ -197,9 +218,12 @@ namespace Example
             switch (path)
             {
                 case "MenuScene.Info":
-                    GameObject info = Root("Info", typeof(InfoManager));
+                    GameObject info = Wired(Root("Info", typeof(InfoManager)), g => g.transform.Find("bg/portrait/NameInputField").GetComponent<InputField>()
+                        .onEndEdit.AddListener(g.GetComponent<InfoManager>().ChangeName));
                     Child(info, "choisePortrait").SetActive(false);
                     return info;
+                case "RoomManageMoBe.RoomGo":
+                    return Wired(Root("RoomGo", typeof(Image), typeof(RoomMoBe), typeof(Button)), g => g.GetComponent<Button>().onClick.AddListener(g.GetComponent<RoomMoBe>().Select));
                 case "SelectScene.Rate":
                 case "PoolGameController.Rate":
                     return Root("Rate", typeof(RateScript));

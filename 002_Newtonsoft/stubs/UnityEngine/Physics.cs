@@ -1,4 +1,4 @@
-// Plain stand-in for Unity's physics: a Rigidbody that moves, slows and sleeps, sphere colliders, rays against them, and collisions a host delivers; no contact solving.
+// Plain stand-in for Unity's physics: a Rigidbody that moves, slows and sleeps, sphere and box colliders, rays against them, and collisions a host delivers; no contact solving.
 using System.Linq;
 
 namespace UnityEngine
@@ -122,6 +122,37 @@ namespace UnityEngine
             float c = oc.sqrMagnitude - r * r;
             distance = -b - Mathf.Sqrt(Mathf.Max(0f, b * b - c));
             return c > 0f && b * b >= c && distance >= 0f;
+        }
+    }
+
+    // Axis-aligned in the world (the cloth is not turned).
+    public sealed class BoxCollider : Collider
+    {
+        public Vector3 size = Vector3.one;
+
+        internal override bool Hit(Ray ray, out float distance)
+        {
+            Vector3 s = transform.lossyScale, c = transform.position;
+            float[] o = { ray.origin.x, ray.origin.y, ray.origin.z }, d = { ray.direction.x, ray.direction.y, ray.direction.z };
+            float[] min = { c.x - size.x * s.x / 2, c.y - size.y * s.y / 2, c.z - size.z * s.z / 2 };
+            float[] max = { c.x + size.x * s.x / 2, c.y + size.y * s.y / 2, c.z + size.z * s.z / 2 };
+            float enter = float.NegativeInfinity, exit = float.PositiveInfinity;
+            for (int i = 0; i < 3; i++)
+            {
+                if (Mathf.Abs(d[i]) < 1e-6f)
+                {
+                    if (o[i] < min[i] || o[i] > max[i])
+                    {
+                        enter = float.PositiveInfinity;
+                    }
+                    continue;
+                }
+                float t1 = (min[i] - o[i]) / d[i], t2 = (max[i] - o[i]) / d[i];
+                enter = Mathf.Max(enter, Mathf.Min(t1, t2));
+                exit = Mathf.Min(exit, Mathf.Max(t1, t2));
+            }
+            distance = enter;
+            return enter >= 0f && enter <= exit;
         }
     }
 

@@ -91,7 +91,29 @@ namespace UnityEngine.UI
 
     public class InputField : Selectable
     {
-        public string text { get; set; } = "";
+        static readonly ConditionalWeakTable<InputField, SubmitEvent> events = new ConditionalWeakTable<InputField, SubmitEvent>();
+        string value = "";
+
+        public class SubmitEvent : UnityEvent<string>
+        {
+        }
+
+        public SubmitEvent onEndEdit { get { return events.GetValue(this, f => new SubmitEvent()); } }
+
+        // Shown in the child Text, as the field's text component.
+        public string text
+        {
+            get { return value; }
+            set
+            {
+                this.value = value ?? "";
+                Text shown = transform.Find("Text")?.GetComponent<Text>();
+                if (shown != null)
+                {
+                    shown.text = this.value;
+                }
+            }
+        }
     }
 
     public class ScrollRect : UIBehaviour
