@@ -34,9 +34,9 @@ namespace Tests
             Vector3 p = game.mainCamera.GetComponent<Camera>().WorldToScreenPoint(ball.position);
             Program.Execute(string.Format(System.Globalization.CultureInfo.InvariantCulture, "tap {0} {1}", p.x, p.y));
             Program.Execute("drag PoolGameController/controlBar/forceBar 0 -400");
-            foreach (Transform t in pocketed)
+            if (pocketed.Length > 0)
             {
-                Engine.Send(PocketsController.Instance, "OnCollisionEnter", new Collision(t.gameObject));
+                Program.Execute("pocket " + string.Join(" ", pocketed.Select(t => t.name)));
             }
             for (int i = 0; i < 2000 && !(game.currentState is WaitingForStrikeState || game.currentState is GamePauseState); i++)
             {
@@ -63,7 +63,9 @@ namespace Tests
             Program.Execute("call SelectScene.OnClick LevelPackageBtn1");
             Assert.True(LevelButton(1).unlock);
             Assert.False(LevelButton(2).unlock);
-            LevelButton(1).GetComponent<Button>().onClick.Invoke();
+            Program.Execute("click Select/Panel/LevelBtn(Clone)#2");
+            Assert.Equal("Select", SceneManager.GetActiveScene().name);
+            Program.Execute("click Select/Panel/LevelBtn(Clone)#1");
             Program.Run(1f);
             Assert.Equal("Main", SceneManager.GetActiveScene().name);
             Assert.Equal(1000 - 20, GameDataManager.GameData.Gold);
@@ -79,6 +81,9 @@ namespace Tests
             Program.Execute("call GameOverLevelScript.OnClick btn_back");
             Assert.True(LevelButton(2).unlock);
             Assert.False(LevelButton(3).unlock);
+            Program.Execute("click Select/Panel/LevelBtn(Clone)#2");
+            Program.Run(1f);
+            Assert.Equal(2, PoolGameController.GameInstance.redBalls.transform.childCount);
             Assert.Empty(Engine.Errors);
         }
 

@@ -96,11 +96,12 @@ namespace Tests
             Data.BestTime_Alone = 125.7f;
             Program.Execute("call MenuScene.OnClick info");
             Assert.Equal("02:05", TextOf("cvs_Main/info/bg/Text_bestTime"));
-            Program.Find("cvs_Main/info/bg/portrait/NameInputField/Text").GetComponent<Text>().text = "Ann Lee";
-            Program.Execute("call InfoManager.ChangeName Ann");
+            Program.Execute("type cvs_Main/info/bg/portrait/NameInputField Ann Lee");
             Assert.Equal("AnnLee", TextOf("cvs_Main/portrait/bg/Name_Text"));
+            Program.Execute("type cvs_Main/info/bg/portrait/NameInputField ?. _");
+            Assert.Equal("AnnLee", Data.Name);
             Program.Execute("call InfoManager.OnClick portrait");
-            Program.Find("cvs_Main/info/choisePortrait").transform.GetChild(2).GetComponent<Button>().onClick.Invoke();
+            Program.Execute("click cvs_Main/info/choisePortrait/Port(Clone)#3");
             Assert.Equal(2, Data.Portrait);
         }
 

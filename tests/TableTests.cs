@@ -25,8 +25,7 @@ namespace Tests
 
         static void Tap(PoolGameController game, Transform ball)
         {
-            Camera camera = (game.view > 1 ? game.topCamera : game.mainCamera).GetComponent<Camera>();
-            Vector3 p = camera.WorldToScreenPoint(ball.position);
+            Vector3 p = Screen(game, ball.position);
             Program.Execute(string.Format(System.Globalization.CultureInfo.InvariantCulture, "tap {0} {1}", p.x, p.y));
         }
 
@@ -35,9 +34,14 @@ namespace Tests
             Program.Execute("drag PoolGameController/controlBar/forceBar 0 -400");
         }
 
-        static void Pocket(GameObject ball)
+        static void Pocket(string balls)
         {
-            Engine.Send(PocketsController.Instance, "OnCollisionEnter", new Collision(ball));
+            Program.Execute("pocket " + balls);
+        }
+
+        static Vector3 Screen(PoolGameController game, Vector3 world)
+        {
+            return (game.view > 1 ? game.topCamera : game.mainCamera).GetComponent<Camera>().WorldToScreenPoint(world);
         }
 
         static void UntilTurn(PoolGameController game)
@@ -106,10 +110,7 @@ namespace Tests
             int gold = GameDataManager.GameData.Gold;
             Tap(game, Apex(game));
             Strike();
-            foreach (SnookerBallController ball in game.redBalls.GetComponentsInChildren<SnookerBallController>())
-            {
-                Pocket(ball.gameObject);
-            }
+            Pocket(string.Join(" ", Enumerable.Range(1, 15).Select(i => "Ball" + i)));
             UntilTurn(game);
             float time = GameDataManager.GameData.BestTime_Alone;
             Assert.True(time < 300f);
@@ -147,7 +148,7 @@ namespace Tests
             Vector3 spot = game.cueBall.transform.position;
             Tap(game, Apex(game));
             Strike();
-            Pocket(Ball(game, "Ball3").gameObject);
+            Pocket("Ball3");
             UntilTurn(game);
             Assert.Same(player1, game.CurrentPlayer);
             Assert.Equal(BasePlayer.Target.SOLID, player1.TargetBall);
@@ -155,11 +156,18 @@ namespace Tests
             Assert.Equal(1, player1.Points);
             Tap(game, Ball(game, "Ball1"));
             Strike();
-            Pocket(game.cueBall);
+            Pocket("CueBall");
             UntilTurn(game);
             Assert.Same(player1, game.OtherPlayer);
             Assert.Equal(BasePlayer.FreeHitting.general, game.CurrentPlayer.resetCueBall);
             Assert.Equal(spot, game.cueBall.transform.position);
+            Tap(game, Apex(game));
+            Program.Execute("swipe 360 640 260 640");
+            Vector3 placed = game.cueBall.transform.position;
+            Assert.True(placed.x < spot.x - 1f);
+            Tap(game, Apex(game));
+            Strike();
+            Assert.NotEqual(placed, game.cueBall.transform.position);
         }
 
         [Theory]
@@ -176,7 +184,7 @@ namespace Tests
             eight.position = front;
             Tap(game, eight);
             Strike();
-            Pocket(Ball(game, "Ball8").gameObject);
+            Pocket("Ball8");
             UntilTurn(game);
             Assert.IsType<GamePauseState>(game.currentState);
             Assert.Equal(!onBlack, player1.FoulFailed);
@@ -242,7 +250,7 @@ namespace Tests
             Program.Execute("drag PoolGameController/controlBar/minitrim 0 100");
             Assert.Equal(Teach.WaitShot2, game.TeachState);
             Strike();
-            Pocket(red.gameObject);
+            Pocket("Red");
             Assert.Equal(Teach.End, game.TeachState);
             UntilTurn(game);
             Program.Run(0.1f);
