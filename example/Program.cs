@@ -27,13 +27,17 @@ namespace Example
             return 0;
         }
 
-        /// <summary>Starts the web server stand-in (unless GAME_SERVER is set) and loads the first scene.</summary>
+        /// <summary>Starts the web and Photon server stand-ins (unless GAME_SERVER, PHOTON_SERVER are set) and loads the first scene.</summary>
         public static void Start()
         {
             if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_SERVER")))
             {
                 Environment.SetEnvironmentVariable("GAME_SERVER", Server.WebServer.Start());
                 Console.WriteLine("Web server: " + Environment.GetEnvironmentVariable("GAME_SERVER"));
+            }
+            if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("PHOTON_SERVER")))
+            {
+                Console.WriteLine("Photon server: " + Server.PoolServer.Start());
             }
             Scenes.Install();
             Engine.LoadScene("Splash");

@@ -1,5 +1,7 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using Example;
 using ExitGames.Client.Photon;
 using GameStates;
@@ -12,16 +14,36 @@ namespace Tests
 {
     public class VSTests
     {
-        /// <summary>A second player: a raw peer of the Photon stand-in, driven by the test.</summary>
+        /// <summary>A second player: a raw peer on a connection to this process's Photon server, as a second host's, driven by the test.</summary>
         class RawPeer : IPhotonPeerListener
         {
             public readonly PhotonPeer Peer;
             public readonly List<EventData> Events = new List<EventData>();
+            int answers;
 
+            /// <summary>Connects and waits for a match in Paris.</summary>
             public RawPeer()
             {
+                Environment.SetEnvironmentVariable("PHOTON_SERVER", Server.PoolServer.Start());
                 Peer = new PhotonPeer(this, ConnectionProtocol.Udp);
                 Peer.Connect("", "MasterServer");
+                Environment.SetEnvironmentVariable("PHOTON_SERVER", null);
+                Op(8, new Dictionary<byte, object> { { 255, "Paris" } });
+                Op(22, new Dictionary<byte, object> { { 254, "Rival" }, { 252, 2 }, { 253, "3" } });
+            }
+
+            /// <summary>Sends an operation, then a lobby list, and waits for the list: the server has then done the operation and
+            /// what it sent this peer before has arrived.</summary>
+            public void Op(byte code, Dictionary<byte, object> parameters = null)
+            {
+                int seen = answers;
+                Peer.OpCustom(code, parameters ?? new Dictionary<byte, object>(), true);
+                Peer.OpCustom(7, new Dictionary<byte, object>(), true);
+                for (int i = 0; i < 1000 && answers < seen + 2; i++)
+                {
+                    Thread.Sleep(1);
+                    Peer.Service();
+                }
             }
 
             public void DebugReturn(DebugLevel level, string message)
@@ -30,6 +52,7 @@ namespace Tests
 
             public void OnOperationResponse(OperationResponse operationResponse)
             {
+                answers++;
             }
 
             public void OnStatusChanged(StatusCode statusCode)
@@ -44,13 +67,13 @@ namespace Tests
             /// <summary>Sends an in-game command to the relay and lets the game take it.</summary>
             public void Gaming(string command, string data = null, float[][] balls = null)
             {
-                Peer.OpCustom(11, new Dictionary<byte, object> { { 255, command }, { 254, data }, { 252, balls } }, true);
+                Op(11, new Dictionary<byte, object> { { 255, command }, { 254, data }, { 252, balls } });
                 Program.Execute("wait 0.1");
             }
 
             public List<string> Commands()
             {
-                Peer.Service();
+                Op(7);
                 return Events.Where(e => e.Code == 7).Select(e => (string)e.Parameters[255]).ToList();
             }
         }
@@ -66,15 +89,12 @@ namespace Tests
         static RawPeer Match()
         {
             RawPeer rival = new RawPeer();
-            rival.Peer.OpCustom(8, new Dictionary<byte, object> { { 255, "Paris" } }, true);
-            rival.Peer.OpCustom(22, new Dictionary<byte, object> { { 254, "Rival" }, { 252, 2 }, { 253, "3" } }, true);
             StartToRooms();
             Program.Execute("call RoomMoBe.Select");
             Program.Execute("wait 2");
-            rival.Peer.OpCustom(24, new Dictionary<byte, object>(), true);
+            rival.Op(24);
             Program.Execute("wait 1");
-            rival.Peer.Service();
-            rival.Peer.OpCustom(10, new Dictionary<byte, object> { { 255, rival.Events[0].Parameters[254] } }, true);
+            rival.Op(10, new Dictionary<byte, object> { { 255, rival.Events[0].Parameters[254] } });
             Program.Execute("wait 0.1");
             return rival;
         }
@@ -109,8 +129,6 @@ namespace Tests
         public void WaitingPeerInSameLobbyIsMatchedAndBothLoadMain()
         {
             RawPeer rival = new RawPeer();
-            rival.Peer.OpCustom(8, new Dictionary<byte, object> { { 255, "Paris" } }, true);
-            rival.Peer.OpCustom(22, new Dictionary<byte, object> { { 254, "Rival" }, { 252, 2 }, { 253, "3" } }, true);
             StartToRooms();
             Program.Execute("call RoomMoBe.Select");
             Assert.Equal("Rival", Global.otherName);
@@ -118,9 +136,9 @@ namespace Tests
             Program.Execute("wait 2");
             AssertText("matched", "cvs_VSMatch/tipText");
             Assert.True(Program.Find("cvs_VSMatch/Center/Player/icon").activeSelf);
-            rival.Peer.OpCustom(24, new Dictionary<byte, object>(), true);
+            rival.Op(24);
             Program.Execute("wait 1");
-            rival.Peer.Service();
+            rival.Op(7);
             rival.Peer.Disconnect();
             Assert.Equal(new byte[] { 1, 5 }, rival.Events.Select(e => e.Code));
             Assert.True((bool)rival.Events[0].Parameters[253]);
@@ -194,7 +212,7 @@ namespace Tests
             rival.Gaming("BallPocket", "Ball8");
             rival.Gaming("EndMatch", "FoulFailed");
             Assert.Equal(gold + 2 * 500 - 50, GameDataManager.GameData.Gold);
-            rival.Peer.OpCustom(13, new Dictionary<byte, object>(), true);
+            rival.Op(13);
             Program.Execute("wait 0.1");
             Assert.True(Program.Find("GameOver/vs_say2").activeSelf);
             Program.Execute("call GameOverScript.OnClick btn_vsagain");

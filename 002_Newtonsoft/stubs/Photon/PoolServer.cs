@@ -1,6 +1,12 @@
-// Plain in-process stand-in for the game's Photon master and game servers: lobbies, matchmaking, the game relay and time-outs.
+// Plain stand-in for the game's Photon master and game servers: lobbies, matchmaking, the game relay and time-outs, for the peers
+// of this process and, once started, for those of other hosts connecting on loopback (Start; ExitGames.Client.Photon.Wire).
+using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
 using ExitGames.Client.Photon;
 using PoolBall.Common.Contracts.ClientEvents.Codes;
 using PoolBall.Common.Contracts.ClientOperations.Codes;
@@ -10,7 +16,8 @@ namespace Server
 {
     public static class PoolServer
     {
-        /// <summary>Seconds of Time.realtimeSinceStartup a peer waits for the other side before its time-out event.</summary>
+        /// <summary>Seconds a peer waits for the other side before its time-out event, on its own game's clock
+        /// (Time.realtimeSinceStartup of its host, which a connection's messages carry).</summary>
         private const float Timeout = 30f;
 
         private static readonly string[] lobbies = { "Berlin", "Las Vegas", "London", "Paris", "Sydney" };
@@ -18,10 +25,14 @@ namespace Server
         private static readonly int[] fareGold = { 100, 200, 500, 50, 1000 };
         private static readonly List<Client> clients = new List<Client>();
         private static int games;
+        private static TcpListener listener;
 
+        /// <summary>All state is guarded by the lock on clients: a connection's thread and the game's frames both come here.</summary>
         private class Client
         {
             public PhotonPeer Peer;
+            public Action<object> Deliver;
+            public float Now;
             public string Lobby, GameId;
             public Dictionary<byte, object> Match;
             public Client Other;
@@ -30,42 +41,130 @@ namespace Server
             public ClientEventCode TimeoutEvent;
         }
 
+        /// <summary>Serves other hosts on loopback (once) and answers the address they set as PHOTON_SERVER.</summary>
+        public static string Start()
+        {
+            lock (clients)
+            {
+                if (listener == null)
+                {
+                    listener = new TcpListener(IPAddress.Loopback, 0);
+                    listener.Start();
+                    new Thread(Accept) { IsBackground = true }.Start();
+                }
+                return "127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port;
+            }
+        }
+
+        private static void Accept()
+        {
+            while (true)
+            {
+                TcpClient tcp = listener.AcceptTcpClient();
+                tcp.NoDelay = true;
+                new Thread(() => Serve(tcp.GetStream())) { IsBackground = true }.Start();
+            }
+        }
+
+        /// <summary>A connection is one peer: each message sets its clock and runs its time-out; all but a Ping are answered.</summary>
+        private static void Serve(NetworkStream stream)
+        {
+            Client c = new Client { Deliver = m => Write(stream, m) };
+            lock (clients)
+            {
+                clients.Add(c);
+            }
+            Wire.ReadAll(new BinaryReader(stream), m =>
+            {
+                lock (clients)
+                {
+                    Expire(c, m.Clock);
+                    if (m.Code != (byte)OperationCode.Ping)
+                    {
+                        Answer(c, m.Code, m.Parameters);
+                    }
+                }
+            });
+            lock (clients)
+            {
+                Leave(c);
+                clients.Remove(c);
+            }
+            stream.Dispose();
+        }
+
+        private static void Write(Stream stream, object message)
+        {
+            try
+            {
+                if (message is EventData e)
+                {
+                    Wire.Write(stream, 1, e.Code, 0, e.Parameters);
+                }
+                else
+                {
+                    OperationResponse r = (OperationResponse)message;
+                    Wire.Write(stream, 0, r.OperationCode, 0, r.Parameters);
+                }
+            }
+            catch (Exception e) when (e is IOException || e is ObjectDisposedException)
+            {
+            }
+        }
+
         internal static void Attach(PhotonPeer peer)
         {
-            if (Find(peer) == null)
+            lock (clients)
             {
-                clients.Add(new Client { Peer = peer });
+                if (Find(peer) == null)
+                {
+                    clients.Add(new Client { Peer = peer, Deliver = peer.Deliver });
+                }
             }
         }
 
         internal static void Detach(PhotonPeer peer)
         {
-            Client c = Find(peer);
-            if (c != null)
+            lock (clients)
             {
-                Leave(c);
-                clients.Remove(c);
+                Client c = Find(peer);
+                if (c != null)
+                {
+                    Leave(c);
+                    clients.Remove(c);
+                }
             }
         }
 
-        /// <summary>Answers an operation, queueing the response and then any events.</summary>
+        /// <summary>An operation of a peer of this process, on this game's clock.</summary>
         internal static bool Receive(PhotonPeer peer, byte code, Dictionary<byte, object> p)
         {
-            Client c = Find(peer);
-            if (c == null)
+            lock (clients)
             {
-                return false;
+                Client c = Find(peer);
+                if (c != null)
+                {
+                    c.Now = Time.realtimeSinceStartup;
+                    Answer(c, code, p);
+                }
+                return c != null;
             }
+        }
+
+        /// <summary>Answers an operation, sending the response and then any events.</summary>
+        private static void Answer(Client c, byte code, Dictionary<byte, object> p)
+        {
             OperationResponse response = new OperationResponse { OperationCode = code };
-            peer.Deliver(response);
+            if ((OperationCode)code == OperationCode.ListLobbyStats)
+            {
+                response.Parameters[255] = lobbies;
+                response.Parameters[254] = lobbies.Select(l => clients.Count(x => x.Lobby == l)).ToArray();
+                response.Parameters[253] = fareGold;
+                response.Parameters[252] = requiredGold;
+            }
+            c.Deliver(response);
             switch ((OperationCode)code)
             {
-                case OperationCode.ListLobbyStats:
-                    response.Parameters[255] = lobbies;
-                    response.Parameters[254] = lobbies.Select(l => clients.Count(x => x.Lobby == l)).ToArray();
-                    response.Parameters[253] = fareGold;
-                    response.Parameters[252] = requiredGold;
-                    break;
                 case OperationCode.JoinLobby:
                     c.Lobby = (string)p[255];
                     break;
@@ -124,24 +223,35 @@ namespace Server
                     }
                     break;
             }
-            return true;
         }
 
-        /// <summary>Sends the time-out events that are due; a peer whose listener object is destroyed counts as gone.</summary>
+        /// <summary>Sends the time-out events due to this process's peers; a peer whose listener object is destroyed counts as gone.</summary>
         internal static void Tick()
         {
-            foreach (Client c in clients.ToArray())
+            lock (clients)
             {
-                if (c.Peer.Listener is Object o && o == null)
+                foreach (Client c in clients.Where(x => x.Peer != null).ToArray())
                 {
-                    Detach(c.Peer);
+                    if (c.Peer.Listener is UnityEngine.Object o && o == null)
+                    {
+                        Detach(c.Peer);
+                    }
+                    else
+                    {
+                        Expire(c, Time.realtimeSinceStartup);
+                    }
                 }
-                else if (c.Since >= 0 && Time.realtimeSinceStartup - c.Since > Timeout)
-                {
-                    ClientEventCode e = c.TimeoutEvent;
-                    Leave(c);
-                    Send(c, e, null);
-                }
+            }
+        }
+
+        private static void Expire(Client c, float now)
+        {
+            c.Now = now;
+            if (c.Since >= 0 && now - c.Since > Timeout)
+            {
+                ClientEventCode e = c.TimeoutEvent;
+                Leave(c);
+                Send(c, e, null);
             }
         }
 
@@ -188,7 +298,7 @@ namespace Server
 
         private static void Wait(Client c, ClientEventCode timeout)
         {
-            c.Since = Time.realtimeSinceStartup;
+            c.Since = c.Now;
             c.TimeoutEvent = timeout;
         }
 
@@ -210,7 +320,7 @@ namespace Server
 
         private static void Send(Client to, ClientEventCode code, Dictionary<byte, object> parameters)
         {
-            to.Peer.Deliver(new EventData { Code = (byte)code, Parameters = parameters ?? new Dictionary<byte, object>() });
+            to.Deliver(new EventData { Code = (byte)code, Parameters = parameters ?? new Dictionary<byte, object>() });
         }
     }
 }
