@@ -107,7 +107,7 @@ namespace Server
                     Wire.Write(stream, 0, r.OperationCode, 0, r.Parameters);
                 }
             }
-            catch (Exception e) when (e is IOException || e is ObjectDisposedException)
+            catch (IOException)
             {
             }
         }
