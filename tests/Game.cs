@@ -13,20 +13,31 @@ namespace Tests
     /// <summary>Starts the game through the host, in a data folder of its own.</summary>
     public static class Game
     {
-        public static string NewDataDir()
+        /// <summary>
+        /// A data folder of its own. Unless newUser, it holds a save that has finished the tutorial, written as the game
+        /// writes its save (GameDataManager.SaveData), so starts open the Menu.
+        /// </summary>
+        public static string NewDataDir(bool newUser = false)
         {
             string dir = Path.Combine(Path.GetTempPath(), "billiards-tests", Guid.NewGuid().ToString("N"));
             Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
+            if (!newUser)
+            {
+                CryptoPrefs.SetString("Guest", new SerializeHelper<GameData>().SerializeObjectToString(new GameData { Teach = true }).Substring(2));
+            }
             return dir;
         }
 
-        /// <summary>Starts afresh as a new process would (keeping the data folder and the server) and runs until the Menu is open.</summary>
+        /// <summary>
+        /// Starts afresh as a new process would (keeping the data folder and the server) and runs until the Menu is open
+        /// (for a save that has not finished the tutorial, the tutorial's table).
+        /// </summary>
         public static void StartToMenu()
         {
             Engine.Reset();
             ResetStatics();
             Program.Start();
-            for (int i = 0; i < 500 && Engine.FindScript("MenuScene") == null; i++)
+            for (int i = 0; i < 500 && Engine.FindScript("MenuScene") == null && Engine.FindScript("PoolGameController") == null; i++)
             {
                 Engine.Frame();
             }

@@ -140,6 +140,20 @@ namespace Tests
         }
 
         [Fact]
+        public void ShotTouchingNoBallIsAFoulGivingBallInHandToTheOtherPlayer()
+        {
+            PoolGameController game = Open("sec_mode2");
+            BasePlayer player1 = game.CurrentPlayer;
+            Tap(game, Apex(game));
+            Program.Execute("drag PoolGameController/controlBar/minitrim 0 8000");
+            Assert.Null(game.HitBall);
+            Strike();
+            UntilTurn(game);
+            Assert.Same(player1, game.OtherPlayer);
+            Assert.Equal(BasePlayer.FreeHitting.generalNoReset, game.CurrentPlayer.resetCueBall);
+        }
+
+        [Fact]
         public void PottingOwnBallKeepsTheTurnAndScratchingPassesItWithTheCueBallInHand()
         {
             PoolGameController game = Open("sec_mode2");
@@ -218,13 +232,12 @@ namespace Tests
         }
 
         [Fact]
-        public void TutorialAdvancesThroughItsSteps()
+        public void NewUsersFirstStartPlaysTheTutorialWhoseEndOpensTheMenuAsNextStartsDo()
         {
-            Game.NewDataDir();
+            Game.NewDataDir(true);
             Game.StartToMenu();
-            Global.Mode = GameMode.teach;
-            SceneManager.LoadScene("Main");
-            Program.Run(0.5f);
+            Assert.Equal("Main", SceneManager.GetActiveScene().name);
+            Assert.Equal(GameMode.teach, Global.Mode);
             PoolGameController game = PoolGameController.GameInstance;
             Transform red = Ball(game, "Red");
             Assert.Single(game.redBalls.GetComponentsInChildren<SnookerBallController>());
@@ -247,8 +260,9 @@ namespace Tests
             UntilTurn(game);
             Program.Run(0.1f);
             Assert.Equal("Menu", SceneManager.GetActiveScene().name);
-            Assert.True(GameDataManager.GameData.Teach);
             Assert.Empty(Engine.Errors);
+            Game.StartToMenu();
+            Assert.Equal("Menu", SceneManager.GetActiveScene().name);
         }
     }
 }

@@ -186,14 +186,14 @@ namespace Tests
         }
 
         [Fact]
-        public void WinPaysTwiceTheStakeLessTheFareAndRematchRestartsTheTable()
+        public void PlayStartTakesTheStakeTheWinPaysTwiceTheStakeLessTheFareAndRematchStakesAgain()
         {
             RawPeer rival = Match();
             PoolGameController game = PoolGameController.GameInstance;
-            int gold = GameDataManager.GameData.Gold;
+            Assert.Equal(1000 - 500, GameDataManager.GameData.Gold);
             rival.Gaming("BallPocket", "Ball8");
             rival.Gaming("EndMatch", "FoulFailed");
-            Assert.Equal(gold + 2 * 500 - 50, GameDataManager.GameData.Gold);
+            Assert.Equal(500 + 2 * 500 - 50, GameDataManager.GameData.Gold);
             rival.Peer.OpCustom(13, new Dictionary<byte, object>(), true);
             Program.Execute("wait 0.1");
             Assert.True(Program.Find("GameOver/vs_say2").activeSelf);
@@ -201,6 +201,7 @@ namespace Tests
             Program.Execute("wait 0.1");
             Assert.NotSame(game, PoolGameController.GameInstance);
             Assert.IsType<WaitingState>(PoolGameController.GameInstance.currentState);
+            Assert.Equal(1450 - 500, GameDataManager.GameData.Gold);
             Assert.Empty(Engine.Errors);
         }
     }

@@ -327,6 +327,7 @@ public class PoolGameController : MonoBehaviour
                 if (TeachState == Teach.End)
                 {
                     GameDataManager.GameData.Teach = true;
+                    GameDataManager.Init.SaveData();
                     SceneManager.LoadScene("Menu");
                 }
                 else
@@ -374,6 +375,31 @@ public class PoolGameController : MonoBehaviour
             VSSend(CommandName.BallsMove, null, null, BallsData());
             VSSend(change ? CommandName.ChangePlayer : CommandName.NoChangePlayer, CurrentPlayer.resetCueBall.ToString());
             VSTurn();
+        }
+    }
+
+    /// <summary>
+    /// The shot touched no ball: a foul, taken as the mode takes a wrong first ball (CueBallScript.ErrorShot):
+    /// in the two-player modes the other player has the cue ball in hand; a level counts its wrong ball's
+    /// penalty (an 8-ball level its obstacle ball's 2).
+    /// </summary>
+    public void NoBallTouched()
+    {
+        if (Global.Mode == GameMode.two_person_practice || Global.Mode == GameMode.VS)
+        {
+            OtherPlayer.resetCueBall = BasePlayer.FreeHitting.generalNoReset;
+            CurrentPlayer.Foul = true;
+        }
+        else if (Global.Mode == GameMode.level || Global.Mode == GameMode.level_9Ball)
+        {
+            LoadLevel level = LoadLevel.Instance;
+            int penalty = Global.Mode == GameMode.level ? 2 : level.timeEnabled ? level.foulTime3 : level.foulStrokes3;
+            if (penalty != 0)
+            {
+                Global.LevelFail |= CurrentPlayer.ScorePanel.GetComponent<PortraitLevelScript>().Penalties(penalty);
+                CurrentPlayer.CombeFail = true;
+                MessageHelper.Instance.ShowMessage("Message", "noball", string.Empty, MessageHelper.MessageAnchor.Center);
+            }
         }
     }
 
@@ -552,10 +578,11 @@ public class PoolGameController : MonoBehaviour
         }
     }
 
-    /// <summary>Both sides are in the game; the first striker sends its rack.</summary>
+    /// <summary>Both sides are in the game: each stakes the lobby's required gold, and the first striker sends its rack.</summary>
     public void VSStart(bool isFirstHitUser)
     {
         IsVSEndMatch = GameOverScript.IsOneSideLeaveGame = false;
+        GameDataManager.Init.GoldIncomeAndExpenses(-PhotonPeerBaseBehaviour.CurRequiredGold, "VSPlay");
         if (TipController.IsShow && TipController.Type == "WaitingForOtherSideJoin")
         {
             TipController.Instance.WaitingForOtherSideJoinClose();

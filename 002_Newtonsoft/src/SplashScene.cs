@@ -2,7 +2,8 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 
 /// <summary>
-/// Controller of the Splash scene: connects the online master peer, waits until the persistent managers have loaded, then opens the Menu.
+/// Controller of the Splash scene: connects the online master peer, waits until the persistent managers have loaded, then opens the tutorial
+/// (Main in teach mode) until the save has finished it, else the Menu.
 /// </summary>
 public class SplashScene : MonoBehaviour
 {
@@ -17,7 +18,15 @@ public class SplashScene : MonoBehaviour
         if (!Global.Loading)
         {
             enabled = false;
-            SceneManager.LoadScene("Menu");
+            if (GameDataManager.GameData.Teach)
+            {
+                SceneManager.LoadScene("Menu");
+            }
+            else
+            {
+                Global.Mode = GameMode.teach;
+                SceneManager.LoadScene("Main");
+            }
         }
     }
 }

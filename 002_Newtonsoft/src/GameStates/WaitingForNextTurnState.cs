@@ -4,7 +4,7 @@ namespace GameStates
 {
     /// <summary>
     /// Follows a strike: the shot timer stops, and once every ball on the table sleeps the controller
-    /// ends the turn and the next strike is awaited (unless that ended the game).
+    /// takes a shot that touched no ball as a foul and ends the turn and the next strike is awaited (unless that ended the game).
     /// </summary>
     public class WaitingForNextTurnState : AbstractGameObjectState
     {
@@ -32,6 +32,10 @@ namespace GameStates
                 }
             }
             Global.CheckSleep = false;
+            if (gameController.cueBall.GetComponent<CueBallScript>().FirstCollisionType == SnookerBallController.BallType.WHITE)
+            {
+                gameController.NoBallTouched();
+            }
             gameController.NextPlayer();
             if (gameController.currentState == this)
             {
