@@ -4,7 +4,7 @@ namespace GameStates
 {
     /// <summary>
     /// Follows a strike: the shot timer stops, and once every ball on the table sleeps the controller
-    /// takes a shot that touched no ball as a foul and ends the turn and the next strike is awaited (unless that ended the game).
+    /// ends the turn (a shot that touched no ball is a foul) and the next strike is awaited (unless that ended the game).
     /// </summary>
     public class WaitingForNextTurnState : AbstractGameObjectState
     {
