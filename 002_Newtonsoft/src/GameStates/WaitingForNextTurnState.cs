@@ -4,7 +4,7 @@ namespace GameStates
 {
     /// <summary>
     /// Follows a strike: the shot timer stops, and once every ball on the table sleeps the controller
-    /// ends the turn and the next strike is awaited (unless that ended the game).
+    /// ends the turn (a shot that touched no ball is a foul) and the next strike is awaited (unless that ended the game).
     /// </summary>
     public class WaitingForNextTurnState : AbstractGameObjectState
     {
@@ -32,6 +32,10 @@ namespace GameStates
                 }
             }
             Global.CheckSleep = false;
+            if (gameController.cueBall.GetComponent<CueBallScript>().FirstCollisionType == SnookerBallController.BallType.WHITE)
+            {
+                gameController.NoBallTouched();
+            }
             gameController.NextPlayer();
             if (gameController.currentState == this)
             {
