@@ -7,6 +7,7 @@ namespace Example
     /// <summary>
     /// The host's scene table: what each unwritten Unity scene and prefab holds (root objects, their scripts,
     /// prefab compositions and the lengths of indexed array fields). Tests use this same table.
+    /// The table's cushions are the plain Cushions below on each ball, not colliders.
     /// </summary>
     public static class Scenes
     {
@@ -52,7 +53,7 @@ namespace Example
             return go;
         }
 
-        /// <summary>Makes an object a ball: rigidbody, sphere collider (scaled to the diameter) and ball script.</summary>
+        /// <summary>Makes an object a ball: rigidbody, sphere collider (scaled to the diameter), ball script and the cushions.</summary>
         static GameObject Ball(GameObject ball, string name, SnookerBallController.BallType type)
         {
             ball.name = name;
@@ -63,6 +64,7 @@ namespace Example
             body.drag = 2f;
             ball.AddComponent<SphereCollider>();
             ball.AddComponent<SnookerBallController>().ballType = type;
+            ball.AddComponent<Cushions>();
             return ball;
         }
 
@@ -268,6 +270,35 @@ namespace Example
                 return Ball(Root(""), "Ball" + n, n < 8 ? SnookerBallController.BallType.SOLID : n == 8 ? SnookerBallController.BallType.BLACK : SnookerBallController.BallType.STRIPE);
             }
             return null;
+        }
+    }
+    /// <summary>
+    /// A ball's cushions: while the ball is on the table (a pocket has not yet taken its ball script off), a centre past the cloth's
+    /// edge (x ±5.8, z ±12.1) is put back on the edge, and the ball comes off it with 80 % of its speed square to it.
+    /// </summary>
+    public class Cushions : MonoBehaviour
+    {
+        SnookerBallController ball;
+        Rigidbody body;
+
+        void Awake()
+        {
+            ball = GetComponent<SnookerBallController>();
+            body = GetComponent<Rigidbody>();
+        }
+
+        void FixedUpdate()
+        {
+            if (!ball)
+            {
+                return;
+            }
+            Vector3 p = transform.position, v = body.velocity;
+            if (Mathf.Abs(p.x) > 5.8f && p.x * v.x > 0f || Mathf.Abs(p.z) > 12.1f && p.z * v.z > 0f)
+            {
+                body.velocity = new Vector3(Mathf.Abs(p.x) > 5.8f ? -0.8f * v.x : v.x, v.y, Mathf.Abs(p.z) > 12.1f ? -0.8f * v.z : v.z);
+            }
+            transform.position = new Vector3(Mathf.Max(Mathf.Min(5.8f, p.x), -5.8f), p.y, Mathf.Max(Mathf.Min(12.1f, p.z), -12.1f));
         }
     }
 }

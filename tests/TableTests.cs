@@ -95,6 +95,21 @@ namespace Tests
         }
 
         [Fact]
+        public void TheReadmeShotTwentyTimesTakesTwentyShotsAndTheCushionsKeepTheBallsOnTheCloth()
+        {
+            PoolGameController game = Open("sec_mode1");
+            for (int i = 0; i < 20; i++)
+            {
+                Program.Execute("tap 360 848");
+                Strike();
+                UntilTurn(game);
+            }
+            Assert.Equal(20, game.CurrentPlayer.Shot);
+            Assert.All(Engine.Active<SnookerBallController>(), b => Assert.True(Mathf.Abs(b.transform.position.x) <= 5.8f && Mathf.Abs(b.transform.position.z) <= 12.1f));
+            Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
         public void ClearingTheTableEndsSinglePracticeAndPaysTheNewBestTime()
         {
             Game.NewDataDir();

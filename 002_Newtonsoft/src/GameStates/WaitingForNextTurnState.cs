@@ -35,6 +35,8 @@ namespace GameStates
             gameController.NextPlayer();
             if (gameController.currentState == this)
             {
+                // The cue waits behind the cue ball where it came to rest, along the last aim.
+                gameController.cue.GetComponent<cueScript>().VSAimAt(gameController.strikeDirection, 0f);
                 gameController.currentState = new WaitingForStrikeState(gameController);
             }
         }
