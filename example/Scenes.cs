@@ -134,13 +134,17 @@ namespace Example
                 Root("VSPoolGameController", typeof(VSPoolGameController));
             }
             Root("MessageHelper", typeof(MessageHelper));
+            Child(game.gameObject, "AchieveMsg", typeof(AchieveMsgControler));
         }
 
-        /// <summary>The gold and diamond counters a screen shows.</summary>
+        /// <summary>The gold and diamond counters a screen shows; a tap opens the Shop on that currency.</summary>
         static void Counters(GameObject parent)
         {
-            Child(parent, "money", typeof(PropertyUIScript));
-            Child(parent, "diamond", typeof(PropertyUIScript)).GetComponent<PropertyUIScript>().propertyType = PropertyType.Diamond;
+            foreach (string name in new[] { "money", "diamond" })
+            {
+                Wired(Child(parent, name, typeof(Button), typeof(PropertyUIScript)), g => g.GetComponent<Button>().onClick.AddListener(g.GetComponent<PropertyUIScript>().OnClick));
+            }
+            parent.transform.Find("diamond").GetComponent<PropertyUIScript>().propertyType = PropertyType.Diamond;
         }
 
         static void Build(string scene)
@@ -155,6 +159,10 @@ namespace Example
                 case "Shop":
                     // The pack buttons call OnClick(2) (gold for diamonds) or OnClick(3) (diamonds), as wired in the scene.
                     ShopScript shop = Root("Shop", typeof(ShopScript)).GetComponent<ShopScript>();
+                    // The tab marker's animator: each trigger moves it to its state (toleft: the diamond tab).
+                    Animator buoy = shop.transform.Find("bg/silder/buoy").gameObject.AddComponent<Animator>();
+                    buoy.Transitions["toleftquick"] = "Base Layer.shop_bouy_toleft";
+                    buoy.Transitions["torightquick"] = "Base Layer.shop_bouy_toright";
                     for (int i = 0; i < 6; i++)
                     {
                         shop.transform.Find("bg/mask_coin/container_coin/item" + i + "/buy" + i).gameObject.AddComponent<Button>().onClick.AddListener(() => shop.OnClick(2));
@@ -170,7 +178,7 @@ namespace Example
                     slot.paytable.SetActive(false);
                     break;
                 case "HiLo":
-                    Root("HiLo", typeof(HiLoScene));
+                    Child(Root("HiLo", typeof(HiLoScene)), "AchieveMsg", typeof(AchieveMsgControler));
                     break;
                 case "Splash":
                     foreach (Type manager in new[] { typeof(GameDataManager), typeof(XmlConfigManager), typeof(ABManager), typeof(TimeManager),
@@ -188,6 +196,12 @@ namespace Example
                     Child(main, "btn_video", typeof(ADScript));
                     Child(main, "Daily", typeof(DailyManager));
                     Child(main, "FacebookRemind", typeof(FacebookRemind)).SetActive(false);
+                    Child(main, "Quit").SetActive(false);
+                    // The gold refill button holds its countdown text and image.
+                    MenuScene menu = main.GetComponent<MenuScene>();
+                    menu.text_salary.transform.SetParent(menu.btn_salary.transform, false);
+                    menu.im_salary.transform.SetParent(menu.btn_salary.transform, false);
+                    menu.btn_salary.SetActive(false);
                     Child(main, "AchieveMsg", typeof(AchieveMsgControler));
                     break;
                 case "Achievement":
@@ -249,7 +263,14 @@ namespace Example
                 case "GameDataManager.LowVersion":
                     return Root("LowVersion", typeof(LowVersion));
                 case "StoreScene.CueRepair":
-                    return Root("CueRepair", typeof(RepairScript));
+                    // The price line's text is the template the script fills with the repair cost.
+                    GameObject repair = Root("CueRepair", typeof(RepairScript));
+                    foreach (string line in new[] { "Text", "TextCN" })
+                    {
+                        Child(repair, line, typeof(Text)).GetComponent<Text>().text = "{0}";
+                        repair.transform.Find(line).gameObject.SetActive(false);
+                    }
+                    return repair;
                 case "ShopScript.msgPanel":
                     return Root("MessagePanel", typeof(MessagePanel));
                 case "ShopScript.Effect":
@@ -272,6 +293,7 @@ namespace Example
             return null;
         }
     }
+
     /// <summary>
     /// A ball's cushions: while the ball is on the table (a pocket has not yet taken its ball script off), a centre past the cloth's
     /// edge (x ±5.8, z ±12.1) is put back on the edge, and the ball comes off it with 80 % of its speed square to it.

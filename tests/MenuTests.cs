@@ -27,9 +27,9 @@ namespace Tests
         public void GoldRefillCountsDownAndPaysOnceItsTimeHasPassed()
         {
             SecondLaunch(d => { });
-            string shown = TextOf("cvs_Main/text_salary");
+            string shown = TextOf("cvs_Main/btn_salary/text_salary");
             Program.Run(2f);
-            Assert.NotEqual(shown, TextOf("cvs_Main/text_salary"));
+            Assert.NotEqual(shown, TextOf("cvs_Main/btn_salary/text_salary"));
             int gold = Data.Gold;
             Program.Execute("call MenuScene.OnClick btn_salary");
             Program.Run(1f);
@@ -109,7 +109,10 @@ namespace Tests
         {
             Game.NewDataDir();
             Game.StartToMenu();
+            Assert.False(Program.Find("cvs_Main/Quit").activeSelf);
+            Assert.False(Program.Find("cvs_Main/btn_salary").activeSelf);
             Program.Execute("back");
+            Assert.True(Program.Find("cvs_Main/Quit").activeSelf);
             Program.Execute("back");
             Assert.False(Program.Find("cvs_Main/Quit").activeSelf);
             Program.Execute("call MenuScene.OnClick btn_quit");

@@ -108,6 +108,18 @@ namespace Tests
         }
 
         [Fact]
+        public void TheTenthMiniGameUnlocksGameMasterWithItsMessageOnTheHiLoScreen()
+        {
+            Open("sec_mode2", "HiLoScene");
+            GameDataManager.GameData.PlayerAchieve.Value[(int)AchieveType.GameMaster] = 9;
+            Program.Execute("call HiLoScene.OnClick btn_1");
+            Program.Execute("call HiLoScene.OnClick btn_start");
+            AchieveMsgScript msg = Assert.Single(Engine.Active<AchieveMsgScript>());
+            Assert.Equal("HiLo/AchieveMsg/AchieveMsg(Clone)", Engine.PathOf(msg.gameObject));
+            Assert.Equal("Game Master", msg.transform.Find("Text").GetComponent<Text>().text);
+        }
+
+        [Fact]
         public void HiLoRoundOddsFollowTheProbType()
         {
             Component hilo = Open("sec_mode2", "HiLoScene");

@@ -53,6 +53,22 @@ namespace Tests
         }
 
         [Fact]
+        public void CountersOpenTheShopOnTheirTabAndTheTabButtonSwitchesIt()
+        {
+            Game.NewDataDir();
+            Game.StartToMenu();
+            Program.Execute("click cvs_Main/diamond");
+            Assert.True(Program.Find("Shop/bg/mask_diamond").activeSelf);
+            Assert.False(Program.Find("Shop/bg/mask_coin").activeSelf);
+            Program.Execute("call ShopScript.OnClick 0");
+            Program.Execute("click cvs_Main/money");
+            Program.Execute("call ShopScript.OnClick 1");
+            Program.Execute("wait 1");
+            Assert.True(Program.Find("Shop/bg/mask_diamond").activeSelf);
+            Assert.False(Program.Find("Shop/bg/mask_coin").activeSelf);
+        }
+
+        [Fact]
         public void UsingABrokenCueOpensTheRepairAndRepairingRestoresIt()
         {
             Game.NewDataDir();
@@ -60,6 +76,7 @@ namespace Tests
             GameDataManager.GameData.Cue.Add(new CueData { id = 1, Purchased = true, Durability = 0 });
             Program.Execute("call MenuScene.OnClick Shop");
             Program.Execute("click Store/Panel(Clone)/Panel/Item1/btn_use");
+            Assert.Equal("300", Program.Find("Store/CueRepair(Clone)/Text").GetComponent<Text>().text);
             Program.Execute("call RepairScript.OnClick btn_repair");
             Assert.Equal(700, Gold);
             Assert.Equal(200, GameDataManager.GameData.Cue[1].Durability);

@@ -8,6 +8,9 @@ namespace UnityEngine
     {
         string state = "";
 
+        // The state each trigger moves to, as the scene's animator controller names it.
+        public readonly Dictionary<string, string> Transitions = new Dictionary<string, string>();
+
         public void Play(string stateName, int layer, float normalizedTime)
         {
             state = stateName;
@@ -15,7 +18,11 @@ namespace UnityEngine
 
         public void SetTrigger(string name)
         {
-            state = name;
+            string next;
+            if (Transitions.TryGetValue(name, out next))
+            {
+                state = next;
+            }
         }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
