@@ -7,6 +7,7 @@ namespace Example
     /// <summary>
     /// The host's scene table: what each unwritten Unity scene and prefab holds (root objects, their scripts,
     /// prefab compositions and the lengths of indexed array fields). Tests use this same table.
+    /// The table's cushions are the plain Cushions below on each ball, not colliders.
     /// </summary>
     public static class Scenes
     {
@@ -52,7 +53,7 @@ namespace Example
             return go;
         }
 
-        /// <summary>Makes an object a ball: rigidbody, sphere collider (scaled to the diameter) and ball script.</summary>
+        /// <summary>Makes an object a ball: rigidbody, sphere collider (scaled to the diameter), ball script and the cushions.</summary>
         static GameObject Ball(GameObject ball, string name, SnookerBallController.BallType type)
         {
             ball.name = name;
@@ -63,6 +64,7 @@ namespace Example
             body.drag = 2f;
             ball.AddComponent<SphereCollider>();
             ball.AddComponent<SnookerBallController>().ballType = type;
+            ball.AddComponent<Cushions>();
             return ball;
         }
 
@@ -132,13 +134,17 @@ namespace Example
                 Root("VSPoolGameController", typeof(VSPoolGameController));
             }
             Root("MessageHelper", typeof(MessageHelper));
+            Child(game.gameObject, "AchieveMsg", typeof(AchieveMsgControler));
         }
 
-        /// <summary>The gold and diamond counters a screen shows.</summary>
+        /// <summary>The gold and diamond counters a screen shows; a tap opens the Shop on that currency.</summary>
         static void Counters(GameObject parent)
         {
-            Child(parent, "money", typeof(PropertyUIScript));
-            Child(parent, "diamond", typeof(PropertyUIScript)).GetComponent<PropertyUIScript>().propertyType = PropertyType.Diamond;
+            foreach (string name in new[] { "money", "diamond" })
+            {
+                Wired(Child(parent, name, typeof(Button), typeof(PropertyUIScript)), g => g.GetComponent<Button>().onClick.AddListener(g.GetComponent<PropertyUIScript>().OnClick));
+            }
+            parent.transform.Find("diamond").GetComponent<PropertyUIScript>().propertyType = PropertyType.Diamond;
         }
 
         static void Build(string scene)
@@ -153,6 +159,10 @@ namespace Example
                 case "Shop":
                     // The pack buttons call OnClick(2) (gold for diamonds) or OnClick(3) (diamonds), as wired in the scene.
                     ShopScript shop = Root("Shop", typeof(ShopScript)).GetComponent<ShopScript>();
+                    // The tab marker's animator: each trigger moves it to its state (toleft: the diamond tab).
+                    Animator buoy = shop.transform.Find("bg/silder/buoy").gameObject.AddComponent<Animator>();
+                    buoy.Transitions["toleftquick"] = "Base Layer.shop_bouy_toleft";
+                    buoy.Transitions["torightquick"] = "Base Layer.shop_bouy_toright";
                     for (int i = 0; i < 6; i++)
                     {
                         shop.transform.Find("bg/mask_coin/container_coin/item" + i + "/buy" + i).gameObject.AddComponent<Button>().onClick.AddListener(() => shop.OnClick(2));
@@ -168,7 +178,7 @@ namespace Example
                     slot.paytable.SetActive(false);
                     break;
                 case "HiLo":
-                    Root("HiLo", typeof(HiLoScene));
+                    Child(Root("HiLo", typeof(HiLoScene)), "AchieveMsg", typeof(AchieveMsgControler));
                     break;
                 case "Splash":
                     foreach (Type manager in new[] { typeof(GameDataManager), typeof(XmlConfigManager), typeof(ABManager), typeof(TimeManager),
@@ -186,6 +196,12 @@ namespace Example
                     Child(main, "btn_video", typeof(ADScript));
                     Child(main, "Daily", typeof(DailyManager));
                     Child(main, "FacebookRemind", typeof(FacebookRemind)).SetActive(false);
+                    Child(main, "Quit").SetActive(false);
+                    // The gold refill button holds its countdown text and image.
+                    MenuScene menu = main.GetComponent<MenuScene>();
+                    menu.text_salary.transform.SetParent(menu.btn_salary.transform, false);
+                    menu.im_salary.transform.SetParent(menu.btn_salary.transform, false);
+                    menu.btn_salary.SetActive(false);
                     Child(main, "AchieveMsg", typeof(AchieveMsgControler));
                     break;
                 case "Achievement":
@@ -247,7 +263,14 @@ namespace Example
                 case "GameDataManager.LowVersion":
                     return Root("LowVersion", typeof(LowVersion));
                 case "StoreScene.CueRepair":
-                    return Root("CueRepair", typeof(RepairScript));
+                    // The price line's text is the template the script fills with the repair cost.
+                    GameObject repair = Root("CueRepair", typeof(RepairScript));
+                    foreach (string line in new[] { "Text", "TextCN" })
+                    {
+                        Child(repair, line, typeof(Text)).GetComponent<Text>().text = "{0}";
+                        repair.transform.Find(line).gameObject.SetActive(false);
+                    }
+                    return repair;
                 case "ShopScript.msgPanel":
                     return Root("MessagePanel", typeof(MessagePanel));
                 case "ShopScript.Effect":
@@ -268,6 +291,36 @@ namespace Example
                 return Ball(Root(""), "Ball" + n, n < 8 ? SnookerBallController.BallType.SOLID : n == 8 ? SnookerBallController.BallType.BLACK : SnookerBallController.BallType.STRIPE);
             }
             return null;
+        }
+    }
+
+    /// <summary>
+    /// A ball's cushions: while the ball is on the table (a pocket has not yet taken its ball script off), a centre past the cloth's
+    /// edge (x ±5.8, z ±12.1) is put back on the edge, and the ball comes off it with 80 % of its speed square to it.
+    /// </summary>
+    public class Cushions : MonoBehaviour
+    {
+        SnookerBallController ball;
+        Rigidbody body;
+
+        void Awake()
+        {
+            ball = GetComponent<SnookerBallController>();
+            body = GetComponent<Rigidbody>();
+        }
+
+        void FixedUpdate()
+        {
+            if (!ball)
+            {
+                return;
+            }
+            Vector3 p = transform.position, v = body.velocity;
+            if (Mathf.Abs(p.x) > 5.8f && p.x * v.x > 0f || Mathf.Abs(p.z) > 12.1f && p.z * v.z > 0f)
+            {
+                body.velocity = new Vector3(Mathf.Abs(p.x) > 5.8f ? -0.8f * v.x : v.x, v.y, Mathf.Abs(p.z) > 12.1f ? -0.8f * v.z : v.z);
+            }
+            transform.position = new Vector3(Mathf.Max(Mathf.Min(5.8f, p.x), -5.8f), p.y, Mathf.Max(Mathf.Min(12.1f, p.z), -12.1f));
         }
     }
 }
