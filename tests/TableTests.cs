@@ -190,7 +190,7 @@ namespace Tests
             Assert.Same(player1, game.OtherPlayer);
             Assert.Equal(BasePlayer.FreeHitting.general, game.CurrentPlayer.resetCueBall);
             Assert.Equal(spot, game.cueBall.transform.position);
-            Tap(game, Apex(game));
+            Program.Execute("tap 360 640");
             Program.Execute("swipe 360 640 260 640");
             Vector3 placed = game.cueBall.transform.position;
             Assert.True(placed.x < spot.x - 1f);
