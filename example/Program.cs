@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -123,7 +124,7 @@ namespace Example
         }
 
         /// <summary>For name#n the n-th (from 1) of the candidates with that name; for a plain name, the given first match.</summary>
-        static Transform Nth(string part, System.Collections.Generic.IEnumerable<Transform> candidates, Transform first)
+        static Transform Nth(string part, IEnumerable<Transform> candidates, Transform first)
         {
             int hash = part.LastIndexOf('#');
             int n;
