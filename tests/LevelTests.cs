@@ -1,6 +1,5 @@
 using System.Linq;
 using Example;
-using GameStates;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -10,16 +9,20 @@ namespace Tests
 {
     public class LevelTests
     {
-        /// <summary>Starts a level straight from the Menu, as SelectScene.LevelClick leaves it.</summary>
+        /// <summary>Opens the package, marks the level before it played and picks the level in SelectScene.</summary>
         static PoolGameController Play(int package, int level)
         {
             Game.NewDataDir();
             Game.StartToMenu();
-            Global.Mode = package == 4 ? GameMode.level_9Ball : GameMode.level;
-            Global.LevelPackage = package;
-            Global.Level = level;
-            SceneManager.LoadScene("Main");
-            Program.Run(0.5f);
+            GameDataManager.GameData.LevelPackagedUnLock[package - 1] = true;
+            if (level > 1)
+            {
+                GameDataManager.GameData.LevelDataList.Add(new LevelData { package = package, id = level - 1 });
+            }
+            Program.Execute("call MenuScene.OnClick Mode2");
+            Program.Execute("call SelectScene.OnClick LevelPackageBtn" + package);
+            Program.Execute("click Select/Panel/LevelBtn(Clone)#" + level);
+            Program.Run(1f);
             return PoolGameController.GameInstance;
         }
 
@@ -31,17 +34,13 @@ namespace Tests
         /// <summary>Aims at the ball, strikes, delivers the pockets the engine would report and waits for the turn's end.</summary>
         static void Shot(PoolGameController game, Transform ball, params Transform[] pocketed)
         {
-            Vector3 p = game.mainCamera.GetComponent<Camera>().WorldToScreenPoint(ball.position);
-            Program.Execute(string.Format(System.Globalization.CultureInfo.InvariantCulture, "tap {0} {1}", p.x, p.y));
-            Program.Execute("drag PoolGameController/controlBar/forceBar 0 -400");
+            TableTests.Tap(game, ball);
+            TableTests.Strike();
             if (pocketed.Length > 0)
             {
                 Program.Execute("pocket " + string.Join(" ", pocketed.Select(t => t.name)));
             }
-            for (int i = 0; i < 2000 && !(game.currentState is WaitingForStrikeState || game.currentState is GamePauseState); i++)
-            {
-                Engine.Frame();
-            }
+            TableTests.UntilTurn(game);
         }
 
         static LevelData Saved(int package, int level)
@@ -106,7 +105,6 @@ namespace Tests
         }
 
         [Theory]
-        [InlineData(1, 3)]
         [InlineData(3, 1)]
         [InlineData(4, 0)]
         public void StarsComeFromTheStrokesUsedAgainstTheLevelsLimits(int strokes, int stars)

@@ -33,7 +33,7 @@ namespace Tests
         }
 
         [Fact]
-        public void RateAndFeedbackReachThePackageManager()
+        public void RatingSendsItsAnalyticsEventAndFeedbackReachesThePackageManager()
         {
             Game.NewDataDir();
             Game.StartToMenu();
@@ -44,7 +44,7 @@ namespace Tests
             Program.Execute("call SettingScript.OnClick btn_rate");
             Program.Execute("call SettingScript.OnClick btn_contact");
             Console.SetOut(stdout);
-            Assert.Contains("Fake RateUs()", output.ToString());
+            Assert.Contains("Analytics: Rate Impression=Great", output.ToString());
             Assert.Contains("Fake ContactUs()", output.ToString());
         }
     }

@@ -23,13 +23,13 @@ namespace Tests
             return game.redBalls.GetComponentsInChildren<Transform>(true).First(t => t.name == name);
         }
 
-        static void Tap(PoolGameController game, Transform ball)
+        internal static void Tap(PoolGameController game, Transform ball)
         {
             Vector3 p = Screen(game, ball.position);
             Program.Execute(string.Format(System.Globalization.CultureInfo.InvariantCulture, "tap {0} {1}", p.x, p.y));
         }
 
-        static void Strike()
+        internal static void Strike()
         {
             Program.Execute("drag PoolGameController/controlBar/forceBar 0 -400");
         }
@@ -44,7 +44,7 @@ namespace Tests
             return (game.view > 1 ? game.topCamera : game.mainCamera).GetComponent<Camera>().WorldToScreenPoint(world);
         }
 
-        static void UntilTurn(PoolGameController game)
+        internal static void UntilTurn(PoolGameController game)
         {
             for (int i = 0; i < 2000 && !(game.currentState is WaitingForStrikeState || game.currentState is GamePauseState); i++)
             {
@@ -114,7 +114,7 @@ namespace Tests
         }
 
         [Fact]
-        public void ClearingTheTableEndsSinglePracticeAndPaysTheNewBestTime()
+        public void ClearingTheTableEndsSinglePracticePaysTheNewBestTimeAndTheRatePromptSavesRated()
         {
             Game.NewDataDir();
             Game.StartToMenu();
@@ -134,8 +134,11 @@ namespace Tests
             // 5000·((400−t)/400)^4 − 5000·((400−old)/400)^4 + 10
             int reward = (int)(5000 * Mathf.Pow((400f - time) / 400f, 4) - 5000 * Mathf.Pow(100f / 400f, 4)) + 10;
             Assert.Equal(gold + reward, GameDataManager.GameData.Gold);
-            Assert.NotNull(Engine.FindScript("RateScript"));
             Assert.Empty(Engine.Errors);
+            Program.Execute("call RateScript.OnClick btn_rate");
+            Game.Quit();
+            Game.StartToMenu();
+            Assert.True(GameDataManager.GameData.Rated);
         }
 
         [Fact]

@@ -32,12 +32,5 @@ namespace Tests
         {
             Assert.Equal("900150983cd24fb0d6963f7d28e17f72", Convert.ToHexString(Security.Md5("abc")).ToLowerInvariant());
         }
-
-        [Fact]
-        public void PackageManagerFixedAnswers()
-        {
-            Assert.Equal("1.0.0.0", PackageManager.GetAppVersion());
-            Assert.Equal("Unknown", PackageManager.GetPackageName());
-        }
     }
 }

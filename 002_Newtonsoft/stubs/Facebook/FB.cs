@@ -19,7 +19,7 @@ namespace Facebook.Unity
         }
 
         public static AccessToken CurrentAccessToken { get; internal set; }
-        public string TokenString { get; private set; }
+        internal string TokenString { get; private set; }
         public string UserId { get; private set; }
     }
 
@@ -42,7 +42,7 @@ namespace Facebook.Unity
 
     public sealed class FB
     {
-        public static bool IsInitialized { get; private set; }
+        static bool IsInitialized { get; set; }
 
         public static bool IsLoggedIn
         {

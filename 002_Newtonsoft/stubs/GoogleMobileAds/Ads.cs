@@ -81,11 +81,6 @@ namespace GoogleMobileAds.Api
             AdLoaded?.Invoke(this, EventArgs.Empty);
         }
 
-        public bool IsLoaded()
-        {
-            return loaded;
-        }
-
         public void Show()
         {
             if (!loaded)

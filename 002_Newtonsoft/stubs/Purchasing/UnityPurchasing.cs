@@ -1,5 +1,5 @@
 // Plain stand-in for Unity IAP (UnityEngine.Purchasing): products initialise, every purchase is declined;
-// only a test may set BillingStandIn.NextPurchaseSucceeds to let the next purchase be paid.
+// only a test (the Tests assembly) may set BillingStandIn.NextPurchaseSucceeds to let the next purchase be paid.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -54,9 +54,9 @@ namespace UnityEngine.Purchasing
         public Product purchasedProduct { get; private set; }
     }
 
-    public static class BillingStandIn
+    internal static class BillingStandIn
     {
-        public static bool NextPurchaseSucceeds;
+        internal static bool NextPurchaseSucceeds;
     }
 
     public static class StandInStore

@@ -1,4 +1,4 @@
-// Stand-in for the game's web servers (time, IP, reports, stats, cloud save, config and bundle downloads) on loopback.
+// Stand-in for the game's web servers on loopback: time, IP, reports, stats, cloud save. Config and bundle downloads get 404 (the game keeps the configs it ships).
 using System;
 using System.Collections.Concurrent;
 using System.IO;

@@ -36,21 +36,16 @@ namespace UnityEngine
         public AudioClip clip;
         public bool loop;
 
-        public bool isPlaying { get; private set; }
-
         public void Play()
         {
-            isPlaying = true;
         }
 
         public void Pause()
         {
-            isPlaying = false;
         }
 
         public void Stop()
         {
-            isPlaying = false;
         }
 
         public void PlayOneShot(AudioClip clip)
@@ -80,11 +75,6 @@ namespace UnityEngine
         public void SetPosition(int index, Vector3 position)
         {
             points[index] = position;
-        }
-
-        public Vector3 GetPosition(int index)
-        {
-            return points[index];
         }
     }
 

@@ -22,7 +22,6 @@ namespace UnityEngine
     {
         OSXEditor = 0,
         OSXPlayer = 1,
-        WindowsPlayer = 2,
         OSXWebPlayer = 3,
         WindowsWebPlayer = 5,
         IPhonePlayer = 8,

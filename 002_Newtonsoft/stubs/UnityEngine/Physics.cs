@@ -63,11 +63,6 @@ namespace UnityEngine
             return sleeping;
         }
 
-        public void WakeUp()
-        {
-            sleeping = false;
-        }
-
         internal override void PhysicsStep(float dt)
         {
             if (isKinematic || sleeping)
