@@ -9,10 +9,12 @@ namespace Tests
 {
     public class TableTests
     {
-        static PoolGameController Open(string mode)
+        /// <summary>Opens the practice mode from the Menu, with the save edited first.</summary>
+        static PoolGameController Open(string mode, System.Action<GameData> edit = null)
         {
             Game.NewDataDir();
             Game.StartToMenu();
+            edit?.Invoke(GameDataManager.GameData);
             Program.Execute("call MenuScene.OnClick Mode1");
             Program.Execute("call MenuScene.OnClick " + mode);
             return PoolGameController.GameInstance;
@@ -74,14 +76,12 @@ namespace Tests
         [Fact]
         public void SinglePracticeShotMovesTheCueBallWearsTheCueAndRunsTheShotTimer()
         {
-            Game.NewDataDir();
-            Game.StartToMenu();
-            GameDataManager.GameData.Cue[1].Purchased = true;
-            GameDataManager.GameData.Cue[1].Durability = 5;
-            GameDataManager.GameData.currentCue = 1;
-            Program.Execute("call MenuScene.OnClick Mode1");
-            Program.Execute("call MenuScene.OnClick sec_mode1");
-            PoolGameController game = PoolGameController.GameInstance;
+            PoolGameController game = Open("sec_mode1", d =>
+            {
+                d.Cue[1].Purchased = true;
+                d.Cue[1].Durability = 5;
+                d.currentCue = 1;
+            });
             Assert.Equal(1000 - XmlConfigManager.Init._XmlConfig.Common.SingleCost, GameDataManager.GameData.Gold);
             Assert.Equal(15, game.redBalls.GetComponentsInChildren<SnookerBallController>().Count(b => b.transform.position.z > 5.8f));
             Vector3 start = game.cueBall.transform.position;
@@ -116,12 +116,7 @@ namespace Tests
         [Fact]
         public void ClearingTheTableEndsSinglePracticePaysTheNewBestTimeAndTheRatePromptSavesRated()
         {
-            Game.NewDataDir();
-            Game.StartToMenu();
-            GameDataManager.GameData.BestTime_Alone = 300f;
-            Program.Execute("call MenuScene.OnClick Mode1");
-            Program.Execute("call MenuScene.OnClick sec_mode1");
-            PoolGameController game = PoolGameController.GameInstance;
+            PoolGameController game = Open("sec_mode1", d => d.BestTime_Alone = 300f);
             int gold = GameDataManager.GameData.Gold;
             Tap(game, Apex(game));
             Strike();
@@ -243,15 +238,14 @@ namespace Tests
         [Fact]
         public void CueBreakingOnItsLastShotPlaysOnAsCueZero()
         {
-            Game.NewDataDir();
-            Game.StartToMenu();
-            GameDataManager.GameData.Cue[2].Purchased = true;
-            GameDataManager.GameData.Cue[2].Durability = 1;
-            GameDataManager.GameData.currentCue = 2;
-            Program.Execute("call MenuScene.OnClick Mode1");
-            Program.Execute("call MenuScene.OnClick sec_mode1");
+            PoolGameController game = Open("sec_mode1", d =>
+            {
+                d.Cue[2].Purchased = true;
+                d.Cue[2].Durability = 1;
+                d.currentCue = 2;
+            });
             Assert.Equal(5500, Global.Force);
-            Tap(PoolGameController.GameInstance, Apex(PoolGameController.GameInstance));
+            Tap(game, Apex(game));
             Strike();
             Assert.Equal(0, GameDataManager.GameData.Cue[2].Durability);
             Assert.Equal(XmlConfigManager.Init._CueSetting.cueItem[0].force * 10, Global.Force);
