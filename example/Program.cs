@@ -160,10 +160,10 @@ namespace Example
             }
         }
 
-        /// <summary>Drags from the middle of the screen by (dx, dy), in ten steps over ten frames.</summary>
+        /// <summary>Drags from the middle of the screen by (dx, dy), in ten steps over ten frames; as a touch, only on an active object.</summary>
         static void Drag(GameObject go, float dx, float dy)
         {
-            if (go == null)
+            if (go == null || !go.activeInHierarchy)
             {
                 return;
             }

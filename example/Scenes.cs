@@ -263,6 +263,7 @@ namespace Example
                 case "GameDataManager.LowVersion":
                     return Root("LowVersion", typeof(LowVersion));
                 case "StoreScene.CueRepair":
+                case "ReplaceCueScript.CueRepair":
                     // The price line's text is the template the script fills with the repair cost.
                     GameObject repair = Root("CueRepair", typeof(RepairScript));
                     foreach (string line in new[] { "Text", "TextCN" })
@@ -271,6 +272,15 @@ namespace Example
                         repair.transform.Find(line).gameObject.SetActive(false);
                     }
                     return repair;
+                case "StoreScene.CueItem":
+                case "ReplaceCueScript.CueItem":
+                    // A cue row's repair button and low bar show only below a quarter of its durability.
+                    GameObject cueItem = Root("CueItem");
+                    foreach (string part in new[] { "Repair/btn", "Repair/bar2" })
+                    {
+                        cueItem.transform.Find(part).gameObject.SetActive(false);
+                    }
+                    return cueItem;
                 case "ShopScript.msgPanel":
                     return Root("MessagePanel", typeof(MessagePanel));
                 case "ShopScript.Effect":

@@ -33,6 +33,7 @@ namespace Tests
             Assert.True(GameDataManager.GameData.Cue[1].Purchased);
             Assert.Equal(200, GameDataManager.GameData.Cue[1].Durability);
             Assert.Equal(1, GameDataManager.GameData.currentCue);
+            Assert.False(Row(0, 1).Find("Repair/btn").gameObject.activeSelf);
             Assert.Equal(1, GameDataManager.GameData.PlayerAchieve.Value[(int)AchieveType.CueCollector]);
             Assert.Single(Engine.Active<AchieveMsgScript>());
             Program.Execute("click Store/Panel(Clone)/Panel/Item2/btn_buy");

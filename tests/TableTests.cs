@@ -158,6 +158,8 @@ namespace Tests
         {
             PoolGameController game = Open("sec_mode2");
             BasePlayer player1 = game.CurrentPlayer;
+            Strike();
+            Assert.Same(player1, game.CurrentPlayer);
             Tap(game, Apex(game));
             Program.Execute("drag PoolGameController/controlBar/minitrim 0 8000");
             Assert.Null(game.HitBall);

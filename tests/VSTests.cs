@@ -144,6 +144,7 @@ namespace Tests
             Assert.True((bool)rival.Events[0].Parameters[253]);
             Assert.Equal("Main", SceneManager.GetActiveScene().name);
             Assert.Equal(GameMode.VS, Global.Mode);
+            Assert.Equal(new[] { GameDataManager.GameData.Name, "Rival" }, new[] { "Player1", "Player2" }.Select(p => Program.Find("PoolGameController/" + p + "/ScorePanel/PlayName_Tex").GetComponent<Text>().text));
         }
 
         [Fact]

@@ -71,6 +71,20 @@ public class PoolGameController : MonoBehaviour
         {
             OtherPlayer = CurrentPlayer;
         }
+        else
+        {
+            // Each portrait shows its player's name; in VS the other's is the opponent, with the opponent's picture.
+            if (Global.Mode == GameMode.VS)
+            {
+                CurrentPlayer.PlayerName = GameDataManager.GameData.Name;
+                OtherPlayer.PlayerName = Global.otherName;
+                OtherPlayer.ScorePanel.GetComponent<Portrait8ballScript>().Icon_Ima.sprite = Global.otherPortrait;
+            }
+            foreach (BasePlayer player in new[] { CurrentPlayer, OtherPlayer })
+            {
+                player.ScorePanel.GetComponent<Portrait8ballScript>().PlayName_Tex.text = player.PlayerName;
+            }
+        }
         InitBar();
         InitCue(Global.Init);
         if (Global.Mode == GameMode.teach)
@@ -97,8 +111,6 @@ public class PoolGameController : MonoBehaviour
         else if (Global.Mode == GameMode.VS)
         {
             // Play starts when both sides are in the game (VSStart); a rematch starts at once.
-            CurrentPlayer.PlayerName = GameDataManager.GameData.Name;
-            OtherPlayer.PlayerName = Global.otherName;
             currentState = new WaitingState(this);
             if (PhotonPeerGameBehaviour.IsReMatch)
             {
