@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -115,7 +116,11 @@ namespace Example
             table.transform.position = new Vector3(0f, 0.42f - PoolGameController.Diameter / 2, 0f);
             game.cue.AddComponent<Renderer>();
             game.cue.AddComponent<cueScript>();
+            // The control bar is centred on the screen: its spin picker, at its origin, where the host's drag starts, and the
+            // force bar at a side (InitBar puts it on the side the settings name).
+            game.controlBar.transform.position = new Vector3(Screen.width / 2, Screen.height / 2, 0);
             game.forceBar.transform.SetParent(game.controlBar.transform, false);
+            game.forceBar.transform.localPosition = new Vector3(300f, 0f, 0f);
             Child(game.controlBar, "side", typeof(sideBtnScript));
             Child(game.controlBar, "minitrim", typeof(minitrimScript));
             Child(game.controlBar, "strike", typeof(Button), typeof(strikeBtnScript));
@@ -229,6 +234,19 @@ namespace Example
             }
         }
 
+        /// <summary>
+        /// A store row: its use button, in-use mark and buy button (with its gold and diamond icons) show only as the script finds
+        /// the item owned, in use or not owned; the given parts start hidden too.
+        /// </summary>
+        static GameObject Hidden(GameObject row, params string[] parts)
+        {
+            foreach (string part in parts.Concat(new[] { "btn_use", "Text_using", "btn_buy", "btn_buy/gold", "btn_buy/diamond" }))
+            {
+                row.transform.Find(part).gameObject.SetActive(false);
+            }
+            return row;
+        }
+
         static GameObject Prefab(string path)
         {
             switch (path)
@@ -252,6 +270,7 @@ namespace Example
                 case "GameDataManager.ChooseData":
                     return Root("ChooseData", typeof(ChooseDataScript));
                 case "MenuScene.SettingPrefabs":
+                case "PoolGameController.SettingPrefabs":
                     GameObject setting = Root("Setting", typeof(SettingScript));
                     Child(setting, "changeLanguage", typeof(ChangeLanguageScript)).SetActive(false);
                     Child(setting, "languageIcon", typeof(languageIcon));
@@ -275,12 +294,9 @@ namespace Example
                 case "StoreScene.CueItem":
                 case "ReplaceCueScript.CueItem":
                     // A cue row's repair button and low bar show only below a quarter of its durability.
-                    GameObject cueItem = Root("CueItem");
-                    foreach (string part in new[] { "Repair/btn", "Repair/bar2" })
-                    {
-                        cueItem.transform.Find(part).gameObject.SetActive(false);
-                    }
-                    return cueItem;
+                    return Hidden(Root("CueItem"), "Repair/btn", "Repair/bar2");
+                case "StoreScene.Item":
+                    return Hidden(Root("Item"));
                 case "ShopScript.msgPanel":
                     return Root("MessagePanel", typeof(MessagePanel));
                 case "ShopScript.Effect":

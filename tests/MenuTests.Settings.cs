@@ -8,7 +8,7 @@ namespace Tests
     public partial class MenuTests
     {
         [Fact]
-        public void SettingsToggleMusicAndSoundIntoTheSave()
+        public void SettingsToggleMusicAndSoundIntoTheSaveAndOfferNoTutorialAtTheTable()
         {
             Game.NewDataDir();
             Game.StartToMenu();
@@ -17,6 +17,11 @@ namespace Tests
             Program.Execute("call SettingScript.OnClick btn_sound");
             Assert.False(Data.Music);
             Assert.False(Data.Sound);
+            Program.Execute("call SettingScript.OnClick setting_close");
+            Program.Execute("call MenuScene.OnClick Mode1");
+            Program.Execute("call MenuScene.OnClick sec_mode2");
+            Program.Execute("call PoolGameController.OnClick btn_setting");
+            Assert.False(Program.Find("Setting(Clone)/bg/btn_tutorial").activeSelf);
         }
 
         [Fact]

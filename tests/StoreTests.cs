@@ -28,6 +28,8 @@ namespace Tests
             Gold = 5000;
             GameDataManager.GameData.Cloth.Add(2);
             Program.Execute("call MenuScene.OnClick Shop");
+            Program.Execute("click Store/Panel(Clone)/Panel/Item1/btn_use");
+            Assert.Equal(0, GameDataManager.GameData.currentCue);
             Program.Execute("click Store/Panel(Clone)/Panel/Item1/btn_buy");
             Assert.Equal(3000, Gold);
             Assert.True(GameDataManager.GameData.Cue[1].Purchased);
@@ -43,7 +45,7 @@ namespace Tests
             Program.Execute("call ShopScript.OnClick 0");
             Assert.Null(Engine.FindScript("ShopScript"));
             Program.Execute("call StoreScene.ButtonClick btn_cloth");
-            Row(1, 2).Find("btn_use").GetComponent<Button>().onClick.Invoke();
+            Program.Execute("click Store/Panel(Clone)#2/Panel/Item2/btn_use");
             Program.Execute("wait 1");
             Assert.Equal(2, GameDataManager.GameData.currentCloth);
             Assert.Equal("cloth2", Global.clothTexture.name);
@@ -74,7 +76,7 @@ namespace Tests
         {
             Game.NewDataDir();
             Game.StartToMenu();
-            GameDataManager.GameData.Cue.Add(new CueData { id = 1, Purchased = true, Durability = 0 });
+            GameDataManager.GameData.Cue[1].Purchased = true;
             Program.Execute("call MenuScene.OnClick Shop");
             Program.Execute("click Store/Panel(Clone)/Panel/Item1/btn_use");
             Assert.Equal("300", Program.Find("Store/CueRepair(Clone)/Text").GetComponent<Text>().text);

@@ -235,6 +235,11 @@ namespace Tests
             Program.Execute("drag PoolGameController/controlBar/forceBar 0 -10");
             Assert.IsType<WaitingForStrikeState>(game.currentState);
             Assert.True(game.cueBall.GetComponent<Rigidbody>().IsSleeping());
+            Program.Execute("call PoolGameController.OnClick btn_side");
+            Strike();
+            Program.Execute("drag PoolGameController/controlBar/side 40 0");
+            UntilTurn(game);
+            Assert.Equal(new Vector2(40f, 0f), game.cueBall.GetComponent<CueBallScript>().sidepos);
         }
 
         [Fact]

@@ -205,6 +205,21 @@ namespace Tests
         }
 
         [Fact]
+        public void BackOnTheTableAsksToQuitAndQuittingLeavesForTheRoomsAndTheOtherSideIsTold()
+        {
+            RawPeer rival = Match();
+            Program.Execute("back");
+            AssertText("VSQuitTip", "cvs_Tip/Tip/bg/Text");
+            Program.Execute("click cvs_Tip/Tip/bg/btn_left");
+            Assert.False(TipController.IsShow);
+            Program.Execute("back");
+            Program.Execute("click cvs_Tip/Tip/bg/btn_right");
+            Assert.Equal("VSSelectRoom", SceneManager.GetActiveScene().name);
+            rival.Op(7);
+            Assert.Contains(rival.Events, e => e.Code == (byte)PoolBall.Common.Contracts.ClientEvents.Codes.ClientEventCode.OneSideLeaveGame);
+        }
+
+        [Fact]
         public void PlayStartTakesTheStakeTheWinPaysTwiceTheStakeLessTheFareAndRematchStakesAgain()
         {
             RawPeer rival = Match();

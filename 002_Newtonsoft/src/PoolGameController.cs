@@ -13,6 +13,7 @@ public class PoolGameController : MonoBehaviour
     public static PoolGameController GameInstance;
 
     public GameObject ReplaceCue;
+    public GameObject SettingPrefabs;
 
     public const float Diameter = 0.7f;
 
@@ -56,6 +57,7 @@ public class PoolGameController : MonoBehaviour
 
     private Vector3 cueBallStart;
     private bool eightPocketed;
+    private string backKey;
 
     void Awake()
     {
@@ -112,6 +114,7 @@ public class PoolGameController : MonoBehaviour
         {
             // Play starts when both sides are in the game (VSStart); a rematch starts at once.
             currentState = new WaitingState(this);
+            backKey = BackKeyManager.Init.ReceiveDelegateArgsFunc(null, BackKeyPressed, false);
             if (PhotonPeerGameBehaviour.IsReMatch)
             {
                 PhotonPeerGameBehaviour.IsReMatch = false;
@@ -130,6 +133,19 @@ public class PoolGameController : MonoBehaviour
             CurrentPlayer.resetCueBall = BasePlayer.FreeHitting.limit;
         }
         currentState = new WaitingForStrikeState(this);
+    }
+
+    /// <summary>During a VS match the back key asks whether to quit it.</summary>
+    bool BackKeyPressed(string key)
+    {
+        TipController.Type = "VSQuit";
+        SceneManager.LoadScene("Tip", LoadSceneMode.Additive);
+        return false;
+    }
+
+    void OnDestroy()
+    {
+        BackKeyManager.Init.RescindDelegate(backKey);
     }
 
     void Update()
@@ -470,13 +486,25 @@ public class PoolGameController : MonoBehaviour
         GameOverScript.Instance.GameOver(winner.name);
     }
 
-    /// <summary>The table's cue button opens the cue list, where a cue is bought, taken or repaired; play waits meanwhile.</summary>
+    /// <summary>
+    /// The table's buttons: the cue list (a cue is bought, taken or repaired), the spin picker and the settings, which offer
+    /// no tutorial during a match; play waits meanwhile.
+    /// </summary>
     public void OnClick(string btnName)
     {
-        if (btnName == "btn_cue")
+        switch (btnName)
         {
-            Global.Pause = true;
-            Instantiate(ReplaceCue).GetComponent<ReplaceCueScript>().Open();
+            case "btn_cue":
+                Global.Pause = true;
+                Instantiate(ReplaceCue).GetComponent<ReplaceCueScript>().Open();
+                break;
+            case "btn_side":
+                Global.Pause = true;
+                controlBar.transform.Find("side").gameObject.SetActive(true);
+                break;
+            case "btn_setting":
+                Instantiate(SettingPrefabs).GetComponent<SettingScript>().TutorialEnable = false;
+                break;
         }
     }
 
