@@ -4,13 +4,11 @@ namespace UnityUtilities.Security
   {
     public static byte[] AesEncrypt(string key, byte[] input)
     {
-      System.Console.WriteLine("Cryptography.AesEncrypt() is not implement.");
-      return input;
+      return UWPUnityUtilities.Security.AesEncrypt(key, input);
     }
     public static byte[] AesDecrypt(string key, byte[] input)
     {
-      System.Console.WriteLine("Cryptography.AesDecrypt() is not implement.");
-      return input;
+      return UWPUnityUtilities.Security.AesDecrypt(key, input);
     }
   }
 }
