@@ -116,6 +116,23 @@ namespace Tests
         }
 
         [Fact]
+        public void ARefreshedListScalesItsOwnRoomsOnScrollAndFewerLobbiesKeepTheFixedOrder()
+        {
+            StartToRooms();
+            ScrollRect scroll = Engine.Active<RoomManageMoBe>().Single().RoomScrollRect;
+            scroll.onValueChanged.Invoke(Vector2.zero);
+            float[] scales = Engine.Active<RoomMoBe>().Select(r => r.transform.localScale.x).ToArray();
+            Program.Execute("call RoomManageMoBe.Intial");
+            Program.Execute("call RoomManageMoBe.LobbyStatsGet");
+            Program.Execute("wait 0.1");
+            scroll.onValueChanged.Invoke(Vector2.zero);
+            Assert.Equal(scales, Engine.Active<RoomMoBe>().Select(r => r.transform.localScale.x));
+            Program.Execute("call RoomManageMoBe.Intial");
+            VSSelectRoomController.Instance.OnLobbyStats(new[] { "London", "Paris" }, new[] { 0, 0 }, new[] { 5000, 500 }, new[] { 250, 50 });
+            Assert.Equal(new[] { "500", "5000" }, Engine.Active<RoomMoBe>().Select(r => r.MinChipText.text));
+        }
+
+        [Fact]
         public void RoomNeedingMoreGoldShowsNeedGoldTip()
         {
             StartToRooms();

@@ -36,6 +36,7 @@ public class RoomManageMoBe : MonoBehaviour
             tmp.gameObject.SetActive(false);
             Destroy(tmp.gameObject);
         }
+        items.Clear();
     }
     /// <summary>
     /// 获取所有Room
@@ -72,8 +73,9 @@ public class RoomManageMoBe : MonoBehaviour
 
             items.Add(tmp);
         }
-        // Each call adds another listener and appends to items without clearing it, so Intial
-        // should run before a new list is shown.
+        // Each call appends to items, which only Intial clears, so Intial should run before a new
+        // list is shown; the listener of an earlier list is replaced.
+        RoomScrollRect.onValueChanged.RemoveAllListeners();
         RoomScrollRect.onValueChanged.AddListener(delegate(Vector2 offset) {
             ItemOffeetSum = ContentRectTransform.localPosition.x;
             float scale = 1.0f;

@@ -124,8 +124,6 @@ public class TipController : MonoBehaviour
         this.gameObject.SetActive(false);
 
         SceneManager.UnloadScene("Tip");
-
-        PhotonPeerMasterBehaviour.Instance.Connect();
     }
 
     public void NoMasterReConnect()

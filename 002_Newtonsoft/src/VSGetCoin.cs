@@ -17,10 +17,11 @@ public class VSGetCoin :MonoBehaviour
 
     public void Win(bool leftWin, int chipsCount)
     {
-        // TextWin is reset before the delayed coroutine starts, so a stale value isn't shown
-        // during the 0.3 second wait.
+        // TextWin and the count are reset before the delayed coroutine starts, so a stale value
+        // isn't shown during the 0.3 second wait and the count starts again from 0.
         gameObject.SetActive(true);
         TextWin.text = "0";
+        showCount = 0;
         this.chipsCount = chipsCount;
         StartCoroutine(Fly(leftWin));  
     }

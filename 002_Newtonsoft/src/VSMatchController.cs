@@ -335,11 +335,11 @@ public class VSMatchController : MonoBehaviour {
         for (int i = 0; i < iconList.Count; i++)
         {
             GameObject go = iconList[i];
-            // A slot that passes below -90 jumps up by 90 × PortraitCount, which keeps the strip
-            // looping. The spacing here is 90, while the initial layout uses 60.
+            // A slot that passes below -90 jumps up by 60 × PortraitCount, the slots' spacing in
+            // the initial layout, which keeps the strip looping.
             if (go.transform.localPosition.y < -90)
             {
-                go.transform.localPosition += new Vector3(0, 90, 0)*PortraitCount;
+                go.transform.localPosition += new Vector3(0, 60, 0)*PortraitCount;
             }
         }
     }

@@ -122,19 +122,20 @@ public class VSSelectRoomController : MonoBehaviour
 
 	/// <summary>
 	/// Maps the fixed city order to positions in lobbyName. Example: {"London","Paris"} gives [1,0]
-	/// (Paris, then London). A city absent from lobbyName, or any slot past the fifth, keeps index
-	/// 0.
+	/// (Paris, then London). The cities found fill the first slots in that order; a slot left over
+	/// (a name not among the five) keeps index 0.
 	/// </summary>
 	public int[] GetOrderName (string[] lobbyName)
 	{
 		int [] indexArr = new int[lobbyName.Length];
+		int found = 0;
 		string[] order = new string[]{ "Paris", "Berlin", "Las Vegas", "London", "Sydney" };
 		for (int i = 0; i < order.Length; i++) {
 			for (int j = 0; j < lobbyName.Length; j++) {
 				// The first exact, case-sensitive match wins, so duplicate names use only their
 				// first position.
 				if (order [i] == lobbyName [j]) {
-					indexArr [i] = j;
+					indexArr [found++] = j;
 					break;
 				}
 			}
