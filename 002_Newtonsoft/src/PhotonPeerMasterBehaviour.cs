@@ -281,7 +281,7 @@ public class PhotonPeerMasterBehaviour : PhotonPeerBaseBehaviour
 
             TempPortrait.LoadImage((byte[])BytesResult);
 
-            Global.otherPortrait = Sprite.Create(TempPortrait, new Rect(0, 0, TempPortrait.width, TempPortrait.height), new Vector2(TempPortrait.width / 2, TempPortrait.height / 2));  
+            Global.otherPortrait = Sprite.Create(TempPortrait, new Rect(0, 0, TempPortrait.width, TempPortrait.height), new Vector2(0.5f, 0.5f));  
         }
         else
         {
@@ -312,7 +312,7 @@ public class PhotonPeerMasterBehaviour : PhotonPeerBaseBehaviour
                         if (ob[i].GetType() == typeof(Texture2D))
                         {
                             Texture2D getTex2D = ob[i] as Texture2D;
-                            TempSprite = Sprite.Create(getTex2D, new Rect(0, 0, getTex2D.width, getTex2D.height), new Vector2(getTex2D.width / 2, getTex2D.height / 2));
+                            TempSprite = Sprite.Create(getTex2D, new Rect(0, 0, getTex2D.width, getTex2D.height), new Vector2(0.5f, 0.5f));
                         }
                         else if (ob[i].GetType() == typeof(Sprite))
                         {

@@ -283,7 +283,7 @@ public class VSMatchController : MonoBehaviour {
                 if (ob[i].GetType() == typeof(Texture2D))
                 {
                     Texture2D texture = ob[i] as Texture2D;
-                    sp = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(texture.width / 2, texture.height / 2));
+                    sp = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
                 }
                 else if (ob[i].GetType() == typeof(Sprite))
                 {
