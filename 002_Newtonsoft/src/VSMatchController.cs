@@ -283,7 +283,7 @@ public class VSMatchController : MonoBehaviour {
                 if (ob[i].GetType() == typeof(Texture2D))
                 {
                     Texture2D texture = ob[i] as Texture2D;
-                    sp = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(texture.width / 2, texture.height / 2));
+                    sp = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
                 }
                 else if (ob[i].GetType() == typeof(Sprite))
                 {
@@ -335,11 +335,11 @@ public class VSMatchController : MonoBehaviour {
         for (int i = 0; i < iconList.Count; i++)
         {
             GameObject go = iconList[i];
-            // A slot that passes below -90 jumps up by 90 × PortraitCount, which keeps the strip
-            // looping. The spacing here is 90, while the initial layout uses 60.
+            // A slot that passes below -90 jumps up by 60 × PortraitCount, the slots' spacing in
+            // the initial layout, which keeps the strip looping.
             if (go.transform.localPosition.y < -90)
             {
-                go.transform.localPosition += new Vector3(0, 90, 0)*PortraitCount;
+                go.transform.localPosition += new Vector3(0, 60, 0)*PortraitCount;
             }
         }
     }
