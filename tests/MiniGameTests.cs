@@ -105,6 +105,9 @@ namespace Tests
             Program.Execute("call HiLoScene.OnClick cashout");
             Assert.Equal(1000 + first.reward, Gold);
             Assert.NotNull(Engine.FindScript("ChipErupt"));
+            // A guess during the payout is not taken.
+            Program.Execute("call HiLoScene.OnClick hi");
+            Assert.Equal(10 - 2 - 1 - 2 - 2, Diamond);
         }
 
         [Fact]

@@ -388,7 +388,7 @@ public class HiLoScene : MonoBehaviour
                 t.DOLocalMoveY(-30, 0.5f).SetUpdate(true);
                 break;
             case "hi":
-                if (!exiting && !spin)
+                if (!exiting && !spin && !cashOut)
                 {
                     // The cost is charged before the spin. If the charge fails, the shop opens on
                     // top of this scene.
@@ -407,7 +407,7 @@ public class HiLoScene : MonoBehaviour
                 }
                 break;
             case "lo":
-                if (!exiting && !spin)
+                if (!exiting && !spin && !cashOut)
                 {
                     if (freeSpin || GameDataManager.Init.DiamondIncomeAndExpenses(-XmlConfigManager.Init._XmlConfig.HiLo.Multiple[costID].cost, "HiLo"))
                     {
