@@ -59,9 +59,9 @@ namespace UnityUtilities
             var uriBuilder = new UriBuilder(_adSettings.HomeAdUrl);
 
             string parameterString = string.Format("color={0}&name={1}", backgroundColorValue, PackageManager.GetPackageName());
-            // UriBuilder.Query already carries its leading '?', so existing query text is kept
-            // ahead of the appended color and name pair.
-            uriBuilder.Query = string.IsNullOrEmpty(uriBuilder.Query) ? parameterString : string.Format("{0}&{1}", uriBuilder.Query, parameterString);
+            // UriBuilder.Query carries its leading '?', which the setter adds again, so existing
+            // query text is kept without it ahead of the appended color and name pair.
+            uriBuilder.Query = string.IsNullOrEmpty(uriBuilder.Query) ? parameterString : string.Format("{0}&{1}", uriBuilder.Query.Substring(1), parameterString);
 
             // These handlers are removed only in HomeAd_Closed; calling ShowHomeAd twice before a
             // close adds them twice, so each action then runs twice.
@@ -456,6 +456,10 @@ namespace UnityUtilities
         private void Fullscreen_AdClosed(object sender, EventArgs e)
         {
             _fullScreenLoaded = false;
+            // An interstitial is used once: the closed one is released, so the request below
+            // creates a new one.
+            UnSubscribeEvents(_currentFullscreen);
+            _currentFullscreen = null;
 
             Debugger.Debug("AdManager fullscreen closed.");
             // After a close the flag is false, so this always requests a new interstitial without
