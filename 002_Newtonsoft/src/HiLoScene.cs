@@ -249,7 +249,7 @@ public class HiLoScene : MonoBehaviour
     {
         if (!spin)
         {
-            light_text.DOKill();
+            light_text.transform.DOKill();
             light_text.transform.DOScaleY(0, 0.3f).SetDelay(10);
             freeSpin = false;
             light.sprite = light_sprite[0];
@@ -331,16 +331,16 @@ public class HiLoScene : MonoBehaviour
         }
         // The outcome is decided before any ball is picked. The ball is then drawn from the
         // matching side. The int Random.Range upper bound is exclusive, so a "hi" win draws from
-        // currentBall+1 to 13.
+        // currentBall+1 to 14.
         if (Random.Range(0f, 1f) <= winProb)
         {
             win = true;
             // If currentBall is 0 on a "lo" win, Random.Range(0, 0) returns 0, which equals the
-            // current ball. The same happens at the top end for a "hi" win.
-            return Hi ? Random.Range(currentBall + 1, 14) : Random.Range(0, currentBall);
+            // current ball.
+            return Hi ? Random.Range(currentBall + 1, 15) : Random.Range(0, currentBall);
         }
         win = false;
-        return Hi ? Random.Range(0, currentBall) : Random.Range(currentBall + 1, 14);
+        return Hi ? Random.Range(0, currentBall) : Random.Range(currentBall + 1, 15);
     }
 
     Vector3 GetScreenPoint(float angle)
@@ -572,7 +572,7 @@ public class HiLoScene : MonoBehaviour
             if (win)
             {
                 light.sprite = light_sprite[1];
-                light_text.DOKill();
+                light_text.transform.DOKill();
                 light_text.text = Language.LanguageService.Instance.GetFromFile("MiniGame", "Correct", "Correct!");
                 light_text.transform.DOScaleY(1, 0.3f);
                 // The result banner hides again after 10 seconds unless the next spin kills it
@@ -598,7 +598,7 @@ public class HiLoScene : MonoBehaviour
             }
             else
             {
-                light_text.DOKill();
+                light_text.transform.DOKill();
                 light_text.text = Language.LanguageService.Instance.GetFromFile("MiniGame", "Youlose", "You lose!");
                 light_text.transform.DOScaleY(1, 0.3f);
                 light_text.transform.DOScaleY(0, 0.3f).SetDelay(10);

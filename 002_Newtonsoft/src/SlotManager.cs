@@ -312,6 +312,7 @@ public class SlotManager : MonoBehaviour
                     btn_play.transform.DOMoveY(oPos, 0.3f).SetUpdate(true);
                     btn_Play_rod.transform.DOMoveY(rod_oPos, 0.3f).SetUpdate(true);
                     btn_Play_rod.transform.DOScaleY(1, 0.3f).SetUpdate(true);
+                    ShowArrows(true);
 
                     Debug.Log("金钱不够。跳转IAP");
                     Global.ShopShowType = PropertyType.Gold;
@@ -372,7 +373,7 @@ public class SlotManager : MonoBehaviour
         for (int i = 0; i < XmlConfigManager.Init._XmlConfig.Slot.SlotItem.Count; i++)
         {
             p -= XmlConfigManager.Init._XmlConfig.Slot.SlotItem[i].Prob;
-            if (p <= 0)
+            if (p < 0)
             {
                 bonus = XmlConfigManager.Init._XmlConfig.Slot.SlotItem[i].Bonus;
                 break;

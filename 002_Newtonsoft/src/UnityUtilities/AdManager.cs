@@ -63,8 +63,10 @@ namespace UnityUtilities
             // query text is kept without it ahead of the appended color and name pair.
             uriBuilder.Query = string.IsNullOrEmpty(uriBuilder.Query) ? parameterString : string.Format("{0}&{1}", uriBuilder.Query.Substring(1), parameterString);
 
-            // These handlers are removed only in HomeAd_Closed; calling ShowHomeAd twice before a
-            // close adds them twice, so each action then runs twice.
+            // These handlers are removed in HomeAd_Closed; removing them first keeps a second
+            // ShowHomeAd before a close from adding them twice.
+            WebView.OnAction -= HomeAd_Action;
+            WebView.OnClosed -= HomeAd_Closed;
             WebView.OnAction += HomeAd_Action;
             WebView.OnClosed += HomeAd_Closed;
 
@@ -143,9 +145,8 @@ namespace UnityUtilities
 
             Debugger.Debug("AdManager request banner.");
 
-            // Set before the switch. An unsupported provider reaching the default branch leaves it
-            // true, and since no callback clears it, later banner requests and the Update refresh
-            // are blocked.
+            // Set before the switch. An unsupported provider reaching the default branch clears it
+            // again, since no callback would.
             _bannerLoading = true;
             switch (provider)
             {
@@ -171,6 +172,7 @@ namespace UnityUtilities
                 default:
                     {
                         Debugger.Debug("AdManager doesn't support {0} banner or AdSettings error.", provider);
+                        _bannerLoading = false;
                         break;
                     }
             }
@@ -216,7 +218,7 @@ namespace UnityUtilities
         /// <param name="autoShow">是否自动显示</param>
         public void RequestFullscreen(AdProviderName provider, bool autoShow)
         {
-            // 100 is passed as the percentage, which this method never reads.
+            // 100 is passed as the percentage, so the request always goes ahead.
             RequestFullscreen(provider, 100, autoShow);
         }
 
@@ -231,6 +233,12 @@ namespace UnityUtilities
             if (!ValidateProvider(provider, AdType.Fullscreen))
             {
                 Debugger.Debug("AdManager doesn't support {0} fullscreen or AdSettings error.", provider);
+                return;
+            }
+
+            // The request goes ahead with the given chance in percent; 100 always does.
+            if (UnityEngine.Random.Range(0, 100) >= percentage)
+            {
                 return;
             }
 
@@ -509,10 +517,11 @@ namespace UnityUtilities
                         string utmContent = paramaters["utmContent"].ToString();
                         string utmCampaign = paramaters["utmCampaign"].ToString();
                         string anid = paramaters["anid"].ToString();
-                        // The referrer value is itself a query string, so its '=' and '&' are
-                        // written as %3D and %26 to keep them in the single referrer parameter.
-                        // The parameter values are inserted as received.
-                        string url = "https://play.google.com/store/apps/details?id=" + packageId + "&referrer=utm_source%3D" + utmSource + "%26utm_medium%3D" + utmMedium + "%26utm_term%3D" + utmTerm + "%26utm_content%3D" + utmContent + "%26utm_campaign%3D" + utmCampaign + "%26anid%3D" + anid;
+                        // The referrer value is itself a query string, so it is escaped as a whole
+                        // ('=' and '&' become %3D and %26) to stay in the single referrer
+                        // parameter, after each of its values is escaped in it.
+                        string referrer = "utm_source=" + Uri.EscapeDataString(utmSource) + "&utm_medium=" + Uri.EscapeDataString(utmMedium) + "&utm_term=" + Uri.EscapeDataString(utmTerm) + "&utm_content=" + Uri.EscapeDataString(utmContent) + "&utm_campaign=" + Uri.EscapeDataString(utmCampaign) + "&anid=" + Uri.EscapeDataString(anid);
+                        string url = "https://play.google.com/store/apps/details?id=" + Uri.EscapeDataString(packageId) + "&referrer=" + Uri.EscapeDataString(referrer);
                         if (!string.IsNullOrEmpty(url))
                         {
                             Application.OpenURL(url);
