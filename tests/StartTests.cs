@@ -1,3 +1,4 @@
+using System.Reflection;
 using Example;
 using UnityEngine;
 using Xunit;
@@ -31,6 +32,24 @@ namespace Tests
             Game.StartToMenu();
             Assert.Equal(2, GameDataManager.GameData.LaunchCount);
             Assert.Equal("Kept", GameDataManager.GameData.Name);
+        }
+
+        [Fact]
+        public void LoadingEndsWhenTheServerBundleListReplacesTheLocalOneFirst()
+        {
+            Game.NewDataDir();
+            Game.StartToMenu();
+            XmlConfigManager config = XmlConfigManager.Init;
+            typeof(XmlConfigManager).GetField("assetLoadCounter", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(config, 0);
+            Global.Loading = true;
+            config.Load();
+            // The downloaded list, one bundle longer, arrives before the bundles' callbacks.
+            AssetBundleSetting downloaded = new AssetBundleSetting { abList = config._AssetBundleSetting.abList.GetRange(0, 5) };
+            downloaded.abList.Add(new ab { name = "extra", version = 1 });
+            typeof(XmlConfigManager).GetProperty("_AssetBundleSetting").SetValue(config, downloaded);
+            Program.Run(1f);
+            Assert.False(Global.Loading);
+            Assert.Equal(1f, Global.LoadingProgress);
         }
 
         [Fact]

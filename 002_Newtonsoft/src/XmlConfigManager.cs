@@ -91,6 +91,8 @@ public class XmlConfigManager : MonoBehaviour
         }
 
         Global.splashState = SplashState.AssetBundle;
+        // Counted against this list: a downloaded one may replace _AssetBundleSetting before the callbacks end.
+        int abCount = _AssetBundleSetting.abList.Count;
         for (int i = 0; i < _AssetBundleSetting.abList.Count; i++)
 		{
             // The bundle name is passed as args, so the callback switches on args to know which
@@ -200,8 +202,8 @@ public class XmlConfigManager : MonoBehaviour
                 assetLoadCounter++;
                 // Progress spans 0.10 to 1.00; for example with 5 bundles, the second callback
                 // gives 0.10 + 2/5*0.90 = 0.46.
-                Global.LoadingProgress = 0.10f + (float)assetLoadCounter / _AssetBundleSetting.abList.Count * 0.90f;
-                if (assetLoadCounter == _AssetBundleSetting.abList.Count)
+                Global.LoadingProgress = 0.10f + (float)assetLoadCounter / abCount * 0.90f;
+                if (assetLoadCounter == abCount)
                 {
                     Global.LoadingProgress = 1.00f;
                     Global.Loading = false;
