@@ -171,12 +171,16 @@ public class ABManager : MonoBehaviour
             // Records the version that actually loaded; the LoadCache fallback reads this value.
             GameDataManager.GameData.AssetBundleVersion[num] = v;
 
+            // The bundle is null when it is already loaded elsewhere; the callback then gets null.
             if (LoadComple != null)
             {
-                LoadComple(ab.LoadAllAssets(), args);
+                LoadComple(ab != null ? ab.LoadAllAssets() : null, args);
             }
             // Unload(false) frees the bundle but keeps the assets already handed to the callback.
-            ab.Unload(false);
+            if (ab != null)
+            {
+                ab.Unload(false);
+            }
         }
     }
 
@@ -256,6 +260,17 @@ public class ABManager : MonoBehaviour
         {
             Debug.Log("加载资源成功：" + wwwUrl + abName + "版本：" + v.ToString());
             AssetBundle ab = www.assetBundle;
+            // Null when the bundle is already loaded elsewhere: the name leaves the loading list and
+            // the callback gets null, as on a failure.
+            if (ab == null)
+            {
+                dicLoadingReq.Remove(abName);
+                if (LoadComple != null)
+                {
+                    LoadComple(null, args);
+                }
+                yield break;
+            }
             GameDataManager.GameData.AssetBundleVersion[num] = v;
             AssetBundleRequest req = ab.LoadAssetAsync(name, type);
             while (!req.isDone)
