@@ -182,6 +182,7 @@ public class ABManager : MonoBehaviour
                 ab.Unload(false);
             }
         }
+        www.Dispose();
     }
 
     public void LoadAsset(string abName, string name, Type type, Action<UnityEngine.Object, object> LoadComple, object args = null)
@@ -269,6 +270,7 @@ public class ABManager : MonoBehaviour
                 {
                     LoadComple(null, args);
                 }
+                www.Dispose();
                 yield break;
             }
             GameDataManager.GameData.AssetBundleVersion[num] = v;
@@ -287,6 +289,7 @@ public class ABManager : MonoBehaviour
             dicLoadingReq.Remove(abName);
             ab.Unload(false);
         }
+        www.Dispose();
         www = null;
     }
 
@@ -304,7 +307,10 @@ public class ABManager : MonoBehaviour
             // 等待下载完成。  
             yield return www;
             if (www.error != null)    
+            {
                 Debug.LogWarning("网络异常");
+                yield break;
+            }
             AssetBundle bundle = www.assetBundle;
             // 加载AssetBundle。  
             if (AssetName == string.Empty)
