@@ -158,7 +158,7 @@ public class XmlConfigManager : MonoBehaviour
                         Texture2D temp = Social.Init.GetCachedAvatar(Social.Provider.Facebook, GameDataManager.GameData.UId);
                         if (temp != null)
                         {
-                            Global.portrait = Sprite.Create(temp, new Rect(0, 0, temp.width, temp.height), new Vector2(temp.width/2, temp.height/2));
+                            Global.portrait = Sprite.Create(temp, new Rect(0, 0, temp.width, temp.height), new Vector2(0.5f, 0.5f));
                         }
                         else
                         {
@@ -171,7 +171,7 @@ public class XmlConfigManager : MonoBehaviour
                                     if (ab[k].GetType() == typeof(Texture2D))
                                     {
                                         Texture2D tempTexture = ab[k] as Texture2D;
-                                        Global.portrait = Sprite.Create(tempTexture, new Rect(0, 0, tempTexture.width, tempTexture.height), new Vector2(tempTexture.width / 2, tempTexture.height / 2));
+                                        Global.portrait = Sprite.Create(tempTexture, new Rect(0, 0, tempTexture.width, tempTexture.height), new Vector2(0.5f, 0.5f));
                                     }
                                     else if (ab[k].GetType() == typeof(Sprite))
                                     {
@@ -276,8 +276,8 @@ public class XmlConfigManager : MonoBehaviour
     /// <param name="path">地址</param> 
     private IEnumerator LoadWWWConfig<T>(string path, string cacheVersion, string cache)
     {
-        // Any download, decrypt or parse failure leaves the fields and cache untouched; the empty
-        // catch swallows parse errors on purpose.
+        // Any download, decrypt or parse failure leaves the fields and cache untouched; the catch
+        // swallows parse errors on purpose and unloads the bundle.
         WWW bundle = new WWW(path);
         yield return bundle;
 
@@ -296,9 +296,10 @@ public class XmlConfigManager : MonoBehaviour
                 }
                 if (bytesDecrypt != null)
                 {
+                    AssetBundle xmlbundle = null;
                     try
                     {
-                        AssetBundle xmlbundle = AssetBundle.LoadFromMemory(bytesDecrypt);
+                        xmlbundle = AssetBundle.LoadFromMemory(bytesDecrypt);
                         TextAsset ta = xmlbundle.mainAsset as TextAsset;
                         SerializeHelper<T> config = new SerializeHelper<T>();
                         if (typeof(T) == typeof(XmlConfig))
@@ -316,6 +317,10 @@ public class XmlConfigManager : MonoBehaviour
                     }
                     catch
                     {
+                        if (xmlbundle != null)
+                        {
+                            xmlbundle.Unload(true);
+                        }
                     }
                 }
             }
@@ -412,10 +417,12 @@ public class XmlHelper<T>
     public T DeserializeObject(string pXmlizedFile)
     {
         XmlSerializer _xmlSerializer = new XmlSerializer(typeof(T));
-        FileStream fileStream = new FileStream(pXmlizedFile, FileMode.Open);
-        T _returnObject = (T)_xmlSerializer.Deserialize(fileStream);
-        fileStream.Close();
-        return _returnObject;
+        using (FileStream fileStream = new FileStream(pXmlizedFile, FileMode.Open))
+        {
+            T _returnObject = (T)_xmlSerializer.Deserialize(fileStream);
+            fileStream.Close();
+            return _returnObject;
+        }
     }
     #endregion
 
