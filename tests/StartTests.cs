@@ -53,6 +53,18 @@ namespace Tests
         }
 
         [Fact]
+        public void BundlesTheServerCannotGiveLoadFromStreamingAssetsBeforeTheMenuOpens()
+        {
+            Game.NewDataDir();
+            // A bundle list saved from the server names versions the server then fails to give.
+            CryptoPrefs.SetString("ABSettingConfig", "<AssetBundleSetting><ab name=\"cueprefab\" version=\"1\"/><ab name=\"sprite_cloth\" version=\"1\"/><ab name=\"sprite_cushion\" version=\"1\"/><ab name=\"portrait\" version=\"1\"/><ab name=\"level\" version=\"1\"/></AssetBundleSetting>");
+            CryptoPrefs.SetInt("ABSettingCacheVersion", 100);
+            Game.StartToMenu();
+            Assert.Empty(Engine.Errors);
+            Assert.Equal(1f, Global.LoadingProgress);
+        }
+
+        [Fact]
         public void ConfigComesFromEncryptedResourceUnlessCacheVersionIs100()
         {
             Game.NewDataDir();

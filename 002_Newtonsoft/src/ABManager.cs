@@ -156,9 +156,8 @@ public class ABManager : MonoBehaviour
                     StartCoroutine(LoadAllWWW(url, wwwUrl, abName, LoadComple, GameDataManager.GameData.AssetBundleVersion[num], num, args));
                 }
             }
-            // The callback gets null even when a retry was started, so a retry's result arrives in
-            // a second call.
-            if (LoadComple != null)
+            // The callback gets null only when no retry was started; otherwise the retry answers it.
+            else if (LoadComple != null)
             {
                 LoadComple(null, args);
             }
@@ -252,7 +251,7 @@ public class ABManager : MonoBehaviour
                     StartCoroutine(LoadWWW(url, wwwUrl, abName, name, type, LoadComple, GameDataManager.GameData.AssetBundleVersion[num], num, args));
                 }
             }
-            if (LoadComple != null)
+            else if (LoadComple != null)
             {
                 LoadComple(null, args);
             }
