@@ -156,9 +156,8 @@ public class ABManager : MonoBehaviour
                     StartCoroutine(LoadAllWWW(url, wwwUrl, abName, LoadComple, GameDataManager.GameData.AssetBundleVersion[num], num, args));
                 }
             }
-            // The callback gets null even when a retry was started, so a retry's result arrives in
-            // a second call.
-            if (LoadComple != null)
+            // The callback gets null only when no retry was started; otherwise the retry answers it.
+            else if (LoadComple != null)
             {
                 LoadComple(null, args);
             }
@@ -171,13 +170,18 @@ public class ABManager : MonoBehaviour
             // Records the version that actually loaded; the LoadCache fallback reads this value.
             GameDataManager.GameData.AssetBundleVersion[num] = v;
 
+            // The bundle is null when it is already loaded elsewhere; the callback then gets null.
             if (LoadComple != null)
             {
-                LoadComple(ab.LoadAllAssets(), args);
+                LoadComple(ab != null ? ab.LoadAllAssets() : null, args);
             }
             // Unload(false) frees the bundle but keeps the assets already handed to the callback.
-            ab.Unload(false);
+            if (ab != null)
+            {
+                ab.Unload(false);
+            }
         }
+        www.Dispose();
     }
 
     public void LoadAsset(string abName, string name, Type type, Action<UnityEngine.Object, object> LoadComple, object args = null)
@@ -247,7 +251,7 @@ public class ABManager : MonoBehaviour
                     StartCoroutine(LoadWWW(url, wwwUrl, abName, name, type, LoadComple, GameDataManager.GameData.AssetBundleVersion[num], num, args));
                 }
             }
-            if (LoadComple != null)
+            else if (LoadComple != null)
             {
                 LoadComple(null, args);
             }
@@ -256,6 +260,18 @@ public class ABManager : MonoBehaviour
         {
             Debug.Log("加载资源成功：" + wwwUrl + abName + "版本：" + v.ToString());
             AssetBundle ab = www.assetBundle;
+            // Null when the bundle is already loaded elsewhere: the name leaves the loading list and
+            // the callback gets null, as on a failure.
+            if (ab == null)
+            {
+                dicLoadingReq.Remove(abName);
+                if (LoadComple != null)
+                {
+                    LoadComple(null, args);
+                }
+                www.Dispose();
+                yield break;
+            }
             GameDataManager.GameData.AssetBundleVersion[num] = v;
             AssetBundleRequest req = ab.LoadAssetAsync(name, type);
             while (!req.isDone)
@@ -272,6 +288,7 @@ public class ABManager : MonoBehaviour
             dicLoadingReq.Remove(abName);
             ab.Unload(false);
         }
+        www.Dispose();
         www = null;
     }
 
@@ -289,7 +306,10 @@ public class ABManager : MonoBehaviour
             // 等待下载完成。  
             yield return www;
             if (www.error != null)    
+            {
                 Debug.LogWarning("网络异常");
+                yield break;
+            }
             AssetBundle bundle = www.assetBundle;
             // 加载AssetBundle。  
             if (AssetName == string.Empty)
