@@ -151,7 +151,7 @@ public class StoreScene : MonoBehaviour
                                         Texture2D player_icon_tex = ob[j] as Texture2D;
                                         sprite = Sprite.Create(player_icon_tex,
                                             new Rect(0, 0, player_icon_tex.width, player_icon_tex.height),
-                                            new Vector2(player_icon_tex.width / 2, player_icon_tex.height / 2));
+                                            new Vector2(0.5f, 0.5f));
                                     }
                                     else if (ob[j].GetType() == typeof(Sprite))
                                     {
@@ -180,7 +180,7 @@ public class StoreScene : MonoBehaviour
                                         Texture2D player_icon_tex = ob[j] as Texture2D;
                                         sprite = Sprite.Create(player_icon_tex,
                                             new Rect(0, 0, player_icon_tex.width, player_icon_tex.height),
-                                            new Vector2(player_icon_tex.width / 2, player_icon_tex.height / 2));
+                                            new Vector2(0.5f, 0.5f));
                                     }
                                     else if (ob[j].GetType() == typeof(Sprite))
                                     {
@@ -225,7 +225,7 @@ public class StoreScene : MonoBehaviour
                                         Texture2D player_icon_tex = ob[j] as Texture2D;
                                         sprite = Sprite.Create(player_icon_tex,
                                             new Rect(0, 0, player_icon_tex.width, player_icon_tex.height),
-                                            new Vector2(player_icon_tex.width / 2, player_icon_tex.height / 2));
+                                            new Vector2(0.5f, 0.5f));
                                     }
                                     else if (ob[j].GetType() == typeof(Sprite))
                                     {
