@@ -89,6 +89,17 @@ namespace Tests
         }
 
         [Fact]
+        public void DailyRewardClosedDuringItsWaitIsStillPaid()
+        {
+            SecondLaunch(d => d.DailylReward_TheLastTime = TimeManager.Init.Now().Date.AddDays(-1));
+            int gold = Data.Gold;
+            Program.Execute("click cvs_Main/Daily/popup/Day1");
+            Program.Execute("call DailyManager.OnClick Close");
+            Program.Run(2f);
+            Assert.Equal(gold + XmlConfigManager.Init._XmlConfig.Daily.List[0].value, Data.Gold);
+        }
+
+        [Fact]
         public void ProfileShowsStatsRenamesAndSavesThePortrait()
         {
             Game.NewDataDir();
@@ -103,6 +114,18 @@ namespace Tests
             Program.Execute("call InfoManager.OnClick portrait");
             Program.Execute("click cvs_Main/info/choisePortrait/Port(Clone)#3");
             Assert.Equal(2, Data.Portrait);
+        }
+
+        [Fact]
+        public void ProfileClosedWithThePickerOpenLeavesTheBackKeyToTheMenu()
+        {
+            Game.NewDataDir();
+            Game.StartToMenu();
+            Program.Execute("call MenuScene.OnClick info");
+            Program.Execute("call InfoManager.OnClick portrait");
+            Program.Execute("call InfoManager.OnClick close");
+            Program.Execute("back");
+            Assert.True(Program.Find("cvs_Main/Quit").activeSelf);
         }
 
         [Fact]

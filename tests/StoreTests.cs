@@ -109,6 +109,22 @@ namespace Tests
         }
 
         [Fact]
+        public void ShopHidesTheVideoButtonOnceTheDailyCapIsReached()
+        {
+            Game.NewDataDir();
+            Game.StartToMenu();
+            GameDataManager.GameData.ADCPlayCount = XmlConfigManager.Init._XmlConfig.Common.AD_Uplimit - 1;
+            Program.Execute("call PropertyUIScript.OnClick");
+            GameObject video = ((ShopScript)Engine.FindScript("ShopScript")).btn_video;
+            Assert.True(video.activeSelf);
+            Program.Execute("call ShopScript.OnClick 5");
+            Assert.False(video.activeSelf);
+            Program.Execute("call ShopScript.OnClick 0");
+            Program.Execute("call PropertyUIScript.OnClick");
+            Assert.False(((ShopScript)Engine.FindScript("ShopScript")).btn_video.activeSelf);
+        }
+
+        [Fact]
         public void MenuVideoPaysAdCoinUpToTheDailyCapThenSaysSo()
         {
             Game.NewDataDir();

@@ -142,6 +142,7 @@ public class DailyManager : MonoBehaviour
 			}
 		}
 		BackKeyManager.Init.RescindDelegate (this.backKey);
+		TimeManager.Init.SyncSucc -= TimeSynComplete;
     }
 
     #region 按钮点击事件处理.
@@ -156,7 +157,7 @@ public class DailyManager : MonoBehaviour
         {
 		case "btn_reward":
 			if (!reward)
-				StartCoroutine (GetReward ());
+				GameDataManager.Init.StartCoroutine (GetReward ());
 			break;
 		case "Day1":
 		case "Day2":
@@ -168,7 +169,7 @@ public class DailyManager : MonoBehaviour
 			if (!reward) {
 				// Only today's tile can be claimed; the other tiles do nothing.
 				if (btnName == "Day" + (today + 1).ToString ()) {
-					StartCoroutine (GetReward ());
+					GameDataManager.Init.StartCoroutine (GetReward ());
 				} 
 			}
 			break;
@@ -185,7 +186,8 @@ public class DailyManager : MonoBehaviour
 		reward = true;
 		Global.CheckAchieve (AchieveType.Playeveryday, AchieveValueType.accumulative, 1);
 		Reward cfg = XmlConfigManager.Init._XmlConfig.Daily.List [today];
-		// The counter and claim time are saved before the currency is granted after the delay.
+		// The counter and claim time are saved before the currency is granted after the delay; the
+		// claim runs on GameDataManager, so Close or the back key during the wait does not lose it.
 		GameDataManager.GameData.DailylReward_DayCounter++;
 		GameDataManager.GameData.DailylReward_TheLastTime = TimeManager.Init.Now();
 		Vector3 pos = Vector3.zero;
@@ -201,7 +203,8 @@ public class DailyManager : MonoBehaviour
 		AudioManager.Init.PlayOneShot (Resources.Load<AudioClip>("Audio/coins_fly"));
         Fly(cfg.PropertyType, icon.transform.position);
 		yield return new WaitForSeconds (2);
-		popup.SetActive (false);
+		if (this)
+			popup.SetActive (false);
 		if(cfg.PropertyType == PropertyType.Gold)
 		{
 			GameDataManager.Init.GoldIncomeAndExpenses (cfg.value, GoldChangeReason.DailyReward.ToString ());	
@@ -215,6 +218,7 @@ public class DailyManager : MonoBehaviour
 		if (UnityEngine.Random.Range (0, 100) < XmlConfigManager.Init._XmlConfig.Common.ADProb_DailyReward) {
 			IAPInterface.Init.FullscreenAD ();
         }
-		Destroy (this.gameObject);
+		if (this)
+			Destroy (this.gameObject);
 	}
 }

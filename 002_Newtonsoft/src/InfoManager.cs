@@ -55,9 +55,10 @@ public class InfoManager : MonoBehaviour
 
     void OnDestroy()
     {
-        // The panel's own handler must be removed here or the back key would keep calling into a
-        // destroyed object.
+        // The panel's and the picker's handlers must be removed here or the back key would keep
+        // calling into a destroyed object.
         BackKeyManager.Init.RescindDelegate(backKey);
+        BackKeyManager.Init.RescindDelegate(choiceBackKey);
     }
 
     private void Choice()

@@ -237,6 +237,7 @@ public class MenuScene : MonoBehaviour
         Social.OnFacebookLoginComple -= OnFacebookLoginComple;
         Social.InfoChanged -= InfoChanged;
         Social.Init.LoginChanged -= LoginChanged;
+        TimeManager.Init.SyncSucc -= TimeSynComplete;
         // Saved so Start can put the grid back at the same scroll position.
         Global.lastMode = (int)Grid.transform.localPosition.x;
         BackKeyManager.Init.RescindDelegate("MenuScene");
@@ -282,10 +283,12 @@ public class MenuScene : MonoBehaviour
         anim.Play("salaryAnim", 0, 0);
         btn_salary.SetActive(false);
         // Real-time waits keep running even if timeScale is zero.
-        yield return StartCoroutine(GameHelper.Init.WaitForRealSeconds(1));
+        yield return GameDataManager.Init.StartCoroutine(GameHelper.Init.WaitForRealSeconds(1));
         Destroy(go);
         GameDataManager.Init.GoldIncomeAndExpenses(XmlConfigManager.Init._XmlConfig.GoldRefill.GRItem[count].amount, "GoldRefill");
-        yield return StartCoroutine(GameHelper.Init.WaitForRealSeconds(2));
+        yield return GameDataManager.Init.StartCoroutine(GameHelper.Init.WaitForRealSeconds(2));
+        if (!this)
+            yield break;
         if (count + 1 < XmlConfigManager.Init._XmlConfig.GoldRefill.GRItem.Count)
         {
             im_salary.sprite = salarySprite[0];
@@ -336,8 +339,8 @@ public class MenuScene : MonoBehaviour
                     && GameDataManager.GameData.SalaryCount < XmlConfigManager.Init._XmlConfig.GoldRefill.GRItem.Count)
                 {
                     // The coroutine gets the count before it is incremented, so it pays the step
-                    // just claimed.
-                    StartCoroutine(Salary(GameDataManager.GameData.SalaryCount));
+                    // just claimed; it runs on GameDataManager, so leaving the menu does not lose it.
+                    GameDataManager.Init.StartCoroutine(Salary(GameDataManager.GameData.SalaryCount));
                     GameDataManager.GameData.SalaryCount++;
                     // The next step's wait counts from this claim.
                     GameDataManager.GameData.SalaryTime = TimeManager.Init.Now();

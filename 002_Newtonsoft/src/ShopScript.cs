@@ -176,6 +176,10 @@ public class ShopScript : MonoBehaviour
         GameDataManager.GameData.ADCPlayCount++;
         GameDataManager.GameData.ADCLastTime = TimeManager.Init.Now();
         GameDataManager.GameData.ADCDiamond += XmlConfigManager.Init._XmlConfig.Common.AD_Coin;
+        if (GameDataManager.GameData.ADCPlayCount >= UpperLimit)
+        {
+            btn_video.SetActive(false);
+        }
 
         Global.CheckAchieve(AchieveType.LoveMovie, AchieveValueType.accumulative, 1);
         // Time scale is restored to 1 here after an ad finishes.
@@ -190,10 +194,11 @@ public class ShopScript : MonoBehaviour
     void Vungle_adPlayableEvent(bool result)
     {
        
-        // Once the daily play count reaches the limit, the video button keeps whatever state it
-        // already has and no longer reacts to availability changes.
+        // Once the daily play count reaches the limit, the video button is hidden and no longer
+        // reacts to availability changes.
         if (GameDataManager.GameData.ADCPlayCount >= UpperLimit)
         {
+            btn_video.SetActive(false);
             return;
         }
 
