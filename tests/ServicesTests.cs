@@ -1,4 +1,7 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using System.Text;
 using Example;
 using UnityEngine;
@@ -36,6 +39,61 @@ namespace Tests
             {
                 Environment.SetEnvironmentVariable("FB_USER_ID", null);
             }
+        }
+
+        [Fact]
+        public void FailedSaveDownloadIsRetriedAfterAPauseNotEveryFrame()
+        {
+            Environment.SetEnvironmentVariable("FB_USER_ID", "user" + Guid.NewGuid().ToString("N"));
+            string server = Environment.GetEnvironmentVariable("GAME_SERVER");
+            TextWriter stdout = Console.Out;
+            StringWriter output = new StringWriter();
+            try
+            {
+                Game.NewDataDir();
+                Game.StartToMenu();
+                Environment.SetEnvironmentVariable("GAME_SERVER", "http://127.0.0.1:1");
+                Console.SetOut(output);
+                Program.Execute("call MenuScene.OnClick Facebook");
+                Program.Run(2f);
+            }
+            finally
+            {
+                Console.SetOut(stdout);
+                Environment.SetEnvironmentVariable("GAME_SERVER", server);
+                Environment.SetEnvironmentVariable("FB_USER_ID", null);
+            }
+            Assert.Single(output.ToString().Split('\n').Where(l => l.StartsWith("下载失败")));
+        }
+
+        [Fact]
+        public void UtcTimeIsUtcWhenTheClockHasNeverSynced()
+        {
+            string server = Environment.GetEnvironmentVariable("GAME_SERVER");
+            string zone = Environment.GetEnvironmentVariable("TZ");
+            Environment.SetEnvironmentVariable("TZ", "Asia/Tokyo");
+            TimeZoneInfo.ClearCachedData();
+            try
+            {
+                Game.NewDataDir();
+                Environment.SetEnvironmentVariable("GAME_SERVER", "http://127.0.0.1:1");
+                Game.StartToMenu();
+                Assert.False(TimeManager.Init.Sync);
+                Assert.InRange((TimeManager.Init.UtcNow() - DateTime.UtcNow).TotalMinutes, -1, 1);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("GAME_SERVER", server);
+                Environment.SetEnvironmentVariable("TZ", zone);
+                TimeZoneInfo.ClearCachedData();
+            }
+        }
+
+        [Fact]
+        public void CreateUrlEscapesQueryValues()
+        {
+            string url = Http.CreateUrl("http://stats.example/v1/find", new Dictionary<string, string> { { "name", "Ann & Bob=1+2" }, { "n", "3" } });
+            Assert.Equal("http://stats.example/v1/find?name=Ann%20%26%20Bob%3D1%2B2&n=3", url);
         }
 
         [Fact]

@@ -632,8 +632,14 @@ public class GameDataManager : MonoBehaviour
 		}
 		else
 		{
-			this.DownloadData(dataid);
+			base.StartCoroutine(this.DownloadDataLater(dataid));
 		}
+	}
+
+	private IEnumerator DownloadDataLater(string dataid)
+	{
+		yield return new WaitForSeconds(5f);
+		this.DownloadData(dataid);
 	}
 
 	public void ResetGameData()

@@ -161,7 +161,9 @@ public class GameHelper
 
     public byte[] GetMD5(byte[] bytesToSave)
     {
-		System.Security.Cryptography.MD5 md5 = System.Security.Cryptography.MD5.Create();
-        return md5.ComputeHash(bytesToSave);
+		using (System.Security.Cryptography.MD5 md5 = System.Security.Cryptography.MD5.Create())
+        {
+            return md5.ComputeHash(bytesToSave);
+        }
     }
 }

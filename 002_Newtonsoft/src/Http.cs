@@ -21,7 +21,7 @@ public class Http : MonoBehaviour
 		UriBuilder uriBuilder = new UriBuilder(url);
 		if (queryParameters != null && queryParameters.Count > 0)
 		{
-			uriBuilder.Query = string.Join("&", queryParameters.Select((KeyValuePair<string, string> x) => x.Key + "=" + x.Value).ToArray<string>());
+			uriBuilder.Query = string.Join("&", queryParameters.Select((KeyValuePair<string, string> x) => Uri.EscapeDataString(x.Key) + "=" + Uri.EscapeDataString(x.Value)).ToArray<string>());
 		}
 		return uriBuilder.Uri.AbsoluteUri;
 	}

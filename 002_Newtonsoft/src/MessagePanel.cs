@@ -16,7 +16,6 @@ public class MessagePanel : MonoBehaviour
 
     private bool BackKeyPressed(string key)
     {
-        AudioManager.Init.PlayBtnClick();
         OnClick(0);
         return false;
     }

@@ -42,10 +42,10 @@ public class SerializeHelper<T>
 	{
 		
 		XmlSerializer xs = new XmlSerializer(typeof(T));
-		FileStream streamr = new FileStream(pXmlizedFile,FileMode.Open);
-		T save = (T)xs.Deserialize(streamr);
-		streamr.Close();
-		return save;
+		using (FileStream streamr = new FileStream(pXmlizedFile,FileMode.Open))
+		{
+			return (T)xs.Deserialize(streamr);
+		}
 		
 	}
 	

@@ -121,7 +121,8 @@ public class TimeManager : MonoBehaviour
 
     public DateTime UtcNow()
     {
-        return Now() - TimeSpan.FromTicks(GameDataManager.GameData.BaseUtcOffset);
+        // Before the first sync the offset is not known yet and Now() is the device's local time.
+        return GameDataManager.GameData.TimeZoneFixed ? Now() - TimeSpan.FromTicks(GameDataManager.GameData.BaseUtcOffset) : DateTime.UtcNow;
     }
 
 
