@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using System.Text;
 using Example;
 using UnityEngine;
@@ -63,7 +62,7 @@ namespace Tests
                 Environment.SetEnvironmentVariable("GAME_SERVER", server);
                 Environment.SetEnvironmentVariable("FB_USER_ID", null);
             }
-            Assert.Single(output.ToString().Split('\n').Where(l => l.StartsWith("下载失败")));
+            Assert.Single(output.ToString().Split('\n'), l => l.StartsWith("下载失败"));
         }
 
         [Fact]
