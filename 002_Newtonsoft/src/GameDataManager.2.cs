@@ -723,7 +723,7 @@ public class GameDataManager : MonoBehaviour
 								if (ab[j3].GetType() == typeof(Texture2D))
 								{
 									Texture2D texture2D = ab[j3] as Texture2D;
-									Global.portrait = Sprite.Create(texture2D, new Rect(0f, 0f, (float)texture2D.width, (float)texture2D.height), new Vector2((float)(texture2D.width / 2), (float)(texture2D.height / 2)));
+									Global.portrait = Sprite.Create(texture2D, new Rect(0f, 0f, (float)texture2D.width, (float)texture2D.height), new Vector2(0.5f, 0.5f));
 								}
 								else if (ab[j3].GetType() == typeof(Sprite))
 								{

@@ -99,10 +99,7 @@ public class InfoManager : MonoBehaviour
                         if (ob[i].GetType() == typeof(Texture2D))
                         {
                             Texture2D texture2D = ob[i] as Texture2D;
-                            // The pivot passed here is in pixels while Sprite.Create expects
-                            // normalized values, so the result differs from a centred pivot of
-                            // (0.5, 0.5).
-                            sprite = Sprite.Create(texture2D, new Rect(0.0f, 0.0f, texture2D.width, texture2D.height), new Vector2(texture2D.width / 2, texture2D.height / 2));
+                            sprite = Sprite.Create(texture2D, new Rect(0.0f, 0.0f, texture2D.width, texture2D.height), new Vector2(0.5f, 0.5f));
                         }
                         else if (ob[i].GetType() == typeof(Sprite))
                         {
