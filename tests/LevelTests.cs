@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using Example;
 using UnityEngine;
@@ -84,6 +85,27 @@ namespace Tests
             Program.Run(1f);
             Assert.Equal(2, PoolGameController.GameInstance.redBalls.transform.childCount);
             Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
+        public void ALevelLaysOutItsBallsWhereTheDeviceWritesACommaForTheDecimalPoint()
+        {
+            Game.NewDataDir();
+            Game.StartToMenu();
+            Program.Execute("call MenuScene.OnClick Mode2");
+            Program.Execute("call SelectScene.OnClick LevelPackageBtn1");
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Program.Execute("click Select/Panel/LevelBtn(Clone)#1");
+                Program.Run(1f);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
+            Assert.Equal(new Vector3(0f, 0.42f, 6f), Ball(PoolGameController.GameInstance, "Red").position);
         }
 
         [Theory]

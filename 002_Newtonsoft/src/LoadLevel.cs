@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Xml;
 using System;
 using System.Collections;
+using System.Globalization;
 
 /// <summary>
 /// Loads a level layout and its scoring rules from an asset bundle; the public fields are defaults
@@ -71,8 +72,9 @@ public class LoadLevel : MonoBehaviour { //status control
         XmlElement xmlElement = xmlDoc.DocumentElement;
 //        （sign）赛道顺序
         order = xmlElement.GetAttribute("order") == "1";
-        // TryParse writes 0 into the field when the attribute is missing or malformed.
-        int.TryParse(xmlElement.GetAttribute("levelPackage") ,out LevelPackage);
+        // TryParse writes 0 into the field when the attribute is malformed; a missing attribute
+        // keeps the chapter ImportXML was given.
+        if (xmlElement.HasAttribute("levelPackage")) int.TryParse(xmlElement.GetAttribute("levelPackage") ,out LevelPackage);
 
         if (xmlElement.HasAttribute("reward1"))//读奖励币
         {
@@ -144,15 +146,15 @@ public class LoadLevel : MonoBehaviour { //status control
                             switch (xmlelment3.Name)
                             {
                                 case "x":
-                                    // float.Parse throws on malformed text and depends on the
-                                    // current culture's decimal separator.
-                                    position.x = float.Parse(xmlelment3.InnerText);
+                                    // float.Parse throws on malformed text; the invariant culture
+                                    // reads the level files' decimal point on any device.
+                                    position.x = float.Parse(xmlelment3.InnerText, CultureInfo.InvariantCulture);
                                     break;
                                 case "y":
-                                    position.y = float.Parse(xmlelment3.InnerText);
+                                    position.y = float.Parse(xmlelment3.InnerText, CultureInfo.InvariantCulture);
                                     break;
                                 case "z":
-                                    position.z = float.Parse(xmlelment3.InnerText);
+                                    position.z = float.Parse(xmlelment3.InnerText, CultureInfo.InvariantCulture);
                                     break;
                             }
                         }
@@ -164,13 +166,13 @@ public class LoadLevel : MonoBehaviour { //status control
                             switch (xmlelment3.Name)
                             {
                                 case "x":
-                                    rotation.x = float.Parse(xmlelment3.InnerText);
+                                    rotation.x = float.Parse(xmlelment3.InnerText, CultureInfo.InvariantCulture);
                                     break;
                                 case "y":
-                                    rotation.y = float.Parse(xmlelment3.InnerText);
+                                    rotation.y = float.Parse(xmlelment3.InnerText, CultureInfo.InvariantCulture);
                                     break;
                                 case "z":
-                                    rotation.z = float.Parse(xmlelment3.InnerText);
+                                    rotation.z = float.Parse(xmlelment3.InnerText, CultureInfo.InvariantCulture);
                                     break;
                             }
                         }
@@ -182,13 +184,13 @@ public class LoadLevel : MonoBehaviour { //status control
                             switch (xmlelment3.Name)
                             {
                                 case "x":
-                                    scale.x = float.Parse(xmlelment3.InnerText);
+                                    scale.x = float.Parse(xmlelment3.InnerText, CultureInfo.InvariantCulture);
                                     break;
                                 case "y":
-                                    scale.y = float.Parse(xmlelment3.InnerText);
+                                    scale.y = float.Parse(xmlelment3.InnerText, CultureInfo.InvariantCulture);
                                     break;
                                 case "z":
-                                    scale.z = float.Parse(xmlelment3.InnerText);
+                                    scale.z = float.Parse(xmlelment3.InnerText, CultureInfo.InvariantCulture);
                                     break;
                             }
                         }
