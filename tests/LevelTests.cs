@@ -124,6 +124,10 @@ namespace Tests
             Program.Execute("call SelectScene.OnClick btn_unlock");
             Assert.Equal(opens, GameDataManager.GameData.LevelPackagedUnLock[1]);
             Assert.Equal(opens ? 1000 - 500 : 1000, GameDataManager.GameData.Gold);
+            // The unlock re-runs Start: still one back-key and one drag handler.
+            SelectScene select = (SelectScene)Engine.FindScript("SelectScene");
+            Assert.Single(BackKeyManager.Init.Stack, d => d.Func.Target == select);
+            Assert.Single(select.transform.Find("DragPanel").GetComponent<EventTriggerListener>().onDrag.GetInvocationList());
         }
 
         [Theory]

@@ -42,11 +42,10 @@ public class SelectScene : MonoBehaviour
         // panel speed matches across resolutions.
         ScreenScale = (float)Screen.height / 480.0f;
         GameObject go = transform.Find("DragPanel").gameObject;
-        // These handlers are added again each time Start re-runs, so one drag can trigger them
-        // more than once after an unlock.
-        EventTriggerListener.Get(go).onDrag += OnOnDrag;
-        EventTriggerListener.Get(go).onEndDrag += OnEndDrag;
-        EventTriggerListener.Get(go).onBeginDrag += OnBeginDrag;
+        // Assigned rather than added, so a re-run of Start leaves one handler for each drag event.
+        EventTriggerListener.Get(go).onDrag = OnOnDrag;
+        EventTriggerListener.Get(go).onEndDrag = OnEndDrag;
+        EventTriggerListener.Get(go).onBeginDrag = OnBeginDrag;
 
         for(int i = 0; i < GameDataManager.GameData.LevelDataList.Count; i++)
         {
@@ -105,6 +104,8 @@ public class SelectScene : MonoBehaviour
             LevelPackage.transform.localPosition = new Vector3(0, 500, 0);
         }
         Global.BackToSelect = false;
+        // A re-run of Start first rescinds the handler the earlier run registered.
+        BackKeyManager.Init.RescindDelegate(backKey);
         backKey = BackKeyManager.Init.ReceiveDelegateArgsFunc(null, BackKeyPressed);
     }
     /// <summary>
@@ -291,8 +292,8 @@ public class SelectScene : MonoBehaviour
                     bool result = false;
                     int price = XmlConfigManager.Init._LevelSetting.List[unlock_package - 1].Price;
                     
-                    // With a zero price, result stays false and the flow below goes to the shop
-                    // instead of unlocking.
+                    // Only a priced package is paid for; one without a price unlocks free of
+                    // charge below.
                     if (price > 0)
                     {
                         PropertyType n = XmlConfigManager.Init._LevelSetting.List[unlock_package - 1].PropertyType;
@@ -311,7 +312,7 @@ public class SelectScene : MonoBehaviour
                         }
                     }
 
-                    if (result)
+                    if (result || price <= 0)
                     {
                         AudioManager.Init.PlayOneShot(Resources.Load<AudioClip>("Audio/scene_unlock"));
                         Debug.Log("扣款成功,解锁");
