@@ -126,7 +126,7 @@ namespace Tests
             Assert.Equal(opens ? 1000 - 500 : 1000, GameDataManager.GameData.Gold);
             // The unlock re-runs Start: still one back-key and one drag handler.
             SelectScene select = (SelectScene)Engine.FindScript("SelectScene");
-            Assert.Single(BackKeyManager.Init.Stack, d => d.Func.Target == select);
+            Assert.Single(BackKeyManager.Init.Stack, d => d.Func.Target is SelectScene);
             Assert.Single(select.transform.Find("DragPanel").GetComponent<EventTriggerListener>().onDrag.GetInvocationList());
         }
 
@@ -142,6 +142,25 @@ namespace Tests
             Shot(game, red, red);
             Assert.Equal(stars, Saved(1, 1).star);
             Assert.Equal(gold + stars * 50, GameDataManager.GameData.Gold);
+            // The stars start hidden and only an earned one fades in.
+            Image star1 = GameOverLevelScript.Instance.transform.Find("bg/Secc/Star/Star1").GetComponent<Image>();
+            star1.color = new Color(1f, 1f, 1f, 0f);
+            Program.Run(2f);
+            Assert.Equal(stars, star1.color.a);
+        }
+
+        [Theory]
+        [InlineData("call GameOverLevelScript.OnClick btn_back")]
+        [InlineData("back")]
+        public void LeavingALevelWhoseTimeRanOutWithTheSpinPickerOpenLeavesPlayUnpaused(string leave)
+        {
+            Play(3, 1);
+            Program.Execute("call PoolGameController.OnClick btn_side");
+            Program.Run(31f);
+            Assert.True(GameOverLevelScript.Instance.transform.Find("bg/Fail").gameObject.activeSelf);
+            Program.Execute(leave);
+            Assert.Equal("Select", SceneManager.GetActiveScene().name);
+            Assert.False(Global.Pause);
         }
 
         [Fact]

@@ -43,6 +43,9 @@ public class GameOverLevelScript : MonoBehaviour
 
     private bool BackKeyPressed(string key)
     {
+        // As on retry, a pause still set (time ran out with the spin picker open) is cleared, or
+        // the next table would start frozen.
+        Global.Pause = false;
         Global.BackToSelect = true;
         SceneManager.LoadScene("Select");
         return false;
@@ -113,8 +116,8 @@ public class GameOverLevelScript : MonoBehaviour
             goldNumtime = 0;
             // A 1.1 s lead-in comes before the first star, then each star takes another 0.35 s.
             // For three stars that totals 1.1 + 3*0.35 = 2.15 s, which is also the divisor for the
-            // coin counter.
-            animtime = 1.1f;
+            // coin counter. Zero stars run no animation and show no star.
+            animtime = star > 0 ? 1.1f : 0;
             goldNumtime = animTotaltime = animtime + 0.35f*star;
             awarttext = transform.Find("bg/Secc/line1r").GetComponent<Text>();
             awarttext.text = "0";
@@ -172,9 +175,9 @@ public class GameOverLevelScript : MonoBehaviour
             if (animtime < 0.4f)
             {
                 goldNumtime -= Time.unscaledDeltaTime;
-                // The amount shown is the award scaled by the time remaining out of the whole
-                // animation.
-                awarttext.text = ((int)(award * goldNumtime / animTotaltime)).ToString();
+                // The amount shown is the award scaled by the time elapsed out of the whole
+                // animation, so it counts up.
+                awarttext.text = ((int)(award * (animTotaltime - goldNumtime) / animTotaltime)).ToString();
                 if (animtime <= 0)
                 {
                     var img = transform.Find("bg/Secc/Star/Star" + getStarTmp.ToString()).GetComponent<Image>();
@@ -205,6 +208,7 @@ public class GameOverLevelScript : MonoBehaviour
         switch (btn_name)
         {
             case "btn_back":
+                Global.Pause = false;
                 Global.BackToSelect = true;
                 SceneManager.LoadScene("Select");
                 break;
