@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using Example;
 using UnityEngine;
@@ -86,6 +87,27 @@ namespace Tests
             Assert.Empty(Engine.Errors);
         }
 
+        [Fact]
+        public void ALevelLaysOutItsBallsWhereTheDeviceWritesACommaForTheDecimalPoint()
+        {
+            Game.NewDataDir();
+            Game.StartToMenu();
+            Program.Execute("call MenuScene.OnClick Mode2");
+            Program.Execute("call SelectScene.OnClick LevelPackageBtn1");
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Program.Execute("click Select/Panel/LevelBtn(Clone)#1");
+                Program.Run(1f);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
+            Assert.Equal(new Vector3(0f, 0.42f, 6f), Ball(PoolGameController.GameInstance, "Red").position);
+        }
+
         [Theory]
         [InlineData(7, false)]
         [InlineData(8, true)]
@@ -102,6 +124,10 @@ namespace Tests
             Program.Execute("call SelectScene.OnClick btn_unlock");
             Assert.Equal(opens, GameDataManager.GameData.LevelPackagedUnLock[1]);
             Assert.Equal(opens ? 1000 - 500 : 1000, GameDataManager.GameData.Gold);
+            // The unlock re-runs Start: still one back-key and one drag handler.
+            SelectScene select = (SelectScene)Engine.FindScript("SelectScene");
+            Assert.Single(BackKeyManager.Init.Stack, d => d.Func.Target is SelectScene);
+            Assert.Single(select.transform.Find("DragPanel").GetComponent<EventTriggerListener>().onDrag.GetInvocationList());
         }
 
         [Theory]
@@ -116,6 +142,25 @@ namespace Tests
             Shot(game, red, red);
             Assert.Equal(stars, Saved(1, 1).star);
             Assert.Equal(gold + stars * 50, GameDataManager.GameData.Gold);
+            // The stars start hidden and only an earned one fades in.
+            Image star1 = GameOverLevelScript.Instance.transform.Find("bg/Secc/Star/Star1").GetComponent<Image>();
+            star1.color = new Color(1f, 1f, 1f, 0f);
+            Program.Run(2f);
+            Assert.Equal(stars, star1.color.a);
+        }
+
+        [Theory]
+        [InlineData("call GameOverLevelScript.OnClick btn_back")]
+        [InlineData("back")]
+        public void LeavingALevelWhoseTimeRanOutWithTheSpinPickerOpenLeavesPlayUnpaused(string leave)
+        {
+            Play(3, 1);
+            Program.Execute("call PoolGameController.OnClick btn_side");
+            Program.Run(31f);
+            Assert.True(GameOverLevelScript.Instance.transform.Find("bg/Fail").gameObject.activeSelf);
+            Program.Execute(leave);
+            Assert.Equal("Select", SceneManager.GetActiveScene().name);
+            Assert.False(Global.Pause);
         }
 
         [Fact]
