@@ -194,6 +194,7 @@ namespace Tests
             Program.Execute("swipe 360 640 260 640");
             Vector3 placed = game.cueBall.transform.position;
             Assert.True(placed.x < spot.x - 1f);
+            Assert.Equal(Screen(game, placed), game.FreeBallFrame.transform.position);
             Tap(game, Apex(game));
             Strike();
             Assert.NotEqual(placed, game.cueBall.transform.position);
@@ -232,6 +233,9 @@ namespace Tests
             Assert.Equal(apex, game.HitBall);
             Program.Execute("drag PoolGameController/controlBar/minitrim 0 200");
             Assert.True(Vector3.Angle(aimed, game.strikeDirection) > 0.1f);
+            aimed = game.strikeDirection;
+            Program.Execute("swipe 460 640 360 740");
+            Assert.InRange(Vector3.Angle(aimed, game.strikeDirection), 66f, 68f);
             Program.Execute("drag PoolGameController/controlBar/forceBar 0 -10");
             Assert.IsType<WaitingForStrikeState>(game.currentState);
             Assert.True(game.cueBall.GetComponent<Rigidbody>().IsSleeping());

@@ -178,7 +178,7 @@ namespace  GameStates
                         cueBallBody.Sleep();
                     }
 
-                    gameController.FreeBallFrame.transform.position =  topCamera.WorldToScreenPoint(cueBall.transform.position);
+                    gameController.FreeBallFrame.transform.position =  (PoolGameController.GameInstance.view>1?topCamera:mainCamera).WorldToScreenPoint(cueBall.transform.position);
                 }
                 else
                 {
@@ -428,9 +428,9 @@ namespace  GameStates
 						{
 							if(drag)
 							{
-								var dPre=lastDragPos-topCamera.WorldToScreenPoint(cueBall.transform.position).IgnoreZAxis();
+								var dPre=lastDragPos-(PoolGameController.GameInstance.view>1?topCamera:mainCamera).WorldToScreenPoint(cueBall.transform.position).IgnoreZAxis();
 
-								var dCurr=Input.mousePosition.IgnoreZAxis()-topCamera.WorldToScreenPoint(cueBall.transform.position).IgnoreZAxis();
+								var dCurr=Input.mousePosition.IgnoreZAxis()-(PoolGameController.GameInstance.view>1?topCamera:mainCamera).WorldToScreenPoint(cueBall.transform.position).IgnoreZAxis();
 								// Vector2.Angle is unsigned, so the cross-product sign sets the
 								// rotation direction.
 								float angle=Vector2.Angle(dCurr,dPre);
