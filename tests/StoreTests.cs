@@ -81,6 +81,7 @@ namespace Tests
             Program.Execute("click Store/Panel(Clone)/Panel/Item1/btn_use");
             Assert.Equal("300", Program.Find("Store/CueRepair(Clone)/Text").GetComponent<Text>().text);
             Program.Execute("call RepairScript.OnClick btn_repair");
+            Program.Execute("call RepairScript.OnClick btn_repair");
             Assert.Equal(700, Gold);
             Assert.Equal(200, GameDataManager.GameData.Cue[1].Durability);
             Program.Execute("wait 1");

@@ -14,6 +14,7 @@ public class RepairScript : MonoBehaviour {
     public GameObject go;
 
     private string backKey;
+    private bool repairing = false;
 
     // Use this for initialization
     void Start () {
@@ -85,10 +86,14 @@ public class RepairScript : MonoBehaviour {
                 Destroy(gameObject);
                 break;
             case "btn_repair":
+                // The repair is charged once; taps during the fill animation are ignored.
+                if (repairing)
+                    break;
                 // The negative amount spends gold; a false result means there was not enough, and
                 // the gold shop opens instead.
                 if (GameDataManager.Init.GoldIncomeAndExpenses(-XmlConfigManager.Init._CueSetting.cueItem[cueID].repair,"Repair,"+cueID))
                 {
+                    repairing = true;
                     AudioManager.Init.PlayOneShot(Resources.Load<AudioClip>("Audio/cue_repair"));
                     GameDataManager.GameData.Cue[cueID].Durability = XmlConfigManager.Init._CueSetting.cueItem[cueID].durability;
                     int currentForce = XmlConfigManager.Init._CueSetting.cueItem[cueID].force;
