@@ -247,6 +247,15 @@ namespace Tests
         }
 
         [Fact]
+        public void EightBallComputerPlayerTakesTheTablesBallsAtItsStart()
+        {
+            PoolGameController game = Open("sec_mode1");
+            AIPlayer8Ball ai = new GameObject("AI").AddComponent<AIPlayer8Ball>();
+            Engine.Frame();
+            Assert.Same(game.redBalls, ai.redBalls);
+        }
+
+        [Fact]
         public void CueBreakingOnItsLastShotPlaysOnAsCueZero()
         {
             PoolGameController game = Open("sec_mode1", d =>

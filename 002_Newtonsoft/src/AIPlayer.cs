@@ -9,7 +9,7 @@ public class AIPlayer : BasePlayer
 	public GameObject redBalls;
 
 	// Use this for initialization
-	void Start ()
+	protected virtual void Start ()
 	{
 		redBalls = PoolGameController.GameInstance.redBalls;
 	}

@@ -6,9 +6,9 @@ using GameStates;
 public class AIPlayer8Ball : AIPlayer
 {		
 	// Use this for initialization
-	void Start ()
+	protected override void Start ()
 	{
-	
+		base.Start ();
 	}
 	
 	// Update is called once per frame
