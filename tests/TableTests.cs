@@ -3,6 +3,7 @@ using Example;
 using GameStates;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Tests
@@ -253,6 +254,15 @@ namespace Tests
             AIPlayer8Ball ai = new GameObject("AI").AddComponent<AIPlayer8Ball>();
             Engine.Frame();
             Assert.Same(game.redBalls, ai.redBalls);
+        }
+
+        [Fact]
+        public void ScoreTrayKeepsEmptySlotsEmptyWhenABallIsCollected()
+        {
+            Portrait8ballScript tray = Open("sec_mode1").CurrentPlayer.ScorePanel.GetComponent<Portrait8ballScript>();
+            tray.SetBalls(new[] { 2, 3 });
+            tray.Collect(2);
+            Assert.Same(tray.sprite_bg, tray.transform.Find("Collect/ballbg1").GetComponent<Image>().sprite);
         }
 
         [Fact]

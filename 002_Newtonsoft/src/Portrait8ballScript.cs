@@ -26,7 +26,7 @@ public class Portrait8ballScript : MonoBehaviour {
 
     /// <summary>
     /// Fills slots 0 to 6 from the given ball numbers; slots past the end of the array show the
-    /// empty sprite and store 0. Ball sprites are shown at 0.3 scale, empty ones at full size.
+    /// empty sprite and store -1. Ball sprites are shown at 0.3 scale, empty ones at full size.
     /// </summary>
     public void SetBalls(int[] ball)
     {
@@ -45,7 +45,7 @@ public class Portrait8ballScript : MonoBehaviour {
             {
                 Image img = transform.Find("Collect/ballbg" + i + "").GetComponent<Image>();
                 img.sprite = sprite_bg;
-                balls[i] = 0;
+                balls[i] = -1;
                 img.SetNativeSize();
                 img.transform.localScale = new Vector3(1f, 1f, 1);
             }
@@ -78,8 +78,7 @@ public class Portrait8ballScript : MonoBehaviour {
 
         for (int i = 0; i < 7; i++)
         {
-            // Only negative entries count as empty here, so a 0 stored by SetBalls is drawn as
-            // BallSprite[0].
+            // Only negative entries count as empty here.
             if (balls[i] >= 0)
             {
                 Image img = transform.Find("Collect/ballbg" + i + "").GetComponent<Image>();
