@@ -240,9 +240,15 @@ public class ReplaceCueScript : MonoBehaviour
         yield return StartCoroutine(GameHelper.Init.WaitForRealSeconds(0.2f));
 
         // 行动画到位
-        for (int i = 0; i < Mathf.Min(4, itemList.transform.childCount); i++)
+        // Rows are made as their icons load, in any order, so each of cues 0-3 waits for its own
+        // row by name.
+        for (int i = 0; i < Mathf.Min(4, XmlConfigManager.Init._CueSetting.cueItem.Count); i++)
         {
-            Transform go = itemList.transform.GetChild(i);
+            while (itemList.transform.Find("Item" + i) == null)
+            {
+                yield return null;
+            }
+            Transform go = itemList.transform.Find("Item" + i);
             float posy = go.transform.localPosition.y;
             go.transform.DOLocalMoveY(posy + 300, 0.5f).SetUpdate(true).SetEase(Ease.OutCubic);
             yield return StartCoroutine(GameHelper.Init.WaitForRealSeconds(0.1f));
