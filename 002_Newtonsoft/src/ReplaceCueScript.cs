@@ -46,9 +46,8 @@ public class ReplaceCueScript : MonoBehaviour
 	            if (ob.GetType() == typeof (Texture2D))
 	            {
 	                Texture2D tex = ob as Texture2D;
-                    // Sprite.Create takes the pivot as a normalized 0..1 value, while this passes
-                    // pixel halves.
-                    icon = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(tex.width / 2, tex.height / 2));
+                    // Sprite.Create takes the pivot as a normalized 0..1 value: 0.5 is the centre.
+                    icon = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
                 }
 	            else if (ob.GetType() == typeof (Sprite))
 	            {
