@@ -222,7 +222,10 @@ public class CueBallScript : MonoBehaviour {
 			Vector3 v1 = PoolGameController.GameInstance.ExpectedV2*v0.magnitude;
 			body.velocity=v1;
 		}
-		FirstCollisionType = PoolGameController.GameInstance.HitBall.GetComponent<SnookerBallController>().ballType;
-		ErrorShot (FirstCollisionType, PoolGameController.GameInstance.HitBall.name);
+		// As in OnCollisionEnter, only the shot's first contact decides the foul.
+		if(!firstCollision) {
+			FirstCollisionType = PoolGameController.GameInstance.HitBall.GetComponent<SnookerBallController>().ballType;
+			ErrorShot (FirstCollisionType, PoolGameController.GameInstance.HitBall.name);
+		}
 	}
 }
