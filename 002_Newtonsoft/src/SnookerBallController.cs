@@ -159,7 +159,7 @@ public class SnookerBallController : MonoBehaviour
     /// </summary>
     void FixedUpdate()
     {
-        if(!body.IsSleeping())
+        if(!body.IsSleeping() && body.angularVelocity.magnitude > 0)
         body.angularDrag =  1f / body.angularVelocity.magnitude * 2318 * 0.005f ;
         if (body.velocity.y > 0)
         {
