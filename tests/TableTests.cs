@@ -3,6 +3,7 @@ using Example;
 using GameStates;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Tests
@@ -194,6 +195,7 @@ namespace Tests
             Program.Execute("swipe 360 640 260 640");
             Vector3 placed = game.cueBall.transform.position;
             Assert.True(placed.x < spot.x - 1f);
+            Assert.Equal(Screen(game, placed), game.FreeBallFrame.transform.position);
             Tap(game, Apex(game));
             Strike();
             Assert.NotEqual(placed, game.cueBall.transform.position);
@@ -232,6 +234,9 @@ namespace Tests
             Assert.Equal(apex, game.HitBall);
             Program.Execute("drag PoolGameController/controlBar/minitrim 0 200");
             Assert.True(Vector3.Angle(aimed, game.strikeDirection) > 0.1f);
+            aimed = game.strikeDirection;
+            Program.Execute("swipe 460 640 360 740");
+            Assert.InRange(Vector3.Angle(aimed, game.strikeDirection), 66f, 68f);
             Program.Execute("drag PoolGameController/controlBar/forceBar 0 -10");
             Assert.IsType<WaitingForStrikeState>(game.currentState);
             Assert.True(game.cueBall.GetComponent<Rigidbody>().IsSleeping());
@@ -240,6 +245,24 @@ namespace Tests
             Program.Execute("drag PoolGameController/controlBar/side 40 0");
             UntilTurn(game);
             Assert.Equal(new Vector2(40f, 0f), game.cueBall.GetComponent<CueBallScript>().sidepos);
+        }
+
+        [Fact]
+        public void EightBallComputerPlayerTakesTheTablesBallsAtItsStart()
+        {
+            PoolGameController game = Open("sec_mode1");
+            AIPlayer8Ball ai = new GameObject("AI").AddComponent<AIPlayer8Ball>();
+            Engine.Frame();
+            Assert.Same(game.redBalls, ai.redBalls);
+        }
+
+        [Fact]
+        public void ScoreTrayKeepsEmptySlotsEmptyWhenABallIsCollected()
+        {
+            Portrait8ballScript tray = Open("sec_mode1").CurrentPlayer.ScorePanel.GetComponent<Portrait8ballScript>();
+            tray.SetBalls(new[] { 2, 3 });
+            tray.Collect(2);
+            Assert.Same(tray.sprite_bg, tray.transform.Find("Collect/ballbg1").GetComponent<Image>().sprite);
         }
 
         [Fact]

@@ -46,9 +46,8 @@ public class ReplaceCueScript : MonoBehaviour
 	            if (ob.GetType() == typeof (Texture2D))
 	            {
 	                Texture2D tex = ob as Texture2D;
-                    // Sprite.Create takes the pivot as a normalized 0..1 value, while this passes
-                    // pixel halves.
-                    icon = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(tex.width / 2, tex.height / 2));
+                    // Sprite.Create takes the pivot as a normalized 0..1 value: 0.5 is the centre.
+                    icon = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
                 }
 	            else if (ob.GetType() == typeof (Sprite))
 	            {
@@ -240,9 +239,15 @@ public class ReplaceCueScript : MonoBehaviour
         yield return StartCoroutine(GameHelper.Init.WaitForRealSeconds(0.2f));
 
         // 行动画到位
-        for (int i = 0; i < Mathf.Min(4, itemList.transform.childCount); i++)
+        // Rows are made as their icons load, in any order, so each of cues 0-3 waits for its own
+        // row by name.
+        for (int i = 0; i < Mathf.Min(4, XmlConfigManager.Init._CueSetting.cueItem.Count); i++)
         {
-            Transform go = itemList.transform.GetChild(i);
+            while (itemList.transform.Find("Item" + i) == null)
+            {
+                yield return null;
+            }
+            Transform go = itemList.transform.Find("Item" + i);
             float posy = go.transform.localPosition.y;
             go.transform.DOLocalMoveY(posy + 300, 0.5f).SetUpdate(true).SetEase(Ease.OutCubic);
             yield return StartCoroutine(GameHelper.Init.WaitForRealSeconds(0.1f));
