@@ -23,8 +23,9 @@ namespace Tests
             byte[] secret = Security.AesEncrypt("0123456789abcdef", input);
             Assert.NotEqual(input, secret);
             Assert.Equal(input, Security.AesDecrypt("0123456789abcdef", secret));
+            Assert.NotEqual(secret, Security.AesEncrypt("0123456789abcdef", input));
             byte[] gameSecret = UnityUtilities.Security.Cryptography.AesEncrypt("0123456789abcdef", input);
-            Assert.Equal(secret, gameSecret);
+            Assert.Equal(input, Security.AesDecrypt("0123456789abcdef", gameSecret));
             Assert.Equal(input, UnityUtilities.Security.Cryptography.AesDecrypt("0123456789abcdef", gameSecret));
             Assert.Throws<Exception>(() => Security.AesEncrypt("short key", input));
             Assert.Throws<Exception>(() => Security.AesDecrypt("0123456789abcdef", new byte[0]));

@@ -18,8 +18,13 @@ namespace UWPUnityUtilities
             }
             using (AesManaged aes = new AesManaged())
             {
+                // A random IV for each message, sent ahead of the cipher text.
                 byte[] keyBytes = Encoding.UTF8.GetBytes(key);
-                return aes.CreateEncryptor(keyBytes, keyBytes).TransformFinalBlock(input, 0, input.Length);
+                byte[] cipher = aes.CreateEncryptor(keyBytes, aes.IV).TransformFinalBlock(input, 0, input.Length);
+                byte[] output = new byte[aes.IV.Length + cipher.Length];
+                aes.IV.CopyTo(output, 0);
+                cipher.CopyTo(output, aes.IV.Length);
+                return output;
             }
         }
         public static byte[] AesDecrypt(string key, byte[] input)
@@ -35,7 +40,9 @@ namespace UWPUnityUtilities
             using (AesManaged aes = new AesManaged())
             {
                 byte[] keyBytes = Encoding.UTF8.GetBytes(key);
-                return aes.CreateDecryptor(keyBytes, keyBytes).TransformFinalBlock(input, 0, input.Length);
+                byte[] iv = new byte[aes.BlockSize / 8];
+                Array.Copy(input, iv, iv.Length);
+                return aes.CreateDecryptor(keyBytes, iv).TransformFinalBlock(input, iv.Length, input.Length - iv.Length);
             }
         }
         public static byte[] Md5(string input)
