@@ -137,7 +137,7 @@ namespace Server
         }
 
         /// <summary>An operation of a peer of this process, on this game's clock.</summary>
-        internal static bool Receive(PhotonPeer peer, byte code, Dictionary<byte, object> p)
+        internal static bool Receive(PhotonPeer peer, byte code, Dictionary<byte, object> parameters)
         {
             lock (clients)
             {
@@ -145,14 +145,14 @@ namespace Server
                 if (c != null)
                 {
                     c.Now = Time.realtimeSinceStartup;
-                    Answer(c, code, p);
+                    Answer(c, code, parameters);
                 }
                 return c != null;
             }
         }
 
         /// <summary>Answers an operation, sending the response and then any events.</summary>
-        private static void Answer(Client c, byte code, Dictionary<byte, object> p)
+        private static void Answer(Client c, byte code, Dictionary<byte, object> parameters)
         {
             OperationResponse response = new OperationResponse { OperationCode = code };
             if ((OperationCode)code == OperationCode.ListLobbyStats)
@@ -166,7 +166,7 @@ namespace Server
             switch ((OperationCode)code)
             {
                 case OperationCode.JoinLobby:
-                    c.Lobby = (string)p[255];
+                    c.Lobby = (string)parameters[255];
                     break;
                 case OperationCode.LeaveLobby:
                     Leave(c);
@@ -174,7 +174,7 @@ namespace Server
                     break;
                 case OperationCode.StartMatchPlayer:
                     Leave(c);
-                    c.Match = p;
+                    c.Match = parameters;
                     Client waiting = clients.FirstOrDefault(x => x != c && x.Match != null && x.Other == null && x.Lobby == c.Lobby);
                     if (waiting == null)
                     {
@@ -195,7 +195,7 @@ namespace Server
                     Both(c, c.Other != null && c.Other.Ready, ClientEventCode.MasterServerGameOk, ClientEventCode.WaitingForBothSideReadyTimeout);
                     break;
                 case OperationCode.JoinGame:
-                    c.GameId = (string)p[255];
+                    c.GameId = (string)parameters[255];
                     c.Other = clients.FirstOrDefault(x => x != c && x.GameId == c.GameId);
                     if (c.Other != null)
                     {
@@ -206,7 +206,7 @@ namespace Server
                 case OperationCode.Gaming:
                     if (c.Other != null)
                     {
-                        Send(c.Other, ClientEventCode.Gaming, p);
+                        Send(c.Other, ClientEventCode.Gaming, parameters);
                     }
                     break;
                 case OperationCode.Rematch:
@@ -249,9 +249,9 @@ namespace Server
             c.Now = now;
             if (c.Since >= 0 && now - c.Since > Timeout)
             {
-                ClientEventCode e = c.TimeoutEvent;
+                ClientEventCode timeoutEvent = c.TimeoutEvent;
                 Leave(c);
-                Send(c, e, null);
+                Send(c, timeoutEvent, null);
             }
         }
 
@@ -264,16 +264,16 @@ namespace Server
         {
             to.Other = other;
             to.Since = -1;
-            Dictionary<byte, object> e = new Dictionary<byte, object>
+            Dictionary<byte, object> parameters = new Dictionary<byte, object>
             {
                 { 255, "GameServer" }, { 254, gameId }, { 253, firstHit }, { 252, new byte[0][] },
                 { 250, other.Match[254] }, { 249, other.Match[253] }, { 248, other.Match[252] },
             };
             if (other.Match.ContainsKey(255))
             {
-                e[251] = other.Match[255];
+                parameters[251] = other.Match[255];
             }
-            Send(to, ClientEventCode.FoundMatchedPlayer, e);
+            Send(to, ClientEventCode.FoundMatchedPlayer, parameters);
         }
 
         /// <summary>When both sides are there, sends them the event and ends the pairing on the master; else c waits.</summary>
