@@ -181,8 +181,8 @@ namespace ExitGames.Client.Photon
 
         internal static void Write(Stream stream, byte kind, byte code, float clock, Dictionary<byte, object> parameters)
         {
-            MemoryStream m = new MemoryStream();
-            BinaryWriter w = new BinaryWriter(m);
+            MemoryStream buffer = new MemoryStream();
+            BinaryWriter w = new BinaryWriter(buffer);
             w.Write(kind);
             w.Write(code);
             w.Write(clock);
@@ -192,7 +192,7 @@ namespace ExitGames.Client.Photon
                 w.Write(p.Key);
                 WriteValue(w, p.Value);
             }
-            stream.Write(m.GetBuffer(), 0, (int)m.Length);
+            stream.Write(buffer.GetBuffer(), 0, (int)buffer.Length);
         }
 
         /// <summary>Hands each message read to the handler until the connection ends.</summary>
