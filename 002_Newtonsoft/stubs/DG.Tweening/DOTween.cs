@@ -147,8 +147,8 @@ namespace DG.Tweening
         {
             return Tween.Run(target, duration, () =>
             {
-                float a = get();
-                return e => set(a + (endValue - a) * e);
+                float start = get();
+                return e => set(start + (endValue - start) * e);
             });
         }
 
@@ -156,8 +156,8 @@ namespace DG.Tweening
         {
             return Tween.Run(target, duration, () =>
             {
-                Vector3 a = get();
-                return e => set(a + (endValue - a) * e);
+                Vector3 start = get();
+                return e => set(start + (endValue - start) * e);
             });
         }
 
@@ -210,8 +210,8 @@ namespace DG.Tweening
         {
             return Tween.Run(target, duration, () =>
             {
-                Vector3 a = target.localScale;
-                return e => target.localScale = a + Vector3.one * (strength * (1f - e) * (float)Math.Sin(e * vibrato * Math.PI));
+                Vector3 start = target.localScale;
+                return e => target.localScale = start + Vector3.one * (strength * (1f - e) * (float)Math.Sin(e * vibrato * Math.PI));
             });
         }
 
@@ -234,8 +234,8 @@ namespace DG.Tweening
         {
             return Tween.Run(target, duration, () =>
             {
-                Color a = target.color;
-                return e => target.color = new Color(a.r + (endValue.r - a.r) * e, a.g + (endValue.g - a.g) * e, a.b + (endValue.b - a.b) * e, a.a + (endValue.a - a.a) * e);
+                Color start = target.color;
+                return e => target.color = new Color(start.r + (endValue.r - start.r) * e, start.g + (endValue.g - start.g) * e, start.b + (endValue.b - start.b) * e, start.a + (endValue.a - start.a) * e);
             });
         }
 
