@@ -164,9 +164,9 @@ public class PhotonPeerBaseBehaviour : MonoBehaviour, IPhotonPeerListener
         // Parameter 255 carries the user id, and operation 1 is the login code this client sends.
         var parms = new Dictionary<byte, object>
         {
-            { (byte)255, Player.UserId },
+            { (byte)LoginParameterCode.UserId, Player.UserId },
         };
-        SendOperation((byte)1, parms);
+        SendOperation((byte)OperationCode.Login, parms);
     }
 
     public virtual void SendChatMessage()
