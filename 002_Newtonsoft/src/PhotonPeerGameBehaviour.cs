@@ -3,6 +3,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using PoolBall.Common.Contracts.ClientOperations;
 using PoolBall.Common.Contracts.ClientOperations.Codes;
+using PoolBall.Common.Contracts.ClientEvents.Codes;
 
 /// <summary>
 /// Peer for the game server reached after matchmaking; its address is not fixed but comes from the
@@ -94,12 +95,12 @@ public class PhotonPeerGameBehaviour : PhotonPeerBaseBehaviour
         // client with the opponent that got the same GameId.
         var parms = new Dictionary<byte, object>
         {
-            { (byte)253, PhotonPeerBaseBehaviour.UserId },
-            { (byte)254, PhotonPeerBaseBehaviour.CurRoom },
-            { (byte)255, PhotonPeerBaseBehaviour.GameId },
+            { (byte)JoinGameParameterCode.UserId, PhotonPeerBaseBehaviour.UserId },
+            { (byte)JoinGameParameterCode.LobbyName, PhotonPeerBaseBehaviour.CurRoom },
+            { (byte)JoinGameParameterCode.GameId, PhotonPeerBaseBehaviour.GameId },
         };
 
-        SendOperation((byte)10, parms);
+        SendOperation((byte)OperationCode.JoinGame, parms);
     }
 
     public override void SendChatMessage()
@@ -111,7 +112,7 @@ public class PhotonPeerGameBehaviour : PhotonPeerBaseBehaviour
     public void ReMatch()
     {
         // No parameters; the server uses the sending peer to identify who asked for the rematch.
-        SendOperation((byte)13, null);
+        SendOperation((byte)OperationCode.Rematch, null);
     }
 
     /// <summary>
@@ -125,12 +126,12 @@ public class PhotonPeerGameBehaviour : PhotonPeerBaseBehaviour
         // data, 252 ball data), which OnGaming reads on the other side.
         var parms = new Dictionary<byte, object>
         {
-            { (byte)255,"GameStart" },
-            { (byte)253,PoolData},
-            { (byte)252,BallsData },
+            { (byte)GamingParameterCode.CommandName,"GameStart" },
+            { (byte)GamingParameterCode.PoolData,PoolData},
+            { (byte)GamingParameterCode.BallData,BallsData },
         };
 
-        SendOperation((byte)11, parms);
+        SendOperation((byte)OperationCode.Gaming, parms);
     }
 
     /// <summary>
@@ -149,21 +150,21 @@ public class PhotonPeerGameBehaviour : PhotonPeerBaseBehaviour
 
         //告訴Server現在指令
         if (CommandName != null)
-            parms.Add((byte)255, CommandName);
+            parms.Add((byte)GamingParameterCode.CommandName, CommandName);
 
         //告訴Server指令資料
         if (CommandData != null)
-            parms.Add((byte)254, CommandData);
+            parms.Add((byte)GamingParameterCode.CommandData, CommandData);
 
         //告訴Server現在Pool球位置 + Pool球旋轉角度 + Pool球Direction + Pool球RG
         if (PoolData != null)
-            parms.Add((byte)253, PoolData);
+            parms.Add((byte)GamingParameterCode.PoolData, PoolData);
 
         //告訴Server現在Ball球位置 + Ball球旋轉角度
         if (BallData != null)
-            parms.Add((byte)252, BallData);
+            parms.Add((byte)GamingParameterCode.BallData, BallData);
 
-        SendOperation((byte)11, parms);
+        SendOperation((byte)OperationCode.Gaming, parms);
     }
 
     /// <summary>
@@ -389,13 +390,13 @@ public class PhotonPeerGameBehaviour : PhotonPeerBaseBehaviour
         // Each key is optional; a missing one stays null, so the casts below yield null arrays
         // rather than throwing.
         object CommandNameResult = null;
-        if (eventData.Parameters.ContainsKey((byte)255)) { CommandNameResult = eventData.Parameters[(byte)255]; }
+        if (eventData.Parameters.ContainsKey((byte)GamingParameterCode.CommandName)) { CommandNameResult = eventData.Parameters[(byte)GamingParameterCode.CommandName]; }
         object CommandDataResult = null;
-        if (eventData.Parameters.ContainsKey((byte)254)) { CommandDataResult = eventData.Parameters[(byte)254]; }
+        if (eventData.Parameters.ContainsKey((byte)GamingParameterCode.CommandData)) { CommandDataResult = eventData.Parameters[(byte)GamingParameterCode.CommandData]; }
         object PoolDataResult = null;
-        if (eventData.Parameters.ContainsKey((byte)253)) { PoolDataResult = eventData.Parameters[(byte)253]; }
+        if (eventData.Parameters.ContainsKey((byte)GamingParameterCode.PoolData)) { PoolDataResult = eventData.Parameters[(byte)GamingParameterCode.PoolData]; }
         object BallDataResult = null;
-        if (eventData.Parameters.ContainsKey((byte)252)) { BallDataResult = eventData.Parameters[(byte)252]; }
+        if (eventData.Parameters.ContainsKey((byte)GamingParameterCode.BallData)) { BallDataResult = eventData.Parameters[(byte)GamingParameterCode.BallData]; }
 
         // An event without a command name, or with a name not listed, is dropped silently.
         if (CommandNameResult != null)
@@ -517,23 +518,23 @@ public class PhotonPeerGameBehaviour : PhotonPeerBaseBehaviour
         // both agree, 10 opponent left, 7 in-game command.
         switch (eventData.Code)
         {
-            case 13:
+            case (byte)ClientEventCode.WaitingForOtherSideJoinTimeout:
                 OnWaitingForOtherSideJoinTimeout(eventData);
                 break;
 
-            case 6:
+            case (byte)ClientEventCode.GameServerGameOk:
                 OnReady();
                 break;
-            case 9:
+            case (byte)ClientEventCode.OneSideRematch:
                 OnOneSideRematch(eventData);
                 break;
-            case 8:
+            case (byte)ClientEventCode.BothSideAgreeRematch:
                 OnBothSideAgreeRematch(eventData);
                 break;
-            case 10:
+            case (byte)ClientEventCode.OneSideLeaveGame:
                 OnOneSideLeaveGame(eventData);
                 break;
-            case 7:
+            case (byte)ClientEventCode.Gaming:
                 OnGaming(eventData);
                 break;
             default:
