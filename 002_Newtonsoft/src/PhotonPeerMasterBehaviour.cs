@@ -3,6 +3,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using PoolBall.Common.Contracts.ClientOperations;
 using PoolBall.Common.Contracts.ClientOperations.Codes;
+using PoolBall.Common.Contracts.ClientEvents.Codes;
 using Ball.Common.Models;
 
 /// <summary>
@@ -89,7 +90,7 @@ public class PhotonPeerMasterBehaviour : PhotonPeerBaseBehaviour
     {
         var parms = new Dictionary<byte, object>();
 
-        SendOperation((byte)7, parms);
+        SendOperation((byte)OperationCode.ListLobbyStats, parms);
     }
 
     /// <summary>
@@ -99,10 +100,10 @@ public class PhotonPeerMasterBehaviour : PhotonPeerBaseBehaviour
     {
         var parms = new Dictionary<byte, object>
         {
-            { (byte)255,inLobbyName }
+            { (byte)JoinLobbyParameterCode.LobbyName,inLobbyName }
         };
 
-        SendOperation((byte)8, parms);
+        SendOperation((byte)OperationCode.JoinLobby, parms);
     }
 
     /// <summary>
@@ -115,7 +116,7 @@ public class PhotonPeerMasterBehaviour : PhotonPeerBaseBehaviour
             { (byte)255,inLobbyName }
         };
 
-        SendOperation((byte)9, parms);
+        SendOperation((byte)OperationCode.LeaveLobby, parms);
     }
 
     /// <summary>
@@ -125,20 +126,20 @@ public class PhotonPeerMasterBehaviour : PhotonPeerBaseBehaviour
     {
         var parms = new Dictionary<byte, object>
         {
-            { (byte)254, GameDataManager.GameData.Name },
-            { (byte)252, GameDataManager.GameData.Portrait },
+            { (byte)MatchmakingParameterCode.NickName, GameDataManager.GameData.Name },
+            { (byte)MatchmakingParameterCode.AvatarIndex, GameDataManager.GameData.Portrait },
         };
 
         // The uploaded photo is optional; when absent the opponent falls back to the avatar index
         // on their side.
         if (Global.portraitbytes != null)
         {
-            parms.Add((byte)255, Global.portraitbytes);
+            parms.Add((byte)MatchmakingParameterCode.Avatar, Global.portraitbytes);
         }
 
-        parms.Add((byte)253, GameDataManager.GameData.currentCue.ToString());
+        parms.Add((byte)MatchmakingParameterCode.Cue, GameDataManager.GameData.currentCue.ToString());
 
-        SendOperation((byte)22, parms);
+        SendOperation((byte)OperationCode.StartMatchPlayer, parms);
     }
 
     /// <summary>
@@ -148,13 +149,13 @@ public class PhotonPeerMasterBehaviour : PhotonPeerBaseBehaviour
     {
         var parms = new Dictionary<byte, object>();
 
-        SendOperation((byte)23, parms);
+        SendOperation((byte)OperationCode.StopMatchPlayer, parms);
     }
 
     public void FindMatcherReady()
     {
         var parms = new Dictionary<byte, object>();
-        SendOperation((byte)24, parms);
+        SendOperation((byte)OperationCode.MasterServerGameReady, parms);
     }
 
     public override void SendChatMessage()
@@ -206,10 +207,10 @@ public class PhotonPeerMasterBehaviour : PhotonPeerBaseBehaviour
     {
         // All four keys are indexed directly, so a response missing any of them throws; the arrays
         // are parallel, one entry per room.
-        object RoomName = response.Parameters[(byte)255];
-        object RoomStatus = response.Parameters[(byte)254];
-        object RequiredGolds = response.Parameters[(byte)252];
-        object FareGolds = response.Parameters[(byte)253];
+        object RoomName = response.Parameters[(byte)ListLobbyStatsParameterCode.LobbyName];
+        object RoomStatus = response.Parameters[(byte)ListLobbyStatsParameterCode.PlayerCount];
+        object RequiredGolds = response.Parameters[(byte)ListLobbyStatsParameterCode.RequiredGold];
+        object FareGolds = response.Parameters[(byte)ListLobbyStatsParameterCode.FareGold];
 
         // Stored before the UI check so the costs are available even if the room select screen is
         // not open.
@@ -246,10 +247,10 @@ public class PhotonPeerMasterBehaviour : PhotonPeerBaseBehaviour
     /// <param name="eventData"></param>
     public void OnFindMatcherPlayer(EventData eventData)
     {
-        object ServerIpResult = eventData.Parameters[(byte)255];
-        object GameIdResult = eventData.Parameters[(byte)254];
-        object FirstPlayerResult = eventData.Parameters[(byte)253];        
-        object PortraitResult = eventData.Parameters[(byte)252];
+        object ServerIpResult = eventData.Parameters[(byte)FoundMatchedPlayerParameterCode.GameServerAddress];
+        object GameIdResult = eventData.Parameters[(byte)FoundMatchedPlayerParameterCode.GameId];
+        object FirstPlayerResult = eventData.Parameters[(byte)FoundMatchedPlayerParameterCode.IsFirstHitUser];        
+        object PortraitResult = eventData.Parameters[(byte)FoundMatchedPlayerParameterCode.OtherPeerPlayerInfo];
 
         string ipAddress = ServerIpResult.ToString();
         // Must be set before the game peer is created; PhotonPeerGameBehaviour reads it only in
@@ -262,14 +263,14 @@ public class PhotonPeerMasterBehaviour : PhotonPeerBaseBehaviour
         // Direct cast: the server must send parameter 253 as a bool or this throws.
         PhotonPeerBaseBehaviour.IsFirstHitUser = (bool)FirstPlayerResult;
 
-        object Portrait2Result = eventData.Parameters[(byte)250];
-        object CurQueueResult = eventData.Parameters[(byte)248];
+        object Portrait2Result = eventData.Parameters[(byte)FoundMatchedPlayerParameterCode.NickName];
+        object CurQueueResult = eventData.Parameters[(byte)FoundMatchedPlayerParameterCode.AvatarIndex];
 
         object BytesResult = null; 
-        if (eventData.Parameters.ContainsKey((byte)251))
-            BytesResult = eventData.Parameters[(byte)251];
+        if (eventData.Parameters.ContainsKey((byte)FoundMatchedPlayerParameterCode.Avatar))
+            BytesResult = eventData.Parameters[(byte)FoundMatchedPlayerParameterCode.Avatar];
 
-        object CurCueResult = eventData.Parameters[(byte)249];
+        object CurCueResult = eventData.Parameters[(byte)FoundMatchedPlayerParameterCode.Cue];
 
         Global.otherName = Portrait2Result.ToString();
 
@@ -403,16 +404,16 @@ public class PhotonPeerMasterBehaviour : PhotonPeerBaseBehaviour
         // sides ready.
         switch (eventData.Code)
         {
-            case 1:
+            case (byte)ClientEventCode.FoundMatchedPlayer:
                 OnFindMatcherPlayer(eventData);
                 break;
-            case 3: 
+            case (byte)ClientEventCode.MatchmakingServerTimeout:
                 OnMatchmakingServerTimeout(eventData);
                 break;
-            case 4: 
+            case (byte)ClientEventCode.WaitingForBothSideReadyTimeout:
                 OnMatchmakingServerTimeout(eventData);
                 break;
-            case 5: 
+            case (byte)ClientEventCode.MasterServerGameOk:
                 OnFindMatcherReady(eventData);
                 break;
             default:
