@@ -257,14 +257,13 @@ public class PhotonPeerMasterBehaviour : PhotonPeerBaseBehaviour
         // Intial.
         PhotonPeerGameBehaviour.ServerIp = ipAddress;
 
-        string strTemp = GameIdResult.ToString();
-        PhotonPeerBaseBehaviour.GameId = strTemp;
+        PhotonPeerBaseBehaviour.GameId = GameIdResult.ToString();
 
         // Direct cast: the server must send parameter 253 as a bool or this throws.
         PhotonPeerBaseBehaviour.IsFirstHitUser = (bool)FirstPlayerResult;
 
-        object Portrait2Result = eventData.Parameters[(byte)FoundMatchedPlayerParameterCode.NickName];
-        object CurQueueResult = eventData.Parameters[(byte)FoundMatchedPlayerParameterCode.AvatarIndex];
+        object NickNameResult = eventData.Parameters[(byte)FoundMatchedPlayerParameterCode.NickName];
+        object AvatarIndexResult = eventData.Parameters[(byte)FoundMatchedPlayerParameterCode.AvatarIndex];
 
         object BytesResult = null; 
         if (eventData.Parameters.ContainsKey((byte)FoundMatchedPlayerParameterCode.Avatar))
@@ -272,7 +271,7 @@ public class PhotonPeerMasterBehaviour : PhotonPeerBaseBehaviour
 
         object CurCueResult = eventData.Parameters[(byte)FoundMatchedPlayerParameterCode.Cue];
 
-        Global.otherName = Portrait2Result.ToString();
+        Global.otherName = NickNameResult.ToString();
 
         if (BytesResult != null)
         {
@@ -286,7 +285,7 @@ public class PhotonPeerMasterBehaviour : PhotonPeerBaseBehaviour
         }
         else
         {
-            int AvatarIndexTemp = (int)CurQueueResult;
+            int AvatarIndexTemp = (int)AvatarIndexResult;
             // Clamped to 0..4 so the lookup always picks one of five bundled portraits, named 1 to
             // 5 (index + 1).
             if (AvatarIndexTemp < 0)
@@ -327,9 +326,7 @@ public class PhotonPeerMasterBehaviour : PhotonPeerBaseBehaviour
             }, null);                
         }
 
-        int TempPortraitInt = System.Convert.ToInt32(CurCueResult);
-
-        Global.otherCue = TempPortraitInt;
+        Global.otherCue = System.Convert.ToInt32(CurCueResult);
 
         VSMatchController.Instance.OnFindMatcherPlayer();
     }
