@@ -380,10 +380,10 @@ public class MenuScene : MonoBehaviour
                 Image mode2 = SelectMode.transform.Find("bg/mode2").GetComponent<Image>();
                 mode2.sprite = modeSprite[1];
 
-                GameObject text = SelectMode.transform.Find("bg/mode1/Text").gameObject;
-                GameObject text1 = SelectMode.transform.Find("bg/mode2/Text").gameObject;
-                text.SetActive(true);
-                text1.SetActive(true);
+                GameObject mode1Title = SelectMode.transform.Find("bg/mode1/Text").gameObject;
+                GameObject mode2Title = SelectMode.transform.Find("bg/mode2/Text").gameObject;
+                mode1Title.SetActive(true);
+                mode2Title.SetActive(true);
 
                 GameObject mode1_text = SelectMode.transform.Find("bg/mode1/cost").gameObject;
                 GameObject mode2_text = SelectMode.transform.Find("bg/mode2/cost").gameObject;
@@ -395,8 +395,8 @@ public class MenuScene : MonoBehaviour
                 SelectMode.transform.Find("bg/mode1/Image").gameObject.SetActive(true);
                 SelectMode.transform.Find("bg/mode2/Image").gameObject.SetActive(true);
 
-                text.GetComponent<Text>().text = LanguageService.Instance.GetFromFile("Select&Menu", "Single", string.Empty);
-                text1.GetComponent<Text>().text = LanguageService.Instance.GetFromFile("Select&Menu", "2-Play", string.Empty);
+                mode1Title.GetComponent<Text>().text = LanguageService.Instance.GetFromFile("Select&Menu", "Single", string.Empty);
+                mode2Title.GetComponent<Text>().text = LanguageService.Instance.GetFromFile("Select&Menu", "2-Play", string.Empty);
 
                 // Fir_Mode tells the sec_mode buttons which pair of choices is shown: 0 for paid
                 // practice, 1 for the free mini-games.
