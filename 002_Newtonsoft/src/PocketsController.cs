@@ -33,16 +33,16 @@ public class PocketsController : MonoBehaviour
 		// With worldPositionStays false the ball keeps its local transform, and the local position
 		// set below puts it at a fixed spot inside the container.
 		go.transform.SetParent(PoolGameController.GameInstance.pocket.transform, false);
-		Rigidbody g = go.GetComponent<Rigidbody>();
-		g.isKinematic = false;
-		g.velocity = Vector2.zero;
-		g.angularVelocity = Vector2.zero;
-		g.AddForce(new Vector3(0, 0, -500));
+		Rigidbody body = go.GetComponent<Rigidbody>();
+		body.isKinematic = false;
+		body.velocity = Vector2.zero;
+		body.angularVelocity = Vector2.zero;
+		body.AddForce(new Vector3(0, 0, -500));
 		go.GetComponent<SphereCollider>().material = new PhysicMaterial() { dynamicFriction = 1, staticFriction = 1, bounciness = 0 };
 		go.transform.localPosition = new Vector3(-0.265f, 5.788f, -0.426f);
 		if (Global.Mode == GameMode.VS)
 		{
-			g.angularDrag = 1;
+			body.angularDrag = 1;
 			PoolGameController.GameInstance.VSBallPocket(go.name);
 		}
 	}
