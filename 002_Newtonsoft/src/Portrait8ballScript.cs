@@ -28,16 +28,16 @@ public class Portrait8ballScript : MonoBehaviour {
     /// Fills slots 0 to 6 from the given ball numbers; slots past the end of the array show the
     /// empty sprite and store -1. Ball sprites are shown at 0.3 scale, empty ones at full size.
     /// </summary>
-    public void SetBalls(int[] ball)
+    public void SetBalls(int[] ballNumbers)
     {
         init = true;
         for (int i = 0; i < 7; i++)
         {
-            if (i < ball.Length)
+            if (i < ballNumbers.Length)
             {
                 Image img = transform.Find("Collect/ballbg" + i + "").GetComponent<Image>();
-                img.sprite = PoolGameController.GameInstance.BallSprite[ball[i]];
-                balls[i] = ball[i];
+                img.sprite = PoolGameController.GameInstance.BallSprite[ballNumbers[i]];
+                balls[i] = ballNumbers[i];
                 img.SetNativeSize();
                 img.transform.localScale = new Vector3(0.3f, 0.3f, 1);
             }
@@ -54,22 +54,22 @@ public class Portrait8ballScript : MonoBehaviour {
 
     /// <summary>
     /// Removes a collected ball and shifts the later slots left so the tray stays packed. If the
-    /// number is not found, Number stays 0 and slot 0 is dropped anyway.
+    /// number is not found, removedSlot stays 0 and slot 0 is dropped anyway.
     /// </summary>
     public void Collect(int ballNumber)
     {
-        int Number = 0;
-        for (int i = Number; i < 7; i++)
+        int removedSlot = 0;
+        for (int i = removedSlot; i < 7; i++)
         {
             if (balls[i] == ballNumber)
             {
                 balls[i] = -1;
-                Number = i;
+                removedSlot = i;
                 break;
             }
         }
 
-        for (int i = Number; i < 6; i++)
+        for (int i = removedSlot; i < 6; i++)
         {
             balls[i] = balls[i + 1];
         }
