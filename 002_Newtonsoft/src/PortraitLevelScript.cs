@@ -52,7 +52,7 @@ public class PortraitLevelScript : MonoBehaviour
         if (timelimit)
         {
             counter = value;
-            upperLimit = (float)value;
+            upperLimit = value;
             // Finds are null-checked because Restart may run before Start.
             if (transform.Find("Counter/Time") != null)
             {
@@ -66,7 +66,7 @@ public class PortraitLevelScript : MonoBehaviour
         else
         {
             counter = value;
-            upperLimit = (float)value;
+            upperLimit = value;
             if (transform.Find("Counter/Time") != null)
             {
                 transform.Find("Counter/Time").gameObject.SetActive(false);
@@ -91,21 +91,21 @@ public class PortraitLevelScript : MonoBehaviour
     /// <returns>是否过关</returns>
     public bool Penalties(int value)
     {
-        bool flag = false;
+        bool failed = false;
         if (timelimit)
         {
-            counter -= (float)value;
-            flag = counter < 0;
+            counter -= value;
+            failed = counter < 0;
             counter = Mathf.Max(counter, 0);
-            return flag;
+            return failed;
         }
         else
         {
-            counter -= (float)value;
-            flag = counter <= 0;
+            counter -= value;
+            failed = counter <= 0;
             counter = Mathf.Max(counter, 0);
             counterlabel.text = counter.ToString();
-            return flag;
+            return failed;
         }
     }
 
