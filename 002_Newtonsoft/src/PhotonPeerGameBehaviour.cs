@@ -37,10 +37,10 @@ public class PhotonPeerGameBehaviour : PhotonPeerBaseBehaviour
         GameObject GameObj = new GameObject();
         GameObj.name = "PhotonPeerGame";
         GameObj.transform.SetAsLastSibling();
-        PhotonPeerGameBehaviour Link = GameObj.AddComponent<PhotonPeerGameBehaviour>();
+        PhotonPeerGameBehaviour peer = GameObj.AddComponent<PhotonPeerGameBehaviour>();
         DontDestroyOnLoad(GameObj);
 
-        Instance = Link;
+        Instance = peer;
 
         Instance.PhotonPeerGameIntial();
     }

@@ -33,10 +33,10 @@ public class PhotonPeerMasterBehaviour : PhotonPeerBaseBehaviour
         GameObject GameObj = new GameObject();
         GameObj.name = "PhotonPeerMaster";
         GameObj.transform.SetAsLastSibling();
-        PhotonPeerMasterBehaviour Link = GameObj.AddComponent<PhotonPeerMasterBehaviour>();        
+        PhotonPeerMasterBehaviour peer = GameObj.AddComponent<PhotonPeerMasterBehaviour>();        
         DontDestroyOnLoad(GameObj);
 
-        Instance = Link;
+        Instance = peer;
 
         Instance.PhotonPeerMasterIntial(ServerIp, ServerName);
 
