@@ -32,7 +32,7 @@ public class MenuScene : MonoBehaviour
 
     public static AdData adFull;
     public static AdDataList adDataList;
-    private int FullRdm;
+    private int fullAdIndex;
     private int Fir_Mode;
 
     void Start()
@@ -226,10 +226,10 @@ public class MenuScene : MonoBehaviour
         // Picks a whole index from 0 to Count-1; the range times 100 then divided by 100 gives,
         // e.g. for 3 ads, 0..299 down to 0, 1 or 2. An empty AdItem list would make the index
         // lookup throw.
-        FullRdm = UnityEngine.Random.Range(0, adFull.AdItem.Count * 100) / 100;
+        fullAdIndex = UnityEngine.Random.Range(0, adFull.AdItem.Count * 100) / 100;
 
         var btn_ad = transform.Find("Quit/btn_ad").GetComponent<Button>();
-        btn_ad.image.sprite = (Resources.Load(adFull.AdItem[FullRdm].Image, typeof(Sprite)) as Sprite);
+        btn_ad.image.sprite = (Resources.Load(adFull.AdItem[fullAdIndex].Image, typeof(Sprite)) as Sprite);
     }
 
     private void OnDestroy()
@@ -354,7 +354,7 @@ public class MenuScene : MonoBehaviour
 
             case "btn_ad":
             case "btn_try":
-                Application.OpenURL(adFull.AdItem[FullRdm].Link);
+                Application.OpenURL(adFull.AdItem[fullAdIndex].Link);
                 break;
             case "btn_no":
                 GameObject Quit = (transform.Find("Quit")).gameObject;
