@@ -299,24 +299,24 @@ public class PhotonPeerMasterBehaviour : PhotonPeerBaseBehaviour
 
             // Loads asynchronously, so otherPortrait may still hold the earlier value when
             // OnFindMatcherPlayer reaches the match screen below.
-            ABManager.Init.LoadAllAsset("portrait", (Object[] ob, object args) =>
+            ABManager.Init.LoadAllAsset("portrait", (Object[] assets, object args) =>
             {
                 Sprite TempSprite = null;
-                for (int i = 0; i < ob.Length; i++)
+                for (int i = 0; i < assets.Length; i++)
                 {
                     // Every asset in the portrait bundle must have a numeric name, or
                     // Convert.ToInt32 throws and the search stops.
-                    if (AvatarIndexTemp + 1 == System.Convert.ToInt32(ob[i].name))
+                    if (AvatarIndexTemp + 1 == System.Convert.ToInt32(assets[i].name))
                     {
 
-                        if (ob[i].GetType() == typeof(Texture2D))
+                        if (assets[i].GetType() == typeof(Texture2D))
                         {
-                            Texture2D getTex2D = ob[i] as Texture2D;
+                            Texture2D getTex2D = assets[i] as Texture2D;
                             TempSprite = Sprite.Create(getTex2D, new Rect(0, 0, getTex2D.width, getTex2D.height), new Vector2(0.5f, 0.5f));
                         }
-                        else if (ob[i].GetType() == typeof(Sprite))
+                        else if (assets[i].GetType() == typeof(Sprite))
                         {
-                            TempSprite = ob[i] as Sprite;
+                            TempSprite = assets[i] as Sprite;
                         }
 
                         Global.otherPortrait = TempSprite;
