@@ -32,7 +32,7 @@ public class MenuScene : MonoBehaviour
 
     public static AdData adFull;
     public static AdDataList adDataList;
-    private int FullRdm;
+    private int fullAdIndex;
     private int Fir_Mode;
 
     void Start()
@@ -226,10 +226,10 @@ public class MenuScene : MonoBehaviour
         // Picks a whole index from 0 to Count-1; the range times 100 then divided by 100 gives,
         // e.g. for 3 ads, 0..299 down to 0, 1 or 2. An empty AdItem list would make the index
         // lookup throw.
-        FullRdm = UnityEngine.Random.Range(0, adFull.AdItem.Count * 100) / 100;
+        fullAdIndex = UnityEngine.Random.Range(0, adFull.AdItem.Count * 100) / 100;
 
         var btn_ad = transform.Find("Quit/btn_ad").GetComponent<Button>();
-        btn_ad.image.sprite = (Resources.Load(adFull.AdItem[FullRdm].Image, typeof(Sprite)) as Sprite);
+        btn_ad.image.sprite = (Resources.Load(adFull.AdItem[fullAdIndex].Image, typeof(Sprite)) as Sprite);
     }
 
     private void OnDestroy()
@@ -354,7 +354,7 @@ public class MenuScene : MonoBehaviour
 
             case "btn_ad":
             case "btn_try":
-                Application.OpenURL(adFull.AdItem[FullRdm].Link);
+                Application.OpenURL(adFull.AdItem[fullAdIndex].Link);
                 break;
             case "btn_no":
                 GameObject Quit = (transform.Find("Quit")).gameObject;
@@ -380,10 +380,10 @@ public class MenuScene : MonoBehaviour
                 Image mode2 = SelectMode.transform.Find("bg/mode2").GetComponent<Image>();
                 mode2.sprite = modeSprite[1];
 
-                GameObject text = SelectMode.transform.Find("bg/mode1/Text").gameObject;
-                GameObject text1 = SelectMode.transform.Find("bg/mode2/Text").gameObject;
-                text.SetActive(true);
-                text1.SetActive(true);
+                GameObject mode1Title = SelectMode.transform.Find("bg/mode1/Text").gameObject;
+                GameObject mode2Title = SelectMode.transform.Find("bg/mode2/Text").gameObject;
+                mode1Title.SetActive(true);
+                mode2Title.SetActive(true);
 
                 GameObject mode1_text = SelectMode.transform.Find("bg/mode1/cost").gameObject;
                 GameObject mode2_text = SelectMode.transform.Find("bg/mode2/cost").gameObject;
@@ -395,8 +395,8 @@ public class MenuScene : MonoBehaviour
                 SelectMode.transform.Find("bg/mode1/Image").gameObject.SetActive(true);
                 SelectMode.transform.Find("bg/mode2/Image").gameObject.SetActive(true);
 
-                text.GetComponent<Text>().text = LanguageService.Instance.GetFromFile("Select&Menu", "Single", string.Empty);
-                text1.GetComponent<Text>().text = LanguageService.Instance.GetFromFile("Select&Menu", "2-Play", string.Empty);
+                mode1Title.GetComponent<Text>().text = LanguageService.Instance.GetFromFile("Select&Menu", "Single", string.Empty);
+                mode2Title.GetComponent<Text>().text = LanguageService.Instance.GetFromFile("Select&Menu", "2-Play", string.Empty);
 
                 // Fir_Mode tells the sec_mode buttons which pair of choices is shown: 0 for paid
                 // practice, 1 for the free mini-games.
