@@ -132,7 +132,7 @@ public class DailyManager : MonoBehaviour
 
 	void OnDestroy()
 	{
-		if(GameDataManager.GameData.state != 2
+		if(GameDataManager.GameData.state != (int)InterfaceType.Facebook
 			&& !CurrentLanguage.Language.Contains("ChineseSimplified")) {
 			// Only DayOfYear is compared, so the reminder shows at most once per calendar day
 			// number.

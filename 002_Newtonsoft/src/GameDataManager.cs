@@ -410,7 +410,7 @@ public class GameDataManager : MonoBehaviour
 
 	private void UploadData()
 	{
-		if (Social.Init.IsSocialLogon && Global.LoginComplete && !string.IsNullOrEmpty(GameDataManager.GameData.DataID) && GameDataManager.GameData.state == 2)
+		if (Social.Init.IsSocialLogon && Global.LoginComplete && !string.IsNullOrEmpty(GameDataManager.GameData.DataID) && GameDataManager.GameData.state == (int)InterfaceType.Facebook)
 		{
 			this.SaveData();
 			this.UploadTime = 0f;
@@ -510,7 +510,7 @@ public class GameDataManager : MonoBehaviour
 				lowVersion.transform.SetParent(base.transform, false);
 				Global.LoginComplete = false;
 				Global.LoginSecc = false;
-				if (GameDataManager.GameData.state != 2 || string.IsNullOrEmpty(GameDataManager.GameData.DataID) || GameDataManager.GameData.DataID != dataid)
+				if (GameDataManager.GameData.state != (int)InterfaceType.Facebook || string.IsNullOrEmpty(GameDataManager.GameData.DataID) || GameDataManager.GameData.DataID != dataid)
 				{
 					Social.Init.LoginOut(Social.Provider.Facebook);
 				}
@@ -607,7 +607,7 @@ public class GameDataManager : MonoBehaviour
 			{
 				this.ResetGameData();
 				GameDataManager.GameData.DataID = dataid;
-				GameDataManager.GameData.state = 2;
+				GameDataManager.GameData.state = (int)InterfaceType.Facebook;
 				GameDataManager.GameData.Teach = true;
 				Global.Mode = GameMode.one_person_practice;
 				if (GameDataManager.GameData.Cue.Count >= 2 && XmlConfigManager.Init._CueSetting.cueItem.Count >= 2)
