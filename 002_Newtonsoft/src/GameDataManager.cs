@@ -147,15 +147,15 @@ public class GameDataManager : MonoBehaviour
 		{
 			if (reason != "IAP")
 			{
-				string content = "Gold:" + value + ":" + GameDataManager.GameData.Gold;
-				ReportManager.Init.CoinItem2(null, null, null, null, content, reason);
+				string gainCoin = "Gold:" + value + ":" + GameDataManager.GameData.Gold;
+				ReportManager.Init.CoinItem2(null, null, null, null, gainCoin, reason);
 			}
 		}
 		else
 		{
-			string content2 = "Gold:" + Mathf.Abs(value) + ":" + GameDataManager.GameData.Gold;
-			string content3 = gainItem + ":" + itemAmount + ":" + itemAmount;
-			ReportManager.Init.CoinItem2(null, content2, reason, content3, null, gainReason);
+			string lostCoin = "Gold:" + Mathf.Abs(value) + ":" + GameDataManager.GameData.Gold;
+			string gainItemText = gainItem + ":" + itemAmount + ":" + itemAmount;
+			ReportManager.Init.CoinItem2(null, lostCoin, reason, gainItemText, null, gainReason);
 		}
 		if (this.GoldChange != null)
 		{
@@ -184,16 +184,16 @@ public class GameDataManager : MonoBehaviour
 		{
 			if (reason != "IAP")
 			{
-				string content = "Diamond:" + value + ":" + GameDataManager.GameData.Diamond;
-				ReportManager.Init.CoinItem2(null, null, null, null, content, reason);
+				string gainCoin = "Diamond:" + value + ":" + GameDataManager.GameData.Diamond;
+				ReportManager.Init.CoinItem2(null, null, null, null, gainCoin, reason);
 			}
 		}
 		else
 		{
-			string content2 = "Diamond:" + Mathf.Abs(value) + ":" + GameDataManager.GameData.Diamond;
+			string lostCoin = "Diamond:" + Mathf.Abs(value) + ":" + GameDataManager.GameData.Diamond;
 			if (gainItem == "Gold")
 			{
-				string content3 = string.Concat(new string[]
+				string gainCoin = string.Concat(new string[]
 				{
 					gainItem,
 					":",
@@ -201,12 +201,12 @@ public class GameDataManager : MonoBehaviour
 					":",
 					(GameDataManager.GameData.Gold + itemAmount).ToString()
 				});
-				ReportManager.Init.CoinItem2(null, content2, reason, null, content3, gainReason);
+				ReportManager.Init.CoinItem2(null, lostCoin, reason, null, gainCoin, gainReason);
 			}
 			else
 			{
-				string content4 = gainItem + ":" + itemAmount + ":" + itemAmount;
-				ReportManager.Init.CoinItem2(null, content2, reason, content4, null, gainReason);
+				string gainItemText = gainItem + ":" + itemAmount + ":" + itemAmount;
+				ReportManager.Init.CoinItem2(null, lostCoin, reason, gainItemText, null, gainReason);
 			}
 		}
 		if (this.DiamondChange != null)
@@ -233,10 +233,8 @@ public class GameDataManager : MonoBehaviour
 			GameDataManager.IPResult result = (GameDataManager.IPResult)JsonConvert.DeserializeObject(www.text, typeof(GameDataManager.IPResult));
 			if (result != null && result.country != null && !string.IsNullOrEmpty(result.country.code) && result.country.code.Length == 2)
 			{
-				string regexstr = "^[A-Z]+$";
-				Regex regex = new Regex(regexstr, RegexOptions.IgnoreCase);
-				Match m = regex.Match(result.country.code);
-				if (m.Success)
+				Regex regex = new Regex("^[A-Z]+$", RegexOptions.IgnoreCase);
+				if (regex.Match(result.country.code).Success)
 				{
 					GameDataManager.GameData.Country = result.country.code;
 				}
@@ -252,8 +250,7 @@ public class GameDataManager : MonoBehaviour
 		{
 			string value = CryptoPrefs.GetString(GameDataManager.fileName, string.Empty);
 			value = "<" + value;
-			GameData gameData = this.serializer.DeserializeObjectToString(value);
-			GameDataManager.GameData = gameData;
+			GameDataManager.GameData = this.serializer.DeserializeObjectToString(value);
 		}
 		else if (GameDataManager.GameData != null)
 		{
@@ -266,12 +263,11 @@ public class GameDataManager : MonoBehaviour
 		byte[] result;
 		using (AesManaged aes = new AesManaged())
 		{
-			byte[] bytes = Encoding.UTF8.GetBytes(key);
+			byte[] keyBytes = Encoding.UTF8.GetBytes(key);
 			try
 			{
-				ICryptoTransform transform = aes.CreateDecryptor(bytes, bytes);
-				byte[] data = transform.TransformFinalBlock(buffer, 0, buffer.Length);
-				result = data;
+				ICryptoTransform transform = aes.CreateDecryptor(keyBytes, keyBytes);
+				result = transform.TransformFinalBlock(buffer, 0, buffer.Length);
 			}
 			catch
 			{
@@ -286,27 +282,26 @@ public class GameDataManager : MonoBehaviour
 		byte[] result;
 		using (AesManaged aes = new AesManaged())
 		{
-			byte[] bytes = Encoding.UTF8.GetBytes(key);
-			ICryptoTransform transform = aes.CreateEncryptor(bytes, bytes);
-			byte[] data = transform.TransformFinalBlock(buffer, 0, buffer.Length);
-			result = data;
+			byte[] keyBytes = Encoding.UTF8.GetBytes(key);
+			ICryptoTransform transform = aes.CreateEncryptor(keyBytes, keyBytes);
+			result = transform.TransformFinalBlock(buffer, 0, buffer.Length);
 		}
 		return result;
 	}
 
 	public byte[] SetHeader(byte[] data)
 	{
-		byte[] array = new byte[data.Length + 50];
-		byte[] array2 = this.CreateHeader();
+		byte[] packet = new byte[data.Length + 50];
+		byte[] header = this.CreateHeader();
 		for (int i = 0; i < 50; i++)
 		{
-			array[i] = array2[i];
+			packet[i] = header[i];
 		}
 		for (int i = 0; i < data.Length; i++)
 		{
-			array[i + 50] = data[i];
+			packet[i + 50] = data[i];
 		}
-		return array;
+		return packet;
 	}
 
 	private DateTime BytesToDateTime(byte[] bytes)
@@ -329,59 +324,59 @@ public class GameDataManager : MonoBehaviour
 
 	public static int bytesToInt(byte[] bytes)
 	{
-		return (int)bytes[0] | (int)bytes[1] << 8 | (int)bytes[2] << 16 | (int)bytes[3] << 24;
+		return bytes[0] | bytes[1] << 8 | bytes[2] << 16 | bytes[3] << 24;
 	}
 
 	public byte[] intToByte(int i)
 	{
-		byte[] array = new byte[4];
-		array[0] = (byte)(255L & (long)i);
-		array[1] = (byte)(((long)i & 65280L) >> 8);
-		array[2] = (byte)(((long)i & 16711680L) >> 16);
-		array[3] = (byte)(((long)i & 4278190080L) >> 24);
-		return array;
+		byte[] bytes = new byte[4];
+		bytes[0] = (byte)(255L & i);
+		bytes[1] = (byte)((i & 65280L) >> 8);
+		bytes[2] = (byte)((i & 16711680L) >> 16);
+		bytes[3] = (byte)((i & 4278190080L) >> 24);
+		return bytes;
 	}
 
 	public string GetDeviceUniqueIdentifier()
 	{
-		string text = SystemInfo.deviceUniqueIdentifier;
-		if (text == null)
+		string deviceId = SystemInfo.deviceUniqueIdentifier;
+		if (deviceId == null)
 		{
-			text = string.Empty;
+			deviceId = string.Empty;
 		}
-		if (text.Length < 40)
+		if (deviceId.Length < 40)
 		{
-			while (text.Length < 40)
+			while (deviceId.Length < 40)
 			{
-				text += "0";
+				deviceId += "0";
 			}
 		}
-		else if (text.Length > 40)
+		else if (deviceId.Length > 40)
 		{
-			text = text.Substring(0, 40);
+			deviceId = deviceId.Substring(0, 40);
 		}
-		return text;
+		return deviceId;
 	}
 
 	public byte[] CreateHeader()
 	{
-		byte[] array = new byte[50];
-		byte[] array2 = this.intToByte(1);
-		byte[] array3 = this.DateTimeToBytes(TimeManager.Init.Now());
-		byte[] bytes = Encoding.UTF8.GetBytes(this.GetDeviceUniqueIdentifier());
+		byte[] header = new byte[50];
+		byte[] versionBytes = this.intToByte(1);
+		byte[] timeBytes = this.DateTimeToBytes(TimeManager.Init.Now());
+		byte[] deviceIdBytes = Encoding.UTF8.GetBytes(this.GetDeviceUniqueIdentifier());
 		for (int i = 0; i < 4; i++)
 		{
-			array[i] = array2[i];
+			header[i] = versionBytes[i];
 		}
 		for (int i = 0; i < 6; i++)
 		{
-			array[4 + i] = array3[i];
+			header[4 + i] = timeBytes[i];
 		}
 		for (int i = 0; i < 40; i++)
 		{
-			array[10 + i] = bytes[i];
+			header[10 + i] = deviceIdBytes[i];
 		}
-		return array;
+		return header;
 	}
 
 	public byte[] SplitArray(byte[] Source, int StartIndex, int Length)
@@ -389,12 +384,12 @@ public class GameDataManager : MonoBehaviour
 		byte[] result;
 		try
 		{
-			byte[] array = new byte[Length];
+			byte[] part = new byte[Length];
 			for (int i = 0; i < Length; i++)
 			{
-				array[i] = Source[i + StartIndex];
+				part[i] = Source[i + StartIndex];
 			}
-			result = array;
+			result = part;
 		}
 		catch
 		{
@@ -403,9 +398,9 @@ public class GameDataManager : MonoBehaviour
 		return result;
 	}
 
-	private static byte[] getMD5(byte[] bytesToSave)
+	private static byte[] getMD5(byte[] data)
 	{
-		return MD5.Create().ComputeHash(bytesToSave);
+		return MD5.Create().ComputeHash(data);
 	}
 
 	private void UploadData()
@@ -414,17 +409,17 @@ public class GameDataManager : MonoBehaviour
 		{
 			this.SaveData();
 			this.UploadTime = 0f;
-			string text = this.serializer.SerializeObjectToString(GameDataManager.GameData);
-			text = text.Substring(2, text.Length - 2);
-			byte[] bytes = GZipHelper.CompressToByte(text);
-			byte[] array = this.SetHeader(bytes);
-			byte[] array2 = new byte[array.Length + 16];
-			Buffer.BlockCopy(array, 0, array2, 0, array.Length);
-			Buffer.BlockCopy(this.BaseKey, 0, array2, array.Length, 16);
-			byte[] bytesToSave = GameDataManager.getMD5(array2);
-			Buffer.BlockCopy(bytesToSave, 0, array2, array.Length, 16);
+			string xml = this.serializer.SerializeObjectToString(GameDataManager.GameData);
+			xml = xml.Substring(2, xml.Length - 2);
+			byte[] compressed = GZipHelper.CompressToByte(xml);
+			byte[] packet = this.SetHeader(compressed);
+			byte[] signedPacket = new byte[packet.Length + 16];
+			Buffer.BlockCopy(packet, 0, signedPacket, 0, packet.Length);
+			Buffer.BlockCopy(this.BaseKey, 0, signedPacket, packet.Length, 16);
+			byte[] signature = GameDataManager.getMD5(signedPacket);
+			Buffer.BlockCopy(signature, 0, signedPacket, packet.Length, 16);
 			string url = string.Format("http://upload.storage.example/v2/8poolball/{0}/{1}?{2}", "userdata", GameDataManager.GameData.DataID, TimeManager.Init.Now().Ticks);
-			base.StartCoroutine(this.WWWUpload(url, array2, new Action<bool>(this.UploadComplete)));
+			base.StartCoroutine(this.WWWUpload(url, signedPacket, new Action<bool>(this.UploadComplete)));
 		}
 	}
 
@@ -454,9 +449,9 @@ public class GameDataManager : MonoBehaviour
 		}
 	}
 
-	private IEnumerator WWWUpload(string ntpServer, byte[] data, Action<bool> callback)
+	private IEnumerator WWWUpload(string url, byte[] data, Action<bool> callback)
 	{
-		WWW www = new WWW(ntpServer, data);
+		WWW www = new WWW(url, data);
 		yield return www;
 		if (!string.IsNullOrEmpty(www.error))
 		{
@@ -483,28 +478,28 @@ public class GameDataManager : MonoBehaviour
 	{
 		if (string.IsNullOrEmpty(error))
 		{
-			byte[] array = this.SplitArray(bytes, 0, 4);
-			if (array == null)
+			byte[] versionBytes = this.SplitArray(bytes, 0, 4);
+			if (versionBytes == null)
 			{
 				this.LoadError();
 				return;
 			}
-			int num = GameDataManager.bytesToInt(array);
-			byte[] array2 = this.SplitArray(bytes, 10, 40);
-			if (array2 == null)
+			int dataVersion = GameDataManager.bytesToInt(versionBytes);
+			byte[] deviceIdBytes = this.SplitArray(bytes, 10, 40);
+			if (deviceIdBytes == null)
 			{
 				this.LoadError();
 				return;
 			}
-			string uidInAE = Encoding.UTF8.GetString(array2, 0, array2.Length);
-			byte[] array3 = this.SplitArray(bytes, 4, 6);
-			if (array3 == null)
+			string uidInAE = Encoding.UTF8.GetString(deviceIdBytes, 0, deviceIdBytes.Length);
+			byte[] timeBytes = this.SplitArray(bytes, 4, 6);
+			if (timeBytes == null)
 			{
 				this.LoadError();
 				return;
 			}
-			DateTime d = this.BytesToDateTime(array3);
-			if (num > 1)
+			DateTime uploadTime = this.BytesToDateTime(timeBytes);
+			if (dataVersion > 1)
 			{
 				GameObject lowVersion = UnityEngine.Object.Instantiate<GameObject>(this.LowVersion);
 				lowVersion.transform.SetParent(base.transform, false);
@@ -517,13 +512,13 @@ public class GameDataManager : MonoBehaviour
 				Social.Init.Waiting(false);
 				return;
 			}
-			byte[] array4 = this.SplitArray(bytes, 50, bytes.Length - 50);
-			if (array4 == null)
+			byte[] compressed = this.SplitArray(bytes, 50, bytes.Length - 50);
+			if (compressed == null)
 			{
 				this.LoadError();
 				return;
 			}
-			string text = GZipHelper.DecompressFromByte(array4);
+			string xml = GZipHelper.DecompressFromByte(compressed);
 			try
 			{
 				if (GameDataManager.GameData.DataID == dataid)
@@ -546,9 +541,8 @@ public class GameDataManager : MonoBehaviour
 						Global.splashState = SplashState.RecoveringData;
 						Global.LoginProgress = 1f;
 						UnityEngine.Debug.LogWarning("#### DeviceID不一致，加载线上数据到本地，完成后进入游戏");
-						text = "<" + text;
-						GameData gameData = this.serializer.DeserializeObjectToString(text);
-						GameData = gameData;
+						xml = "<" + xml;
+						GameData = this.serializer.DeserializeObjectToString(xml);
 						this.LoadAsset();
 						Global.LoginComplete = true;
 						Global.LoginSecc = true;
@@ -563,18 +557,18 @@ public class GameDataManager : MonoBehaviour
 					Global.splashState = SplashState.ChoosingData;
 					Global.LoginProgress = 0.9f;
 					UnityEngine.Debug.LogWarning("#### AE中与本地DataID不一致，列出线上数据与本地数据，让玩家比较选择");
-					text = "<" + text;
-					GameData gameData2 = this.serializer.DeserializeObjectToString(text);
+					xml = "<" + xml;
+					GameData webData = this.serializer.DeserializeObjectToString(xml);
 					UnityEngine.Debug.LogWarning("#### 解析数据正常");
 					Social.Init.Waiting(false);
-					GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.ChooseData);
-					gameObject.transform.SetParent(base.transform, false);
-					ChooseDataScript component = gameObject.GetComponent<ChooseDataScript>();
-					component.WebData = gameData2;
-					component.WebTime = d;
-					if (!component.gameObject.activeSelf)
+					GameObject chooseData = UnityEngine.Object.Instantiate<GameObject>(this.ChooseData);
+					chooseData.transform.SetParent(base.transform, false);
+					ChooseDataScript chooseDataScript = chooseData.GetComponent<ChooseDataScript>();
+					chooseDataScript.WebData = webData;
+					chooseDataScript.WebTime = uploadTime;
+					if (!chooseDataScript.gameObject.activeSelf)
 					{
-						component.gameObject.SetActive(true);
+						chooseDataScript.gameObject.SetActive(true);
 					}
 				}
 				Global.LoginComplete = true;
@@ -723,7 +717,7 @@ public class GameDataManager : MonoBehaviour
 								if (ab[j3].GetType() == typeof(Texture2D))
 								{
 									Texture2D texture2D = ab[j3] as Texture2D;
-									Global.portrait = Sprite.Create(texture2D, new Rect(0f, 0f, (float)texture2D.width, (float)texture2D.height), new Vector2(0.5f, 0.5f));
+									Global.portrait = Sprite.Create(texture2D, new Rect(0f, 0f, texture2D.width, texture2D.height), new Vector2(0.5f, 0.5f));
 								}
 								else if (ab[j3].GetType() == typeof(Sprite))
 								{
@@ -757,9 +751,9 @@ public class GameDataManager : MonoBehaviour
 		Global.LoginComplete = true;
 	}
 
-	private IEnumerator WWWDownload(string dataid, string ntpServer, Action<string, string, byte[]> callback)
+	private IEnumerator WWWDownload(string dataid, string url, Action<string, string, byte[]> callback)
 	{
-		WWW www = new WWW(ntpServer);
+		WWW www = new WWW(url);
 		yield return www;
 		if (!string.IsNullOrEmpty(www.error))
 		{
