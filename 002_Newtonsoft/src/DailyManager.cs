@@ -51,12 +51,12 @@ public class DailyManager : MonoBehaviour
 		if(GameDataManager.GameData.LaunchCount <= 1) {
 			return;
 		}
-		DateTime daily = GameDataManager.GameData.DailylReward_TheLastTime.Date;
+		DateTime lastRewardDate = GameDataManager.GameData.DailylReward_TheLastTime.Date;
 		DateTime currentTime = TimeManager.Init.Now ();
 		// Dates are compared without time of day. The same day shows nothing, exactly one day
 		// later continues the streak, and a longer gap restarts at day 1. A current date earlier
 		// than the saved one matches neither branch, so nothing is shown.
-		if(daily == currentTime.Date) return;
+		if(lastRewardDate == currentTime.Date) return;
 		if(TimeManager.Init.Now().Date - GameDataManager.GameData.DailylReward_TheLastTime.Date == TimeSpan.FromDays(1)) 
 		{
 			// After the last configured day has been claimed, the streak wraps back to the first
@@ -74,8 +74,8 @@ public class DailyManager : MonoBehaviour
 	}
 	private void Fly(PropertyType pt, Vector2 p0)
 	{
-		GameObject o = Instantiate(chipFly) as GameObject;
-		cf = o.GetComponent<ChipFly>();
+		GameObject fly = Instantiate(chipFly);
+		cf = fly.GetComponent<ChipFly>();
 		cf.propType = pt;
 		Vector2 p2 = Vector2.zero;
 		if(pt == PropertyType.Gold)
@@ -94,7 +94,7 @@ public class DailyManager : MonoBehaviour
 		cf.end = new Rect(p2, Vector2.zero);
 		cf.p1 = new Rect(p1, new Vector2(30, 30));
 		cf.Amount = 15;
-		o.transform.SetParent(transform,false);
+		fly.transform.SetParent(transform,false);
 	}
 	
 	private void Popup ()
@@ -110,7 +110,7 @@ public class DailyManager : MonoBehaviour
 			Reward cfg = XmlConfigManager.Init._XmlConfig.Daily.List [i];
 			int x = i % 4;
 			int y = i / 4;
-			GameObject go = Instantiate (dayPrefab) as GameObject;
+			GameObject go = Instantiate (dayPrefab);
 			go.transform.SetParent (popup.transform, false);
 			go.transform.localPosition = new Vector3 (-225 + sizeX * x + y * sizeX * 0.5f, 57 - sizeY * y, 0);
 			go.name = "Day" + (i + 1).ToString ();
