@@ -38,16 +38,16 @@ public class DailyScript : MonoBehaviour
         Text title = transform.Find("title").GetComponent<Text>();
         title.gameObject.AddComponent<FontHelper>();
 
-        Text num = transform.Find("amount").GetComponent<Text>();
-        num.gameObject.AddComponent<FontHelper>();
-        num.text = value.ToString();
+        Text amount = transform.Find("amount").GetComponent<Text>();
+        amount.gameObject.AddComponent<FontHelper>();
+        amount.text = value.ToString();
 
         Image image = GetComponent<Image>();
         if (day < today)
         {
             image.sprite = tomorrowSprite;
             title.color = tomorrowColor;
-            num.color = Color.white;
+            amount.color = Color.white;
             transform.Find("light").gameObject.SetActive(false);
             transform.Find("dui").gameObject.SetActive(true);
 
@@ -57,7 +57,7 @@ public class DailyScript : MonoBehaviour
         {
             image.sprite = todaySprite;
             title.color = todayColor;
-            num.color = todayColor;
+            amount.color = todayColor;
             transform.Find("light").gameObject.SetActive(true);
             transform.Find("dui").gameObject.SetActive(false);
         }
@@ -65,7 +65,7 @@ public class DailyScript : MonoBehaviour
         {
             image.sprite = tomorrowSprite;
             title.color = tomorrowColor;
-            num.color = Color.white;
+            amount.color = Color.white;
             transform.Find("light").gameObject.SetActive(false);
             transform.Find("dui").gameObject.SetActive(false);
         }
