@@ -185,9 +185,9 @@ public class CueBallScript : MonoBehaviour {
 		} else {
 			if(Global.Mode == GameMode.level_9Ball 
 				&& ballName != "Ball" + PoolGameController.GameInstance.Target_9Ball)  {
-				int num = LoadLevel.Instance.timeEnabled ? LoadLevel.Instance.foulTime3 : LoadLevel.Instance.foulStrokes3;
-				if(num != 0) {
-					bool failed = PoolGameController.GameInstance.CurrentPlayer.ScorePanel.GetComponent<PortraitLevelScript>().Penalties(num);	
+				int penalty = LoadLevel.Instance.timeEnabled ? LoadLevel.Instance.foulTime3 : LoadLevel.Instance.foulStrokes3;
+				if(penalty != 0) {
+					bool failed = PoolGameController.GameInstance.CurrentPlayer.ScorePanel.GetComponent<PortraitLevelScript>().Penalties(penalty);	
 					PoolGameController.GameInstance.CurrentPlayer.CombeFail = true;
 					MessageHelper.Instance.ShowMessage("Message", "wrongball", string.Empty, MessageHelper.MessageAnchor.Center);
 					if(failed) {
