@@ -7,15 +7,14 @@ public class GameCamera : MonoBehaviour
 
     void Start()
     {
-        float h = Screen.height;
         float size = GetComponent<Camera>().orthographicSize;
-        float sc = (float)Screen.width * 1f / (float)Screen.height;
+        float aspect = Screen.width * 1f / Screen.height;
 
         // Screens narrower than 16:9 grow the size to keep the design width visible. For example,
         // at 4:3 the size grows by (16/9)/(4/3) ≈ 1.33. Wider screens stay unchanged.
-        if (sc < (devWidth / devHeight))
+        if (aspect < (devWidth / devHeight))
         {
-            size = size * ((devWidth / devHeight) / sc);
+            size = size * ((devWidth / devHeight) / aspect);
             GetComponent<Camera>().orthographicSize = size;
         }
     }
