@@ -84,7 +84,7 @@ public class AIPlayer8Ball : AIPlayer
 						GameObject cueBall = PoolGameController.GameInstance.cueBall;
 						
 						Vector2 cueBallP = cueBall.transform.position.IgnoreYAxis ();
-						float l2z = Vector2.Distance (cueBallP, targetPoint);
+						float cueToTargetDistance = Vector2.Distance (cueBallP, targetPoint);
 						// 计算白球与目标点的之间的距离
 						
 						SphereCollider[] componentsInChildren = redBalls.GetComponentsInChildren< SphereCollider>();
@@ -98,16 +98,16 @@ public class AIPlayer8Ball : AIPlayer
 								MathHelper.LinearEquation (cueBallP, targetPoint, out k1, out c1);
 								// 计算白球与目标点的直线函数
 								
-								List<Vector2> p = MathHelper.GetPointOfIntersection (k1, c1, sphereCollider.transform.position, PoolGameController.Diameter);
+								List<Vector2> hits = MathHelper.GetPointOfIntersection (k1, c1, sphereCollider.transform.position, PoolGameController.Diameter);
 								//计算与第count小球碰撞的点
 								
-								if (p != null && p.Count > 0) {									
-									for (int pc = 0; pc < p.Count; pc++) {
+								if (hits != null && hits.Count > 0) {									
+									for (int pc = 0; pc < hits.Count; pc++) {
 										// Only intersections ahead of the cue ball and nearer than
 										// the ghost point block the shot.
-										if (Vector2.Angle (targetPoint - cueBallP, p [pc] - cueBallP) < 90.0f) {
-											float l = Vector2.Distance (p [pc], cueBallP);
-											if (l < l2z) {
+										if (Vector2.Angle (targetPoint - cueBallP, hits [pc] - cueBallP) < 90.0f) {
+											float hitDistance = Vector2.Distance (hits [pc], cueBallP);
+											if (hitDistance < cueToTargetDistance) {
 												cancel = true;
 												break;
 											}
@@ -128,15 +128,15 @@ public class AIPlayer8Ball : AIPlayer
 									MathHelper.LinearEquation (ballPosition, pocket.transform.position.IgnoreYAxis (), out k2, out c2);
 									// 计算小球与袋口的直线函数
 									
-									List<Vector2> p = MathHelper.GetPointOfIntersection (k2, c2, sphereCollider.transform.position, PoolGameController.Diameter);
+									List<Vector2> hits = MathHelper.GetPointOfIntersection (k2, c2, sphereCollider.transform.position, PoolGameController.Diameter);
 									//计算与第count小球碰撞的点
 									
-									if (p != null && p.Count > 0) {									
-										for (int pc = 0; pc < p.Count; pc++) {
+									if (hits != null && hits.Count > 0) {									
+										for (int pc = 0; pc < hits.Count; pc++) {
                                             // Any ball ahead of the object ball on its pocket line
                                             // blocks it, with no distance limit, so a ball beyond
                                             // the pocket also cancels the shot.
-                                            if (Vector2.Angle(pocket.transform.position.IgnoreYAxis() - ballPosition, p[pc] - ballPosition) < 90.0f) {
+                                            if (Vector2.Angle(pocket.transform.position.IgnoreYAxis() - ballPosition, hits[pc] - ballPosition) < 90.0f) {
 												cancel = true;
 												break;
 											}
