@@ -101,11 +101,11 @@ public class ABManager : MonoBehaviour
     public void LoadAllAsset(string abName, Action<UnityEngine.Object[], object> LoadComple, object args = null)
     {
         int v = 0;
-        int num = 0;
-        // GetABVersion fills v with the configured version and num with the slot in
+        int slot = 0;
+        // GetABVersion fills v with the configured version and slot with its index in
         // GameData.AssetBundleVersion. v <= 0 means load from StreamingAssets instead of the
         // server.
-        XmlConfigManager.GetABVersion(abName, ref v, ref num);
+        XmlConfigManager.GetABVersion(abName, ref v, ref slot);
 
         string url = Application.streamingAssetsPath + "/";
         string wwwUrl = "https://cdn.example/8ball/Asset/";
@@ -119,7 +119,7 @@ public class ABManager : MonoBehaviour
             if (LoadCache)
             {
                 // That slot must already exist in the list, or the indexer throws.
-                v = GameDataManager.GameData.AssetBundleVersion[num];
+                v = GameDataManager.GameData.AssetBundleVersion[slot];
                 Debug.Log("加载资源[缓存]：" + wwwUrl + abName + "版本：" + v.ToString());
             }
             else
@@ -127,10 +127,10 @@ public class ABManager : MonoBehaviour
                 Debug.Log("加载资源[自动]：" + wwwUrl + abName + "版本：" + v.ToString());
             }
         }
-        StartCoroutine(LoadAllWWW(url, wwwUrl, abName, LoadComple, v, num, args));
+        StartCoroutine(LoadAllWWW(url, wwwUrl, abName, LoadComple, v, slot, args));
     }
 
-    private IEnumerator LoadAllWWW(string url, string wwwUrl, string abName, Action<UnityEngine.Object[], object> LoadComple, int v, int num, object args = null)
+    private IEnumerator LoadAllWWW(string url, string wwwUrl, string abName, Action<UnityEngine.Object[], object> LoadComple, int v, int slot, object args = null)
     {
         // v is the cache version, so the same URL with the same v is served from the local cache
         // rather than downloaded.
@@ -147,13 +147,13 @@ public class ABManager : MonoBehaviour
             LoadCache = true;
             if (wwwUrl != url)
             {
-                if (v <= 0 || GameDataManager.GameData.AssetBundleVersion[num] == v)
+                if (v <= 0 || GameDataManager.GameData.AssetBundleVersion[slot] == v)
                 {
-                    StartCoroutine(LoadAllWWW(url, url, abName, LoadComple, v, num, args));
+                    StartCoroutine(LoadAllWWW(url, url, abName, LoadComple, v, slot, args));
                 }
                 else
                 {
-                    StartCoroutine(LoadAllWWW(url, wwwUrl, abName, LoadComple, GameDataManager.GameData.AssetBundleVersion[num], num, args));
+                    StartCoroutine(LoadAllWWW(url, wwwUrl, abName, LoadComple, GameDataManager.GameData.AssetBundleVersion[slot], slot, args));
                 }
             }
             // The callback gets null only when no retry was started; otherwise the retry answers it.
@@ -168,7 +168,7 @@ public class ABManager : MonoBehaviour
             AssetBundle ab = www.assetBundle;
 
             // Records the version that actually loaded; the LoadCache fallback reads this value.
-            GameDataManager.GameData.AssetBundleVersion[num] = v;
+            GameDataManager.GameData.AssetBundleVersion[slot] = v;
 
             // The bundle is null when it is already loaded elsewhere; the callback then gets null.
             if (LoadComple != null)
@@ -196,8 +196,8 @@ public class ABManager : MonoBehaviour
             return;
         }
         int v = 0;
-        int num = 0;
-        XmlConfigManager.GetABVersion(abName, ref v, ref num);
+        int slot = 0;
+        XmlConfigManager.GetABVersion(abName, ref v, ref slot);
 
         string url = Application.streamingAssetsPath + "/";
         string wwwUrl = "https://cdn.example/8ball/Asset/";
@@ -210,7 +210,7 @@ public class ABManager : MonoBehaviour
         {
             if (LoadCache)
             {
-                v = GameDataManager.GameData.AssetBundleVersion[num];
+                v = GameDataManager.GameData.AssetBundleVersion[slot];
                 Debug.Log("加载资源[缓存]：" + wwwUrl + abName + "版本：" + v.ToString());
             }
             else
@@ -219,10 +219,10 @@ public class ABManager : MonoBehaviour
             }
         }
 
-        StartCoroutine(LoadWWW(url, wwwUrl, abName, name, type, LoadComple, v, num, args));
+        StartCoroutine(LoadWWW(url, wwwUrl, abName, name, type, LoadComple, v, slot, args));
     }
 
-    private IEnumerator LoadWWW(string url, string wwwUrl, string abName, string name, Type type, Action<UnityEngine.Object, object> LoadComple, int v, int num, object args = null)
+    private IEnumerator LoadWWW(string url, string wwwUrl, string abName, string name, Type type, Action<UnityEngine.Object, object> LoadComple, int v, int slot, object args = null)
     {
         // Waits while another coroutine holds this bundle, because a bundle cannot be loaded twice
         // at the same time.
@@ -242,13 +242,13 @@ public class ABManager : MonoBehaviour
             dicLoadingReq.Remove(abName);
             if (wwwUrl != url)
             {
-                if (v <= 0 || GameDataManager.GameData.AssetBundleVersion[num] == v)
+                if (v <= 0 || GameDataManager.GameData.AssetBundleVersion[slot] == v)
                 {
-                    StartCoroutine(LoadWWW(url, url, abName, name, type, LoadComple, v, num, args));
+                    StartCoroutine(LoadWWW(url, url, abName, name, type, LoadComple, v, slot, args));
                 }
                 else
                 {
-                    StartCoroutine(LoadWWW(url, wwwUrl, abName, name, type, LoadComple, GameDataManager.GameData.AssetBundleVersion[num], num, args));
+                    StartCoroutine(LoadWWW(url, wwwUrl, abName, name, type, LoadComple, GameDataManager.GameData.AssetBundleVersion[slot], slot, args));
                 }
             }
             else if (LoadComple != null)
@@ -272,7 +272,7 @@ public class ABManager : MonoBehaviour
                 www.Dispose();
                 yield break;
             }
-            GameDataManager.GameData.AssetBundleVersion[num] = v;
+            GameDataManager.GameData.AssetBundleVersion[slot] = v;
             AssetBundleRequest req = ab.LoadAssetAsync(name, type);
             while (!req.isDone)
             {
