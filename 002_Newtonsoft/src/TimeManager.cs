@@ -37,9 +37,9 @@ public class TimeManager : MonoBehaviour
         StartCoroutine(TimeSynCoroutine(TimeSynComplete));
     }
 
-    private void TimeSynComplete(bool secc, DateTime time)
+    private void TimeSynComplete(bool success, DateTime time)
     {
-        if (secc)
+        if (success)
         {
             Sync = true;
             Debug.Log(time.ToString());
@@ -67,13 +67,13 @@ public class TimeManager : MonoBehaviour
         yield return www;
         if (string.IsNullOrEmpty(www.error))
         {
-            DateTime st = new DateTime(1970, 1, 1);
+            DateTime serverTime = new DateTime(1970, 1, 1);
             try
             {
-                long r = long.Parse(www.text);
-                st = st.AddSeconds(r);
+                long unixSeconds = long.Parse(www.text);
+                serverTime = serverTime.AddSeconds(unixSeconds);
                 if (callback != null)
-                    callback(true, st);
+                    callback(true, serverTime);
             }
             catch
             {
