@@ -62,26 +62,26 @@ public static  class Extensions{
 	public static int[] GetIntArrary(this string str){
 		
 		string[] strs = str.Split(',');
-		int[] num = new int[strs.Length];
-		int tmpIntArray=0;
+		int[] values = new int[strs.Length];
+		int value=0;
 		for(int i=0;i<strs.Length;i++)
 		{
-			tmpIntArray=int.Parse(strs[i].Replace(" ", ""),CultureInfo.InvariantCulture );
-			num[i] = tmpIntArray;
+			value=int.Parse(strs[i].Replace(" ", ""),CultureInfo.InvariantCulture );
+			values[i] = value;
 		}
-		return num;
+		return values;
 	}
 	
 	public static float[] GetFloatArrary(this string str){
 		string[] strs = str.Split(',');
-		float[] num = new float[strs.Length];
-		float tmpIntArray=0;
+		float[] values = new float[strs.Length];
+		float value=0;
 		for(int i=0;i<strs.Length;i++)
 		{
-			tmpIntArray=float.Parse(strs[i].Replace(" ", ""),CultureInfo.InvariantCulture );
-			num[i] = tmpIntArray;
+			value=float.Parse(strs[i].Replace(" ", ""),CultureInfo.InvariantCulture );
+			values[i] = value;
 		}
-		return num;
+		return values;
 	}
 
 	/// <summary>
@@ -156,9 +156,9 @@ public static  class Extensions{
 		MatchCollection result = reg.Matches(str);
 		if (result.Count > 0)
 		{
-			var ma = (from m in result.OfType<Match>() select m).ToArray();
+			var matches = (from m in result.OfType<Match>() select m).ToArray();
 			var sb = new StringBuilder();
-			foreach (var v in ma)
+			foreach (var v in matches)
 			{
 				sb.Append(v.Value);
 				if (isbreak)
@@ -223,8 +223,7 @@ public class GZipHelper
 				byte[] bytes = System.Text.Encoding.UTF8.GetBytes(input);
 				s.Write(bytes, 0, bytes.Length);
 			}
-			byte[] ret = ms.ToArray();
-			return ret;
+			return ms.ToArray();
 		}
 	}
 	
