@@ -33,9 +33,7 @@ public class XmlHelper  {
 		string endata = sr.ReadToEnd();//读出文件内容
 		sr.Close();
 		
-		string dedata = Decrypt(endata);//解密
-		
-		return dedata;
+		return Decrypt(endata);//解密
 	}
 	
 	/// <summary>
@@ -48,34 +46,34 @@ public class XmlHelper  {
 	}
 	
 	//加密
-	public string Encrypt(string toE)
+	public string Encrypt(string plainText)
 	{
 		byte[] keyArray;
 	
-		byte[] toEncryptArray = Encoding.UTF8.GetBytes(toE);
+		byte[] toEncryptArray = Encoding.UTF8.GetBytes(plainText);
 		
-		RijndaelManaged rDel = new RijndaelManaged();
+		RijndaelManaged rijndael = new RijndaelManaged();
 		keyArray = Encoding.UTF8.GetBytes(this.privatekey);
-		rDel.Key = keyArray;
-		rDel.Mode = CipherMode.ECB;
-		rDel.Padding = PaddingMode.PKCS7;
-		ICryptoTransform cTransform = rDel.CreateEncryptor();
+		rijndael.Key = keyArray;
+		rijndael.Mode = CipherMode.ECB;
+		rijndael.Padding = PaddingMode.PKCS7;
+		ICryptoTransform cTransform = rijndael.CreateEncryptor();
 		byte[] resultArray = cTransform.TransformFinalBlock(toEncryptArray, 0,toEncryptArray.Length);
 		return System.Convert.ToBase64String(resultArray, 0, resultArray.Length);
 	}
 	//解密
-	public string Decrypt(string toD)
+	public string Decrypt(string cipherText)
 	{
 		byte[] keyArray;
-		byte[] toEncryptArray = System.Convert.FromBase64String(toD);
+		byte[] toDecryptArray = System.Convert.FromBase64String(cipherText);
 		
-		RijndaelManaged rDel = new RijndaelManaged();
+		RijndaelManaged rijndael = new RijndaelManaged();
 		keyArray = Encoding.UTF8.GetBytes(this.privatekey);
-		rDel.Key = keyArray;
-		rDel.Mode = CipherMode.ECB;
-		rDel.Padding = PaddingMode.PKCS7;
-		ICryptoTransform cTransform = rDel.CreateDecryptor();
-		byte[] resultArray = cTransform.TransformFinalBlock(toEncryptArray, 0, toEncryptArray.Length);
+		rijndael.Key = keyArray;
+		rijndael.Mode = CipherMode.ECB;
+		rijndael.Padding = PaddingMode.PKCS7;
+		ICryptoTransform cTransform = rijndael.CreateDecryptor();
+		byte[] resultArray = cTransform.TransformFinalBlock(toDecryptArray, 0, toDecryptArray.Length);
 		return Encoding.UTF8.GetString(resultArray);
 	}
 
@@ -84,13 +82,11 @@ public class XmlHelper  {
 	{
 		
 		UTF8Encoding encoding = new UTF8Encoding();
-		string constructedString = encoding.GetString(characters);
-		return (constructedString);
+		return encoding.GetString(characters);
 	}
 	public byte[] StringToUTF8ByteArray(string pXmlString)
 	{
 		UTF8Encoding encoding = new UTF8Encoding();
-		byte[] byteArray = encoding.GetBytes(pXmlString);
-		return byteArray;
+		return encoding.GetBytes(pXmlString);
 	}
 }
