@@ -155,10 +155,10 @@ public class XmlConfigManager : MonoBehaviour
                     // fallback.
                     if (args.ToString() == "portrait")
                     {
-                        Texture2D temp = Social.Init.GetCachedAvatar(Social.Provider.Facebook, GameDataManager.GameData.UId);
-                        if (temp != null)
+                        Texture2D cachedAvatar = Social.Init.GetCachedAvatar(Social.Provider.Facebook, GameDataManager.GameData.UId);
+                        if (cachedAvatar != null)
                         {
-                            Global.portrait = Sprite.Create(temp, new Rect(0, 0, temp.width, temp.height), new Vector2(0.5f, 0.5f));
+                            Global.portrait = Sprite.Create(cachedAvatar, new Rect(0, 0, cachedAvatar.width, cachedAvatar.height), new Vector2(0.5f, 0.5f));
                         }
                         else
                         {
@@ -380,13 +380,13 @@ public class XmlConfigManager : MonoBehaviour
     public T ParseLocalConfig<T>(string path)
     {
         TextAsset ta = Resources.Load(path) as TextAsset;
-        byte[] bytesTmp = GameDataManager.Decrypt(ta.bytes, "BilliardsCfgKey1");
-        AssetBundle xmlbundle = AssetBundle.LoadFromMemory(bytesTmp);
+        byte[] bytesDecrypt = GameDataManager.Decrypt(ta.bytes, "BilliardsCfgKey1");
+        AssetBundle xmlbundle = AssetBundle.LoadFromMemory(bytesDecrypt);
         TextAsset ta2 = xmlbundle.mainAsset as TextAsset;
         SerializeHelper<T> config = new SerializeHelper<T>();
-        T _tmp = config.DeserializeObjectToString(ta2.text);
+        T result = config.DeserializeObjectToString(ta2.text);
         xmlbundle.Unload(true);
-        return _tmp;
+        return result;
     }
 
     #endregion
