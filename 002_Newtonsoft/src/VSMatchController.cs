@@ -252,11 +252,11 @@ public class VSMatchController : MonoBehaviour {
     public void GetPortraits()
     {
         int portraitCount = XmlConfigManager.Init._PortraitSetting.Count;
-        ABManager.Init.LoadAllAsset("portrait", delegate(UnityEngine.Object[] ob, System.Object args)
+        ABManager.Init.LoadAllAsset("portrait", delegate(UnityEngine.Object[] assets, System.Object args)
         {
             PortraitCount = 0;
             int index = 0;
-            Sprite sp = null;
+            Sprite sprite = null;
             // Only asset indices 1 to 5 are used, and never more than the number of slots.
             // PortraitCount counts the slots filled, which sets the wrap distance. If an asset is
             // neither a texture nor a sprite, the previous sprite is reused.
@@ -280,16 +280,16 @@ public class VSMatchController : MonoBehaviour {
                 {
                     break;
                 }
-                if (ob[i].GetType() == typeof(Texture2D))
+                if (assets[i].GetType() == typeof(Texture2D))
                 {
-                    Texture2D texture = ob[i] as Texture2D;
-                    sp = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
+                    Texture2D texture = assets[i] as Texture2D;
+                    sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
                 }
-                else if (ob[i].GetType() == typeof(Sprite))
+                else if (assets[i].GetType() == typeof(Sprite))
                 {
-                    sp = ob[i] as Sprite;
+                    sprite = assets[i] as Sprite;
                 }
-                iconList[index].GetComponent<Image>().sprite = sp;
+                iconList[index].GetComponent<Image>().sprite = sprite;
                 index++;
                 PortraitCount++;
             }
