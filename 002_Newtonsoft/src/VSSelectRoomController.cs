@@ -53,15 +53,15 @@ public class VSSelectRoomController : MonoBehaviour
 			GameObject help = Instantiate (HelpPrefab);
 			help.transform.SetParent (this.transform, false);
 			help.transform.SetAsLastSibling();
-			HelpScript h_script = help.transform.GetComponent<HelpScript> ();
-			h_script.textKey = new List<string> () {
+			HelpScript helpScript = help.transform.GetComponent<HelpScript> ();
+			helpScript.textKey = new List<string> () {
 				"BasicRules",
 				"BreakRules",
 				"Winning",
 				"FreeBall"
 			};
-			h_script.current = 0;
-			h_script.alpha = 1;
+			helpScript.current = 0;
+			helpScript.alpha = 1;
 			break;
         case "Shop":
             UnityEngine.SceneManagement.SceneManager.LoadScene("Store");
@@ -79,8 +79,8 @@ public class VSSelectRoomController : MonoBehaviour
 
 	public void SetName ()
 	{
-		Text name = transform.Find ("bg_title/portrait/bg/Name_Text").GetComponent<Text> ();
-		name.text = GameDataManager.GameData.Name;
+		Text nameText = transform.Find ("bg_title/portrait/bg/Name_Text").GetComponent<Text> ();
+		nameText.text = GameDataManager.GameData.Name;
 	}
 
 	public void SetPortrait ()
@@ -103,7 +103,7 @@ public class VSSelectRoomController : MonoBehaviour
 			return;
 		}
 
-		string[] name = new string[lobbyName.Length];
+		string[] lobbyNameArr = new string[lobbyName.Length];
 		int[] PlayerCountArr = new int[lobbyName.Length];
 		int[] RequiredGoldArr = new int[lobbyName.Length];
 		int[] FareGoldArr = new int[lobbyName.Length];
@@ -111,13 +111,13 @@ public class VSSelectRoomController : MonoBehaviour
 		// are reordered together.
 		int[] indexArr = GetOrderName (lobbyName);
 		for (int i = 0; i < indexArr.Length; i++) {
-			name [i] = lobbyName [indexArr [i]];
+			lobbyNameArr [i] = lobbyName [indexArr [i]];
 			PlayerCountArr [i] = PlayerCount [indexArr [i]];
 			RequiredGoldArr [i] = RequiredGold [indexArr [i]];
 			FareGoldArr [i] = FareGold [indexArr [i]];
 		}
 
-		this.curRoomManageMoBe.OnLobbyStats (name, PlayerCountArr, RequiredGoldArr, FareGoldArr);
+		this.curRoomManageMoBe.OnLobbyStats (lobbyNameArr, PlayerCountArr, RequiredGoldArr, FareGoldArr);
 	}
 
 	/// <summary>
