@@ -13,7 +13,7 @@ public class VSGetCoin :MonoBehaviour
 
     private int chipsCount = 0;
     private int showCount = 0;
-    private ChipFly cf;
+    private ChipFly chipFly;
 
     public void Win(bool leftWin, int chipsCount)
     {
@@ -60,12 +60,12 @@ public class VSGetCoin :MonoBehaviour
         // any resolution.
         Vector2 p1 = (p0 + p2) * 0.5f + new Vector2(-10, 45 * Screen.width / 480f);
         GameObject go = Instantiate(ChipFlyPrefab);
-        cf = go.GetComponent<ChipFly>();
-        cf.propType = PropertyType.Gold;
-        cf.start = new Rect(p0, Vector2.zero);
-        cf.end = new Rect(p2, Vector2.zero);
-        cf.p1 = new Rect(p1, new Vector2(20f, 30f));
-        cf.Amount = 20;
+        chipFly = go.GetComponent<ChipFly>();
+        chipFly.propType = PropertyType.Gold;
+        chipFly.start = new Rect(p0, Vector2.zero);
+        chipFly.end = new Rect(p2, Vector2.zero);
+        chipFly.p1 = new Rect(p1, new Vector2(20f, 30f));
+        chipFly.Amount = 20;
         go.transform.SetParent(transform, false);
 
         yield return StartCoroutine(GameHelper.Init.WaitForRealSeconds(0.35f));
