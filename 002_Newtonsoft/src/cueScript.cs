@@ -14,11 +14,11 @@ public class cueScript : MonoBehaviour {
 	/// </summary>
 	public void setDis(float force)
 	{
-        float dcw = Vector3.Distance(transform.position, PoolGameController.GameInstance.cueBall.transform.position);
+        float distance = Vector3.Distance(transform.position, PoolGameController.GameInstance.cueBall.transform.position);
         // Recovers the force the current gap stands for, so the move is only the difference in
         // force.
-        float original = (dcw - 9.25f) / 4.75f;
-        transform.Translate(Vector3.down * (force - original) * 4.75f);
+        float currentForce = (distance - 9.25f) / 4.75f;
+        transform.Translate(Vector3.down * (force - currentForce) * 4.75f);
 
         //很不应该这样写，但是由于需要实时修改瞄准和力度没办法只能出此下策
         if (Global.Mode == GameMode.VS)
