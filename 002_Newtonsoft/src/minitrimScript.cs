@@ -16,7 +16,7 @@ public class minitrimScript : MonoBehaviour
 
 	private float screenScale;
 
-	private AudioClip ac;
+	private AudioClip tickClip;
 
 	private bool playing;
 
@@ -24,8 +24,8 @@ public class minitrimScript : MonoBehaviour
 
 	private void Start()
 	{
-		this.screenScale = (float)Screen.height / 480f;
-		this.ac = Resources.Load<AudioClip>("Audio/fine_tuning");
+		this.screenScale = Screen.height / 480f;
+		this.tickClip = Resources.Load<AudioClip>("Audio/fine_tuning");
 		EventTriggerListener.Get(base.gameObject).onDrag += new EventTriggerListener.VectorDelegate(this.OnOnDrag);
 		EventTriggerListener.Get(base.gameObject).onBeginDrag += new EventTriggerListener.VectorDelegate(this.OnBeginDrag);
 		EventTriggerListener.Get(base.gameObject).onEndDrag += new EventTriggerListener.VectorDelegate(this.OnEndDrag);
@@ -38,8 +38,8 @@ public class minitrimScript : MonoBehaviour
 			Global.Drag = true;
 			// Delta is in pixels of a 480 px tall reference screen.
 			float delta = (this.lastpos.y - pos.y) / this.screenScale;
-			this.im1.transform.localPosition += new Vector3(0f, (float)((int)(-delta)), 0f);
-			this.im2.transform.localPosition += new Vector3(0f, (float)((int)(-delta)), 0f);
+			this.im1.transform.localPosition += new Vector3(0f, (int)(-delta), 0f);
+			this.im2.transform.localPosition += new Vector3(0f, (int)(-delta), 0f);
 			// Each image wraps by 430 once it passes ±215, so the two tile an endless strip.
 			if (this.im1.transform.localPosition.y >= 215f)
 			{
@@ -77,8 +77,8 @@ public class minitrimScript : MonoBehaviour
 	private IEnumerator PlaySound()
 	{
 		this.playing = true;
-		AudioManager.Init.PlayOneShot(this.ac);
-		yield return new WaitForSeconds(this.ac.length);
+		AudioManager.Init.PlayOneShot(this.tickClip);
+		yield return new WaitForSeconds(this.tickClip.length);
 		this.playing = false;
 		yield break;
 	}
