@@ -13,7 +13,7 @@ public class sideBtnScript : MonoBehaviour
 
 	private GameObject point;
 
-	private CueBallScript side;
+	private CueBallScript cueBallScript;
 
 	private float screenScale;
 
@@ -21,11 +21,11 @@ public class sideBtnScript : MonoBehaviour
 
 	private void Start()
 	{
-		this.screenScale = (float)Screen.height / 480f;
+		this.screenScale = Screen.height / 480f;
 		EventTriggerListener.Get(base.gameObject).onBeginDrag += new EventTriggerListener.VectorDelegate(this.OnBeginDrag);
 		EventTriggerListener.Get(base.gameObject).onDrag += new EventTriggerListener.VectorDelegate(this.OnOnDrag);
 		this.point = base.transform.Find("ball/point").gameObject;
-		this.side = PoolGameController.GameInstance.cueBall.GetComponent<CueBallScript>();
+		this.cueBallScript = PoolGameController.GameInstance.cueBall.GetComponent<CueBallScript>();
 		EventTriggerListener.Get(base.gameObject).onEndDrag += new EventTriggerListener.VectorDelegate(this.OnDragEnd);
 		// Starts hidden. A finished drag or the close button hides it again and unpauses.
 		base.gameObject.SetActive(false);
@@ -35,7 +35,7 @@ public class sideBtnScript : MonoBehaviour
 	public void Reset()
 	{
 		sideBtnScript.sideValue = Vector2.zero;
-		this.side.sidepos = Vector3.zero;
+		this.cueBallScript.sidepos = Vector3.zero;
 		this.point.transform.position = base.transform.position;
 		this.SmallPoint.transform.localPosition = this.point.transform.localPosition;
 	}
