@@ -36,7 +36,7 @@ public class forceBarScript : MonoBehaviour
 		// Scale is relative to a 520 px tall reference screen. barHeight is in screen pixels, so a
 		// drag the bar's own height gives a full charge: at 1040 px tall, scale is 2 and a
 		// 200-unit bar needs a 400 px drag.
-		this.screenScale = (float)Screen.height / 520f;
+		this.screenScale = Screen.height / 520f;
 		EventTriggerListener.Get(base.gameObject).onDrag += new EventTriggerListener.VectorDelegate(this.OnOnDrag);
 		EventTriggerListener.Get(base.gameObject).onBeginDrag += new EventTriggerListener.VectorDelegate(this.onDown);
 		EventTriggerListener.Get(base.gameObject).onEndDrag += new EventTriggerListener.VectorDelegate(this.OnEndDrag);
@@ -124,7 +124,7 @@ public class forceBarScript : MonoBehaviour
 		float cueOffset = (Vector3.Distance(PoolGameController.GameInstance.cue.transform.position, PoolGameController.GameInstance.cueBall.transform.position) - 9.25f) / 4.75f;
 		// Shown force is fill × Global.Force × 0.1, truncated. For example, fill 0.5 with Force
 		// 100 shows 5, and a value of 0 hides the label.
-		int displayForce = (int)(forceBarScript.BarFillAmount * (float)Global.Force * 0.1f);
+		int displayForce = (int)(forceBarScript.BarFillAmount * Global.Force * 0.1f);
 		if (displayForce > 0)
 		{
 			if (!this.text.gameObject.activeSelf)

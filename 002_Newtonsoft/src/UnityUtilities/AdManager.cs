@@ -72,7 +72,7 @@ namespace UnityUtilities
 
             // Aspect ratio of the area left after the banner. Example: 1080x1920 with a 100 px
             // banner gives 1820/1080 ≈ 1.685.
-            var aspectRatio = (Screen.height - Mathf.Abs(bannerHeight)) / ((float)Screen.width);
+            var aspectRatio = (Screen.height - Mathf.Abs(bannerHeight)) / Screen.width;
             // A taller-than-wide area uses a 602x957 frame, otherwise 957x602; ratio is height
             // over width, about 1.59 or 0.63.
             var portraitWidth = aspectRatio.GreaterThan(1.0f) ? 602f : 957f;
