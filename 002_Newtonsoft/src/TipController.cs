@@ -363,7 +363,7 @@ public class TipController : MonoBehaviour
         // other prompts leave these as the scene provides them.
         transform.FindChild("Tip/bgMask").GetComponent<Image>().color = new Color(0, 0, 0, 0.28f);
         transform.FindChild("Tip/bg").GetComponent<Image>().sprite = Resources.Load<Sprite>("unity_builtin_extra");
-        transform.FindChild("Tip/bg").GetComponent<Image>().color = new Color(0, 0, 0, waitingPointDelayDefault);
+        transform.FindChild("Tip/bg").GetComponent<Image>().color = new Color(0, 0, 0, 0.4f);
         transform.FindChild("Tip/bg").GetComponent<RectTransform>().sizeDelta = new Vector2(480,240);
         tex_Tittle = transform.FindChild("Tip/bg/Title").GetComponent<Text>();
         tex_content = transform.FindChild("Tip/bg/Text").GetComponent<Text>();

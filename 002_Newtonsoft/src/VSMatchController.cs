@@ -317,7 +317,7 @@ public class VSMatchController : MonoBehaviour {
             }
             // The scroll completes once the speed drops below 1600 × 0.4 = 640. Slowing at 800 per
             // second, that takes about 1.2 s.
-            if (RotateSpeed < RotateSpeedDefault * matchPointDelayDefault)
+            if (RotateSpeed < RotateSpeedDefault * 0.4f)
             {
                 IsRotateComplete = true;
                 iconContainerGo.SetActive(false);
