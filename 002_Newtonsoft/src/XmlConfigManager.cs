@@ -214,16 +214,16 @@ public class XmlConfigManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Leaves v and num unchanged when no bundle has this name, so callers must set defaults first.
+    /// Leaves version and index unchanged when no bundle has this name, so callers must set defaults first.
     /// </summary>
-    public static void GetABVersion(string abname, ref int v, ref int num)
+    public static void GetABVersion(string abname, ref int version, ref int index)
     {
         for (int i = 0; i < Init._AssetBundleSetting.abList.Count; i++)
 		{
             if (Init._AssetBundleSetting.abList[i].name == abname)
             {
-                v = Init._AssetBundleSetting.abList[i].version;
-                num = i;
+                version = Init._AssetBundleSetting.abList[i].version;
+                index = i;
                 break;
             }
 		}
@@ -449,12 +449,12 @@ public class XmlHelper<T>
             string filename = _fileNameEx.Substring(0, _fileNameEx.LastIndexOf("."));    
 
             //这个文件的配置文件放在Resources目录下
-            Object _ex = Resources.Load<Object>("AD/" + filename);
+            Object resource = Resources.Load<Object>("AD/" + filename);
             //将读取到的文件储存到指定路径   
             FileStream stream = File.OpenWrite(path);
             try
             {
-                byte[] date = new System.Text.UTF8Encoding(true).GetBytes(_ex.ToString());
+                byte[] date = new System.Text.UTF8Encoding(true).GetBytes(resource.ToString());
                 stream.Write(date, 0, date.Length);
             }
             finally
