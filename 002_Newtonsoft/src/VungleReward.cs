@@ -53,9 +53,9 @@ public class VungleReward : MonoBehaviour {
         transform.localRotation = Quaternion.identity;
 
         transform.localScale = Vector3.one;
-        Text count = transform.Find("count").GetComponent<Text>();
+        Text countText = transform.Find("count").GetComponent<Text>();
         int value = XmlConfigManager.Init._XmlConfig.Common.AD_Coin;
-        count.text = "+"+value.ToString();
+        countText.text = "+"+value.ToString();
 
         // Coins are credited each time Init is called, so calling it twice pays the reward twice.
         GameDataManager.Init.GoldIncomeAndExpenses(value, "Vungle");
