@@ -155,10 +155,10 @@ public class XmlConfigManager : MonoBehaviour
                     // fallback.
                     if (args.ToString() == "portrait")
                     {
-                        Texture2D temp = Social.Init.GetCachedAvatar(Social.Provider.Facebook, GameDataManager.GameData.UId);
-                        if (temp != null)
+                        Texture2D cachedAvatar = Social.Init.GetCachedAvatar(Social.Provider.Facebook, GameDataManager.GameData.UId);
+                        if (cachedAvatar != null)
                         {
-                            Global.portrait = Sprite.Create(temp, new Rect(0, 0, temp.width, temp.height), new Vector2(0.5f, 0.5f));
+                            Global.portrait = Sprite.Create(cachedAvatar, new Rect(0, 0, cachedAvatar.width, cachedAvatar.height), new Vector2(0.5f, 0.5f));
                         }
                         else
                         {
@@ -214,16 +214,16 @@ public class XmlConfigManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Leaves v and num unchanged when no bundle has this name, so callers must set defaults first.
+    /// Leaves version and index unchanged when no bundle has this name, so callers must set defaults first.
     /// </summary>
-    public static void GetABVersion(string abname, ref int v, ref int num)
+    public static void GetABVersion(string abname, ref int version, ref int index)
     {
         for (int i = 0; i < Init._AssetBundleSetting.abList.Count; i++)
 		{
             if (Init._AssetBundleSetting.abList[i].name == abname)
             {
-                v = Init._AssetBundleSetting.abList[i].version;
-                num = i;
+                version = Init._AssetBundleSetting.abList[i].version;
+                index = i;
                 break;
             }
 		}
@@ -380,13 +380,13 @@ public class XmlConfigManager : MonoBehaviour
     public T ParseLocalConfig<T>(string path)
     {
         TextAsset ta = Resources.Load(path) as TextAsset;
-        byte[] bytesTmp = GameDataManager.Decrypt(ta.bytes, "BilliardsCfgKey1");
-        AssetBundle xmlbundle = AssetBundle.LoadFromMemory(bytesTmp);
+        byte[] bytesDecrypt = GameDataManager.Decrypt(ta.bytes, "BilliardsCfgKey1");
+        AssetBundle xmlbundle = AssetBundle.LoadFromMemory(bytesDecrypt);
         TextAsset ta2 = xmlbundle.mainAsset as TextAsset;
         SerializeHelper<T> config = new SerializeHelper<T>();
-        T _tmp = config.DeserializeObjectToString(ta2.text);
+        T result = config.DeserializeObjectToString(ta2.text);
         xmlbundle.Unload(true);
-        return _tmp;
+        return result;
     }
 
     #endregion
@@ -449,12 +449,12 @@ public class XmlHelper<T>
             string filename = _fileNameEx.Substring(0, _fileNameEx.LastIndexOf("."));    
 
             //这个文件的配置文件放在Resources目录下
-            Object _ex = Resources.Load<Object>("AD/" + filename);
+            Object resource = Resources.Load<Object>("AD/" + filename);
             //将读取到的文件储存到指定路径   
             FileStream stream = File.OpenWrite(path);
             try
             {
-                byte[] date = new System.Text.UTF8Encoding(true).GetBytes(_ex.ToString());
+                byte[] date = new System.Text.UTF8Encoding(true).GetBytes(resource.ToString());
                 stream.Write(date, 0, date.Length);
             }
             finally
