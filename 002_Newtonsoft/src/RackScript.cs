@@ -10,25 +10,25 @@ public class RackScript : MonoBehaviour
 
     void Awake()
     {
-        List<Vector3> list = new List<Vector3>();
+        List<Vector3> spots = new List<Vector3>();
         // Rows 1 to 5 hold 1 to 5 spots, 15 in all, with rows one diameter times cos 30 degrees
         // apart in z.
-        for (int i = 0; i < 6; i++)
+        for (int row = 0; row < 6; row++)
         {
-            for (int ii = 0; ii < i; ii++)
+            for (int spot = 0; spot < row; spot++)
             {
-                list.Add(new Vector3(PoolGameController.Diameter * ii - (i - 1) * PoolGameController.Diameter * 0.5f, 0.42f, 5.83f + i * PoolGameController.Diameter * Mathf.Cos(0.5235988f)));
+                spots.Add(new Vector3(PoolGameController.Diameter * spot - (row - 1) * PoolGameController.Diameter * 0.5f, 0.42f, 5.83f + row * PoolGameController.Diameter * Mathf.Cos(0.5235988f)));
             }
         }
 
         // Fixed balls are placed first; each removal shifts later indices, so indices 14, 10 and 4
         // must be removed in this descending order.
-        transform.FindChild("Ball15").position = list[14];
-        list.RemoveAt(14);
-        transform.FindChild("Ball7").position = list[10];
-        list.RemoveAt(10);
-        transform.FindChild("Ball8").position = list[4];
-        list.RemoveAt(4);
+        transform.FindChild("Ball15").position = spots[14];
+        spots.RemoveAt(14);
+        transform.FindChild("Ball7").position = spots[10];
+        spots.RemoveAt(10);
+        transform.FindChild("Ball8").position = spots[4];
+        spots.RemoveAt(4);
         for (int i = 0; i < transform.childCount; i++)
         {
             Transform ball = transform.GetChild(i);
@@ -36,9 +36,9 @@ public class RackScript : MonoBehaviour
             {
                 // Every other ball takes a random free spot, which assumes exactly twelve such
                 // children.
-                int index = Random.Range(0, list.Count);
-                ball.position = list[index];
-                list.RemoveAt(index);
+                int index = Random.Range(0, spots.Count);
+                ball.position = spots[index];
+                spots.RemoveAt(index);
             }
             ball.GetComponent<Rigidbody>().Sleep();
         }
