@@ -247,9 +247,8 @@ public class ReplaceCueScript : MonoBehaviour
             {
                 yield return null;
             }
-            Transform go = itemList.transform.Find("Item" + i);
-            float posy = go.transform.localPosition.y;
-            go.transform.DOLocalMoveY(posy + 300, 0.5f).SetUpdate(true).SetEase(Ease.OutCubic);
+            Transform row = itemList.transform.Find("Item" + i);
+            row.transform.DOLocalMoveY(row.transform.localPosition.y + 300, 0.5f).SetUpdate(true).SetEase(Ease.OutCubic);
             yield return StartCoroutine(GameHelper.Init.WaitForRealSeconds(0.1f));
         }
     }
@@ -277,22 +276,22 @@ public class ReplaceCueScript : MonoBehaviour
     public void OnClick_Repair(GameObject go)
     {
         Debug.Log("点击 : " + go.name);
-        int i = int.Parse(go.name.Substring(4));
-        GameObject repair = Instantiate<GameObject>(CueRepair);
-        RepairScript rs = repair.GetComponent<RepairScript>();
-        rs.cueID = i;
-        rs.go = go;
-        rs.RepairComplete = RepairComplete;
-        repair.transform.SetParent(transform, false);
+        int cueIndex = int.Parse(go.name.Substring(4));
+        GameObject repairDialog = Instantiate<GameObject>(CueRepair);
+        RepairScript repair = repairDialog.GetComponent<RepairScript>();
+        repair.cueID = cueIndex;
+        repair.go = go;
+        repair.RepairComplete = RepairComplete;
+        repairDialog.transform.SetParent(transform, false);
     }
 
     /// <summary>
     /// Called back by the repair dialog; restores the row to full durability and the cue's own
     /// stats, then equips it.
     /// </summary>
-    private void RepairComplete(GameObject go, int i)
+    private void RepairComplete(GameObject go, int cueIndex)
     {
-        CueItem itemCfg = XmlConfigManager.Init._CueSetting.cueItem[i];
+        CueItem itemCfg = XmlConfigManager.Init._CueSetting.cueItem[cueIndex];
         
         go.transform.Find("Repair/bar").GetComponent<Image>().fillAmount = 1;
         go.transform.Find("Repair/bar").gameObject.SetActive(true);
@@ -324,15 +323,15 @@ public class ReplaceCueScript : MonoBehaviour
 
     public void OnClick_Use(GameObject go)
     {
-        int i = int.Parse(go.name.Substring(4));
+        int cueIndex = int.Parse(go.name.Substring(4));
 
         // Assumes the currently equipped cue has a row; the lookup uses the same "Item" + index
         // naming.
-        Transform trans = itemList.transform.Find("Item" + GameDataManager.GameData.currentCue);
-        trans.Find("Text_using").gameObject.SetActive(false);
-        trans.Find("btn_use").gameObject.SetActive(true);
+        Transform usingRow = itemList.transform.Find("Item" + GameDataManager.GameData.currentCue);
+        usingRow.Find("Text_using").gameObject.SetActive(false);
+        usingRow.Find("btn_use").gameObject.SetActive(true);
 
-        GameDataManager.GameData.currentCue = i;
+        GameDataManager.GameData.currentCue = cueIndex;
         go.transform.Find("Text_using").gameObject.SetActive(true);
         go.transform.Find("btn_use").gameObject.SetActive(false);
 
@@ -347,7 +346,7 @@ public class ReplaceCueScript : MonoBehaviour
             if (Global.Mode == GameMode.VS)
             {
                 // In VS mode the opponent is told the new cue index before it is equipped locally.
-                PhotonPeerGameBehaviour.Instance.Gaming("ChangeCue", i.ToString(), null, null);
+                PhotonPeerGameBehaviour.Instance.Gaming("ChangeCue", cueIndex.ToString(), null, null);
             }
 
             PoolGameController.GameInstance.EquipCue();
