@@ -281,21 +281,21 @@ public class StoreScene : MonoBehaviour
             go_item.transform.Find("Name").GetComponent<Text>().text = itemCfg.Name_EN;
         }
 
-        Text txt = go_item.transform.Find("Force/Fill").GetComponent<Text>();
-        txt.text = itemCfg.force.ToString();
-        Image bar = go_item.transform.Find("Force/bar").GetComponent<Image>();
-        // Force bars are scaled against 1000 and aim bars against 300. bar2 and bar4 always show
+        Text txtForce = go_item.transform.Find("Force/Fill").GetComponent<Text>();
+        txtForce.text = itemCfg.force.ToString();
+        Image forceBar = go_item.transform.Find("Force/bar").GetComponent<Image>();
+        // Force bars are scaled against 1000 and aim bars against 300. forceBar2 and aimBar2 always show
         // cue 0's stats, which stand in for a broken cue.
-        bar.fillAmount = itemCfg.force / 1000f;
-        Image bar2 = go_item.transform.Find("Force/bar2").GetComponent<Image>();
-        bar2.fillAmount = XmlConfigManager.Init._CueSetting.cueItem[0].force / 1000f;
+        forceBar.fillAmount = itemCfg.force / 1000f;
+        Image forceBar2 = go_item.transform.Find("Force/bar2").GetComponent<Image>();
+        forceBar2.fillAmount = XmlConfigManager.Init._CueSetting.cueItem[0].force / 1000f;
 
-        Text txt2 = go_item.transform.Find("Aim/Fill").GetComponent<Text>();
-        txt2.text = itemCfg.aim.ToString();
-        Image bar3 = go_item.transform.Find("Aim/bar").GetComponent<Image>();
-        bar3.fillAmount = itemCfg.aim / 300f;
-        Image bar4 = go_item.transform.Find("Aim/bar2").GetComponent<Image>();
-        bar4.fillAmount = XmlConfigManager.Init._CueSetting.cueItem[0].aim / 300f;
+        Text txtAim = go_item.transform.Find("Aim/Fill").GetComponent<Text>();
+        txtAim.text = itemCfg.aim.ToString();
+        Image aimBar = go_item.transform.Find("Aim/bar").GetComponent<Image>();
+        aimBar.fillAmount = itemCfg.aim / 300f;
+        Image aimBar2 = go_item.transform.Find("Aim/bar2").GetComponent<Image>();
+        aimBar2.fillAmount = XmlConfigManager.Init._CueSetting.cueItem[0].aim / 300f;
 
         go_item.transform.Find("Icon").GetComponent<Button>().onClick.AddListener(() => { OnClick_Preview(tab, go_item); });
         go_item.transform.Find("btn_buy").GetComponent<Button>().onClick.AddListener(() => { OnClick_Buy(tab, go_item); });
@@ -306,11 +306,11 @@ public class StoreScene : MonoBehaviour
         // dividing by zero below.
         if (itemCfg.durability == 0)
         {
-            Text txt0 = go_item.transform.Find("Repair/Fill").GetComponent<Text>();
-            txt0.text = LanguageService.Instance.GetFromFile("Store", "Permanent", "Permanent");
-            txt0.color = Color.white;
-            Image bar0 = go_item.transform.Find("Repair/bar").GetComponent<Image>();
-            bar0.fillAmount = 1;
+            Text durabilityText = go_item.transform.Find("Repair/Fill").GetComponent<Text>();
+            durabilityText.text = LanguageService.Instance.GetFromFile("Store", "Permanent", "Permanent");
+            durabilityText.color = Color.white;
+            Image durabilityBar = go_item.transform.Find("Repair/bar").GetComponent<Image>();
+            durabilityBar.fillAmount = 1;
         }
         else
         {
@@ -319,30 +319,30 @@ public class StoreScene : MonoBehaviour
                 // The cast to float keeps the ratio from being truncated to 0 by integer division.
                 // For example, 30/200 gives 0.15.
                 var value = (float)GameDataManager.GameData.Cue[i].Durability / itemCfg.durability;
-                Text txt3 = go_item.transform.Find("Repair/Fill").GetComponent<Text>();
-                txt3.text = GameDataManager.GameData.Cue[i].Durability.ToString() + "/" + itemCfg.durability.ToString();
-                txt3.color = Color.white;
+                Text durabilityText = go_item.transform.Find("Repair/Fill").GetComponent<Text>();
+                durabilityText.text = GameDataManager.GameData.Cue[i].Durability.ToString() + "/" + itemCfg.durability.ToString();
+                durabilityText.color = Color.white;
                 // A purchased cue at zero durability is shown as damaged. It displays cue 0's
                 // force and aim and the base bars in place of its own.
                 if (GameDataManager.GameData.Cue[i].Durability == 0)
                 {
                     go_item.transform.Find("frame").gameObject.SetActive(true);
-                    txt.text = XmlConfigManager.Init._CueSetting.cueItem[0].force.ToString();
-                    txt2.text = XmlConfigManager.Init._CueSetting.cueItem[0].aim.ToString();
-                    bar.gameObject.SetActive(false);
-                    bar2.gameObject.SetActive(true);
-                    bar3.gameObject.SetActive(false);
-                    bar4.gameObject.SetActive(true);
-                    txt3.text = LanguageService.Instance.GetFromFile("Store", "Damage", "Damage");
-                    txt3.color = Color.red;
+                    txtForce.text = XmlConfigManager.Init._CueSetting.cueItem[0].force.ToString();
+                    txtAim.text = XmlConfigManager.Init._CueSetting.cueItem[0].aim.ToString();
+                    forceBar.gameObject.SetActive(false);
+                    forceBar2.gameObject.SetActive(true);
+                    aimBar.gameObject.SetActive(false);
+                    aimBar2.gameObject.SetActive(true);
+                    durabilityText.text = LanguageService.Instance.GetFromFile("Store", "Damage", "Damage");
+                    durabilityText.color = Color.red;
                 }
                 else
                 {
                     go_item.transform.Find("frame").gameObject.SetActive(false);
-                    bar.gameObject.SetActive(true);
-                    bar2.gameObject.SetActive(false);
-                    bar3.gameObject.SetActive(true);
-                    bar4.gameObject.SetActive(false);
+                    forceBar.gameObject.SetActive(true);
+                    forceBar2.gameObject.SetActive(false);
+                    aimBar.gameObject.SetActive(true);
+                    aimBar2.gameObject.SetActive(false);
                 }
 
                 // Below a quarter of full durability, the repair button and the alternate bar
@@ -350,26 +350,26 @@ public class StoreScene : MonoBehaviour
                 if (value < 0.25f)
                 {
                     go_item.transform.Find("Repair/btn").gameObject.SetActive(true);
-                    Image bar3_1 = go_item.transform.Find("Repair/bar2").GetComponent<Image>();
-                    bar3_1.fillAmount = value;
+                    Image durabilityBar = go_item.transform.Find("Repair/bar2").GetComponent<Image>();
+                    durabilityBar.fillAmount = value;
                     go_item.transform.Find("Repair/bar2").gameObject.SetActive(true);
                     go_item.transform.Find("Repair/bar").gameObject.SetActive(false);
                 }
                 else
                 {
-                    Image bar3_1 = go_item.transform.Find("Repair/bar").GetComponent<Image>();
-                    bar3_1.fillAmount = value;
+                    Image durabilityBar = go_item.transform.Find("Repair/bar").GetComponent<Image>();
+                    durabilityBar.fillAmount = value;
                 }
             }
             else
             {
                 // An unbought cue shows full durability, since buying sets Durability to the
                 // configured maximum.
-                Text txt3 = go_item.transform.Find("Repair/Fill").GetComponent<Text>();
-                txt3.text = itemCfg.durability.ToString() + "/" + itemCfg.durability.ToString();
-                txt3.color = Color.white;
-                Image bar0 = go_item.transform.Find("Repair/bar").GetComponent<Image>();
-                bar0.fillAmount = 1;
+                Text durabilityText = go_item.transform.Find("Repair/Fill").GetComponent<Text>();
+                durabilityText.text = itemCfg.durability.ToString() + "/" + itemCfg.durability.ToString();
+                durabilityText.color = Color.white;
+                Image durabilityBar = go_item.transform.Find("Repair/bar").GetComponent<Image>();
+                durabilityBar.fillAmount = 1;
             }
         }
 
@@ -559,14 +559,14 @@ public class StoreScene : MonoBehaviour
                 // 0 is left out, since its stats are the fallback.
                 if (GameDataManager.GameData.Cue[GameDataManager.GameData.currentCue].Durability == 0 && GameDataManager.GameData.currentCue != 0)
                 {
-                    GameObject go1 = Instantiate(CueRepair);
-                    RepairScript repair = go1.GetComponent<RepairScript>();
+                    GameObject repairDialog = Instantiate(CueRepair);
+                    RepairScript repair = repairDialog.GetComponent<RepairScript>();
                     repair.cueID = index;
                     repair.go = go;
                     // When the repair finishes, RepairComplete receives the row and the cue index,
                     // refreshes the row, and equips the cue again.
                     repair.RepairComplete = RepairComplete;
-                    go1.transform.SetParent(transform, false);
+                    repairDialog.transform.SetParent(transform, false);
                 }
                 break;
             case StoreTab.Cloth:
@@ -663,55 +663,55 @@ public class StoreScene : MonoBehaviour
 
         int index = int.Parse(go.name.Substring(4));
 
-        GameObject go1 = Instantiate(CueRepair);
-        RepairScript repair = go1.GetComponent<RepairScript>();
+        GameObject repairDialog = Instantiate(CueRepair);
+        RepairScript repair = repairDialog.GetComponent<RepairScript>();
         repair.cueID = index;
         repair.go = go;
         repair.RepairComplete = RepairComplete;
-        go1.transform.SetParent(transform, false);
+        repairDialog.transform.SetParent(transform, false);
     }
 
     /// <summary>
     /// Puts a repaired cue row back to full durability and its own stats, then equips it through
     /// OnClick_Use.
     /// </summary>
-    private void RepairComplete(GameObject go, int i)
+    private void RepairComplete(GameObject go, int cueIndex)
     {
-        CueItem itemCfg = XmlConfigManager.Init._CueSetting.cueItem[i];
+        CueItem itemCfg = XmlConfigManager.Init._CueSetting.cueItem[cueIndex];
         // repair
-        Image bar3_1 = go.transform.Find("Repair/bar").GetComponent<Image>();
-        bar3_1.fillAmount = 1;
+        Image durabilityBar = go.transform.Find("Repair/bar").GetComponent<Image>();
+        durabilityBar.fillAmount = 1;
         go.transform.Find("Repair/bar").gameObject.SetActive(true);
         go.transform.Find("Repair/bar2").gameObject.SetActive(false);
         go.transform.Find("Repair/btn").gameObject.SetActive(false);
-        Text txt3 = go.transform.Find("Repair/Fill").GetComponent<Text>();
-        txt3.text = itemCfg.durability.ToString() + "/" + itemCfg.durability.ToString();
-        txt3.color = Color.white;
+        Text durabilityText = go.transform.Find("Repair/Fill").GetComponent<Text>();
+        durabilityText.text = itemCfg.durability.ToString() + "/" + itemCfg.durability.ToString();
+        durabilityText.color = Color.white;
         go.transform.Find("frame").gameObject.SetActive(false);
 
         //force
-        Text txt = go.transform.Find("Force/Fill").GetComponent<Text>();
-        txt.text = itemCfg.force.ToString();
-        Image bar = go.transform.Find("Force/bar").GetComponent<Image>();
-        bar.fillAmount = itemCfg.force / 1000f;
-        Image bar2 = go.transform.Find("Force/bar2").GetComponent<Image>();
+        Text txtForce = go.transform.Find("Force/Fill").GetComponent<Text>();
+        txtForce.text = itemCfg.force.ToString();
+        Image forceBar = go.transform.Find("Force/bar").GetComponent<Image>();
+        forceBar.fillAmount = itemCfg.force / 1000f;
+        Image forceBar2 = go.transform.Find("Force/bar2").GetComponent<Image>();
         // aim
-        Text txt2 = go.transform.Find("Aim/Fill").GetComponent<Text>();
-        txt2.text = itemCfg.aim.ToString();
-        Image bar3 = go.transform.Find("Aim/bar").GetComponent<Image>();
-        bar3.fillAmount = itemCfg.aim / 300f;
-        Image bar4 = go.transform.Find("Aim/bar2").GetComponent<Image>();
+        Text txtAim = go.transform.Find("Aim/Fill").GetComponent<Text>();
+        txtAim.text = itemCfg.aim.ToString();
+        Image aimBar = go.transform.Find("Aim/bar").GetComponent<Image>();
+        aimBar.fillAmount = itemCfg.aim / 300f;
+        Image aimBar2 = go.transform.Find("Aim/bar2").GetComponent<Image>();
 
-        bar.gameObject.SetActive(true);
-        bar2.gameObject.SetActive(false);
-        bar3.gameObject.SetActive(true);
-        bar4.gameObject.SetActive(false);
+        forceBar.gameObject.SetActive(true);
+        forceBar2.gameObject.SetActive(false);
+        aimBar.gameObject.SetActive(true);
+        aimBar2.gameObject.SetActive(false);
 
         //button
         OnClick_Use(StoreTab.Cue, go);
     }
 
-    GameObject CreateStoreItem(int i, string name, bool Purchased, bool Use, PropertyType pt, int price, StoreTab tab, Sprite sprite)
+    GameObject CreateStoreItem(int i, string name, bool Purchased, bool Use, PropertyType currency, int price, StoreTab tab, Sprite sprite)
     {
         GameObject go_item = Instantiate(Item);
         Image icon = go_item.transform.Find("Icon").GetComponent<Image>();
@@ -733,7 +733,7 @@ public class StoreScene : MonoBehaviour
         else
         {
             go_item.transform.Find("btn_buy").gameObject.SetActive(true);
-            if (pt == PropertyType.Gold)
+            if (currency == PropertyType.Gold)
             {
                 go_item.transform.Find("btn_buy/gold").gameObject.SetActive(true);
             }
@@ -757,20 +757,20 @@ public class StoreScene : MonoBehaviour
     /// </summary>
     private void setTabBtn(StoreTab tab, bool init)
     {
-        float num = 0;
+        float sliderX = 0;
         switch (tab)
         {
             case StoreTab.Cue:
-                num = -132f;
+                sliderX = -132f;
                 break;
             case StoreTab.Cloth:
-                num = 0f;
+                sliderX = 0f;
                 break;
             case StoreTab.Cushion:
-                num = 132f;
+                sliderX = 132f;
                 break;
         }
-        slider.transform.DOLocalMoveX(num, 0.5f);
+        slider.transform.DOLocalMoveX(sliderX, 0.5f);
         slider.GetComponent<RectTransform>().DOSizeDelta(new Vector2(180, 40), 0.25f);
         slider.GetComponent<RectTransform>().DOSizeDelta(new Vector2(140, 40), 0.25f).SetDelay(0.25f);
     }
