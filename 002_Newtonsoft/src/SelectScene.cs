@@ -40,20 +40,20 @@ public class SelectScene : MonoBehaviour
         Time.timeScale = 1.0f;
         // UI layout assumes a 480 pixel tall reference screen; drag deltas are divided by this so
         // panel speed matches across resolutions.
-        ScreenScale = (float)Screen.height / 480.0f;
-        GameObject go = transform.Find("DragPanel").gameObject;
+        ScreenScale = Screen.height / 480.0f;
+        GameObject dragPanel = transform.Find("DragPanel").gameObject;
         // Assigned rather than added, so a re-run of Start leaves one handler for each drag event.
-        EventTriggerListener.Get(go).onDrag = OnOnDrag;
-        EventTriggerListener.Get(go).onEndDrag = OnEndDrag;
-        EventTriggerListener.Get(go).onBeginDrag = OnBeginDrag;
+        EventTriggerListener.Get(dragPanel).onDrag = OnOnDrag;
+        EventTriggerListener.Get(dragPanel).onEndDrag = OnEndDrag;
+        EventTriggerListener.Get(dragPanel).onBeginDrag = OnBeginDrag;
 
         for(int i = 0; i < GameDataManager.GameData.LevelDataList.Count; i++)
         {
-            LevelData ld = GameDataManager.GameData.LevelDataList[i];
-            if(ld.star > 0)
+            LevelData levelData = GameDataManager.GameData.LevelDataList[i];
+            if(levelData.star > 0)
             {
                 // LevelData.package is 1-based; a package outside 1..4 would throw here.
-                starList[ld.package - 1] += ld.star;
+                starList[levelData.package - 1] += levelData.star;
             }
         }
         for(int i = 0; i < 4; i++)
@@ -417,17 +417,17 @@ public class SelectScene : MonoBehaviour
             {
                 AudioManager.Init.PlayOneShot(Resources.Load<AudioClip>("Audio/coins_fly"));
                 Loading = true;
-                var dest_go = Instantiate<GameObject>(Spend);
-                dest_go.transform.SetParent(transform, false);
-                dest_go.transform.Find("Text").GetComponent<Text>().text = cost.ToString();
+                var spendCoin = Instantiate<GameObject>(Spend);
+                spendCoin.transform.SetParent(transform, false);
+                spendCoin.transform.Find("Text").GetComponent<Text>().text = cost.ToString();
                 // The scene loads only when the coin sprite reaches the tapped button, after 0.6
                 // s.
-                dest_go.transform.DOMove(pos, 0.6f).OnComplete(() =>
+                spendCoin.transform.DOMove(pos, 0.6f).OnComplete(() =>
                 {
                     Global.showHelp = true;
                     SceneManager.LoadScene("Main");
                 });
-                dest_go.transform.DOScale(0.8f, 0.1f).SetDelay(0.5f);
+                spendCoin.transform.DOScale(0.8f, 0.1f).SetDelay(0.5f);
             }
             else
             {
@@ -452,8 +452,8 @@ public class SelectScene : MonoBehaviour
         // then.
         for (int i = 0; i < Panel.transform.childCount; i++)
         {
-            GameObject go = Panel.transform.GetChild(i).gameObject;
-            Destroy(go);
+            GameObject levelButton = Panel.transform.GetChild(i).gameObject;
+            Destroy(levelButton);
         }
         // The first level is always open; each later one opens only if the previous level has a
         // saved record with star >= 0.
@@ -478,18 +478,18 @@ public class SelectScene : MonoBehaviour
                         Teach_Click.name = "Teach";
                         Teach_Click.transform.localPosition = new Vector3(0, 0, 0);
                     }
-                    LevelBtnScript lbs = go_level.GetComponent<LevelBtnScript>();
-                    lbs.Level = j + i * 5 + 1;
-                    lbs.Package = package; 
-                    lbs.unlock = unlock;
-                    go_level.GetComponent<Button>().onClick.AddListener(() => { LevelClick(go_level.transform.position, lbs.Package, lbs.Level); });
+                    LevelBtnScript levelBtn = go_level.GetComponent<LevelBtnScript>();
+                    levelBtn.Level = j + i * 5 + 1;
+                    levelBtn.Package = package; 
+                    levelBtn.unlock = unlock;
+                    go_level.GetComponent<Button>().onClick.AddListener(() => { LevelClick(go_level.transform.position, levelBtn.Package, levelBtn.Level); });
                     unlock = false;
                     for (int k = 0; k < GameDataManager.GameData.LevelDataList.Count; k++)
                     {
-                        if(GameDataManager.GameData.LevelDataList[k].package == package && GameDataManager.GameData.LevelDataList[k].id == lbs.Level)
+                        if(GameDataManager.GameData.LevelDataList[k].package == package && GameDataManager.GameData.LevelDataList[k].id == levelBtn.Level)
                         {
-                            lbs.star = GameDataManager.GameData.LevelDataList[k].star;
-                            if(lbs.star >= 0)
+                            levelBtn.star = GameDataManager.GameData.LevelDataList[k].star;
+                            if(levelBtn.star >= 0)
                             {
                                 unlock = true;
                             }
