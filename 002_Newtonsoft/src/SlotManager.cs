@@ -78,18 +78,18 @@ public class SlotManager : MonoBehaviour
                 GameObject go = new GameObject();
                 go.AddComponent<RectTransform>();
                 go.AddComponent<Image>();
-                int n = Random.Range(0, sequence.Count);
-                go.GetComponent<Image>().sprite = item_Sprite[sequence[n]];
+                int pick = Random.Range(0, sequence.Count);
+                go.GetComponent<Image>().sprite = item_Sprite[sequence[pick]];
                 // The sprite index is also encoded in the object name, and Spin reads it back from
                 // there.
-                order[i, j] = sequence[n];
+                order[i, j] = sequence[pick];
                 // Remembers which row got sprite 4, so the reel can be shifted to show that symbol
                 // in the centre.
-                if (sequence[n] == 4)
+                if (sequence[pick] == 4)
                 {
                     p = j;
                 }
-                sequence.RemoveAt(n);
+                sequence.RemoveAt(pick);
                 // Spin reads character 4 of this name as the symbol index. This only works while
                 // "Ball" stays four letters long and the index stays a single digit.
                 go.name = "Ball" + order[i, j].ToString();
@@ -97,10 +97,9 @@ public class SlotManager : MonoBehaviour
                 go.transform.SetParent(balls, false);
                 go.transform.localPosition = new Vector3(-105 + i * 105, -103 + j * -100, 0);
 
-                Vector3 pos = go.transform.localPosition;
                 // The strip loops every 500 units (5 rows × 100). Anything below -225 wraps to the
                 // top, so row 3 at -403 moves to 97 and row 4 at -503 moves to -3.
-                if (pos.y < -225)
+                if (go.transform.localPosition.y < -225)
                 {
                     go.transform.localPosition += new Vector3(0, 500, 0);
                 }
@@ -369,11 +368,11 @@ public class SlotManager : MonoBehaviour
         bonus = Bonus.NULL;
         // Walks through the weights until the random draw is used up. The outcome is decided here,
         // and the reel results below are only chosen to display it.
-        int p = Random.Range(0, XmlConfigManager.Init._XmlConfig.Slot.probSum);
+        int draw = Random.Range(0, XmlConfigManager.Init._XmlConfig.Slot.probSum);
         for (int i = 0; i < XmlConfigManager.Init._XmlConfig.Slot.SlotItem.Count; i++)
         {
-            p -= XmlConfigManager.Init._XmlConfig.Slot.SlotItem[i].Prob;
-            if (p < 0)
+            draw -= XmlConfigManager.Init._XmlConfig.Slot.SlotItem[i].Prob;
+            if (draw < 0)
             {
                 bonus = XmlConfigManager.Init._XmlConfig.Slot.SlotItem[i].Bonus;
                 break;
@@ -421,12 +420,12 @@ public class SlotManager : MonoBehaviour
             case Bonus.B_8:
                 // One random reel shows symbol 4. The others show symbols 0–3, so no extra 4
                 // appears.
-                int p8 = Random.Range(0, 3);
-                result[p8] = 4;
-                winstate[p8] = true;
+                int winReel = Random.Range(0, 3);
+                result[winReel] = 4;
+                winstate[winReel] = true;
                 for (int i = 0; i < result.Length; i++)
                 {
-                    if (i != p8)
+                    if (i != winReel)
                     {
                         result[i] = Random.Range(0, 4);
                         winstate[i] = false;
@@ -434,10 +433,10 @@ public class SlotManager : MonoBehaviour
                 }
                 break;
             case Bonus.B_88:
-                int p88 = Random.Range(0, 3);
+                int loseReel = Random.Range(0, 3);
                 for (int i = 0; i < result.Length; i++)
                 {
-                    if (i == p88)
+                    if (i == loseReel)
                     {
                         result[i] = Random.Range(0, 4);
                         winstate[i] = false;
@@ -495,18 +494,18 @@ public class SlotManager : MonoBehaviour
         StartCoroutine(PlayStopAudio());
     }
     /// <summary>旋转</summary>
-    void Move(float move, int j)
+    void Move(float move, int reel)
     {
         for (int i = 0; i < 5; i++)
         {
             // Lays the five rows out from their base positions plus the offset, then wraps them
             // into the visible band above -225.
-            float x = -103 + i * -100 + move % 500;
-            while (x < -225)
+            float y = -103 + i * -100 + move % 500;
+            while (y < -225)
             {
-                x += 500f;
+                y += 500f;
             }
-            item[j, i].transform.localPosition = new Vector3(-105 + j * 105, x, 0);
+            item[reel, i].transform.localPosition = new Vector3(-105 + reel * 105, y, 0);
         }
     }
     void SpinComplete()
