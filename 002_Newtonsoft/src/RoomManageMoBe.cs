@@ -32,9 +32,9 @@ public class RoomManageMoBe : MonoBehaviour
         // frame.
         for (int i = ContentRectTransform.childCount - 1; i >= 0; i--)
         {
-            Transform tmp = ContentRectTransform.GetChild(i);
-            tmp.gameObject.SetActive(false);
-            Destroy(tmp.gameObject);
+            Transform child = ContentRectTransform.GetChild(i);
+            child.gameObject.SetActive(false);
+            Destroy(child.gameObject);
         }
         items.Clear();
     }
@@ -61,17 +61,16 @@ public class RoomManageMoBe : MonoBehaviour
         Vector2 offestVec = LeftPosotion;
         for (int i = 0; i < lobbyName.Length; i++)
         {
-            GameObject tmp = GameObject.Instantiate(RoomGo);
-            tmp.transform.SetParent(ContentRectTransform, false);
-            tmp.transform.localPosition = offestVec;
+            GameObject room = GameObject.Instantiate(RoomGo);
+            room.transform.SetParent(ContentRectTransform, false);
+            room.transform.localPosition = offestVec;
             // Rooms sit in a row 275 units apart, starting at x=400.
             offestVec += new Vector2(Width, 0);
-            tmp.GetComponent<Image>().sprite = roomSprite[i];
+            room.GetComponent<Image>().sprite = roomSprite[i];
 
-            RoomMoBe tmpRoomMoBe = tmp.GetComponent<RoomMoBe>();
-            tmpRoomMoBe.Set(i, lobbyName[i], peerCount[i], RequiredGold[i], FareGold[i]);
+            room.GetComponent<RoomMoBe>().Set(i, lobbyName[i], peerCount[i], RequiredGold[i], FareGold[i]);
 
-            items.Add(tmp);
+            items.Add(room);
         }
         // Each call appends to items, which only Intial clears, so Intial should run before a new
         // list is shown; the listener of an earlier list is replaced.
