@@ -81,10 +81,10 @@ public class SnookerBallController : MonoBehaviour
             return;
         }
 
-        string ct = collision.transform.name;
-        if (ct.Contains("Confine"))
+        string otherName = collision.transform.name;
+        if (otherName.Contains("Confine"))
         {
-            if (ct.Contains("long"))
+            if (otherName.Contains("long"))
             {
                 // speedx and speedz are only ever 0 here, so this check never passes and the
                 // velocity is never reset.
@@ -96,7 +96,7 @@ public class SnookerBallController : MonoBehaviour
                     return;
                 }
             }
-            if (ct.Contains("short"))
+            if (otherName.Contains("short"))
             {
                 if (Mathf.Abs(body.velocity.z) < Mathf.Abs(speedz))
                 {
