@@ -124,7 +124,7 @@ public class ReportManager : MonoBehaviour
             if (data.star > 0) levelSum[data.package - 1]++;
         }
 
-        for (int i = 0; i < 4; i++)
+        for (int i = 0; i < count; i++)
         {
             levelSum[i] = Mathf.Min(levelSum[i], XmlConfigManager.Init._LevelSetting.List[i].levelCount);
         }
@@ -260,7 +260,7 @@ public class ReportManager : MonoBehaviour
         StartCoroutine(WWWUpload(url, form, key, guid, Affirm));
     }
 
-    IEnumerator WWWUpload(string ntpServer, byte[] form, string key, string guid, Action<bool, string> callback)
+    IEnumerator WWWUpload(string url, byte[] form, string key, string guid, Action<bool, string> callback)
     {
 
         Dictionary<string, string> headers = new Dictionary<string, string>();
@@ -268,7 +268,7 @@ public class ReportManager : MonoBehaviour
             headers.Add("x-key", key);
         headers.Add("Content-Length", form.Length.ToString());
         headers.Add("x-version", "release");
-        WWW www = new WWW(ntpServer, form, headers);
+        WWW www = new WWW(url, form, headers);
         yield return www;
 
         // Success requires no transport error and a body equal to exactly "SUCCESS"; anything else
@@ -366,8 +366,8 @@ public class ReportManager : MonoBehaviour
         if (UnityEngine.Application.platform == RuntimePlatform.Android)
         {
 
-            AndroidJavaClass up = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-            AndroidJavaObject context = up.GetStatic<AndroidJavaObject>("currentActivity");
+            AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+            AndroidJavaObject context = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
             return context.Call<string>("getPackageName");
         }
         return "com.velsanor.games.ball.pool.billiards";
