@@ -72,16 +72,16 @@ public class SerializeHelper<T>
 			save = DeserializeObjectToFile (fileName);
 		} else {
 			
-			string sString = _fileNameEx.Substring(0, _fileNameEx.LastIndexOf("."));
-			UnityEngine.Object sLessonInfo = Resources.Load<UnityEngine.Object>("AD/" + sString);
+			string resourceName = _fileNameEx.Substring(0, _fileNameEx.LastIndexOf("."));
+			UnityEngine.Object defaultAsset = Resources.Load<UnityEngine.Object>("AD/" + resourceName);
 
-			FileStream sFileStream = File.OpenWrite(fileName);
+			FileStream fileStream = File.OpenWrite(fileName);
 			try {
-				var sInfo = new UTF8Encoding(true).GetBytes(sLessonInfo.ToString());
-				sFileStream.Write(sInfo, 0, sInfo.Length);
+				var bytes = new UTF8Encoding(true).GetBytes(defaultAsset.ToString());
+				fileStream.Write(bytes, 0, bytes.Length);
 			} finally {
-				if (sFileStream != null)
-					sFileStream.Dispose();
+				if (fileStream != null)
+					fileStream.Dispose();
 			}
 			
 			save = DeserializeObjectToFile (fileName);
