@@ -148,9 +148,9 @@ public class StoreScene : MonoBehaviour
                                     // the search, whatever its type.
                                     if (ob[j].GetType() == typeof(Texture2D))
                                     {
-                                        Texture2D player_icon_tex = ob[j] as Texture2D;
-                                        sprite = Sprite.Create(player_icon_tex,
-                                            new Rect(0, 0, player_icon_tex.width, player_icon_tex.height),
+                                        Texture2D texture = ob[j] as Texture2D;
+                                        sprite = Sprite.Create(texture,
+                                            new Rect(0, 0, texture.width, texture.height),
                                             new Vector2(0.5f, 0.5f));
                                     }
                                     else if (ob[j].GetType() == typeof(Sprite))
@@ -177,9 +177,9 @@ public class StoreScene : MonoBehaviour
                                 {
                                     if (ob[j].GetType() == typeof(Texture2D))
                                     {
-                                        Texture2D player_icon_tex = ob[j] as Texture2D;
-                                        sprite = Sprite.Create(player_icon_tex,
-                                            new Rect(0, 0, player_icon_tex.width, player_icon_tex.height),
+                                        Texture2D texture = ob[j] as Texture2D;
+                                        sprite = Sprite.Create(texture,
+                                            new Rect(0, 0, texture.width, texture.height),
                                             new Vector2(0.5f, 0.5f));
                                     }
                                     else if (ob[j].GetType() == typeof(Sprite))
@@ -222,9 +222,9 @@ public class StoreScene : MonoBehaviour
                                 {
                                     if (ob[j].GetType() == typeof(Texture2D))
                                     {
-                                        Texture2D player_icon_tex = ob[j] as Texture2D;
-                                        sprite = Sprite.Create(player_icon_tex,
-                                            new Rect(0, 0, player_icon_tex.width, player_icon_tex.height),
+                                        Texture2D texture = ob[j] as Texture2D;
+                                        sprite = Sprite.Create(texture,
+                                            new Rect(0, 0, texture.width, texture.height),
                                             new Vector2(0.5f, 0.5f));
                                     }
                                     else if (ob[j].GetType() == typeof(Sprite))
