@@ -98,28 +98,28 @@ public class Global
 	{
 		if (args.Length > 0)
 		{
-			int num = (int)at;
+			int achieveIndex = (int)at;
 			if (vt == AchieveValueType.accumulative)
 			{
-				GameDataManager.GameData.PlayerAchieve.Value[num] += (int)args[0];
+				GameDataManager.GameData.PlayerAchieve.Value[achieveIndex] += (int)args[0];
 			}
 			else if (vt == AchieveValueType.cover)
 			{
-				GameDataManager.GameData.PlayerAchieve.Value[num] = (int)args[0];
+				GameDataManager.GameData.PlayerAchieve.Value[achieveIndex] = (int)args[0];
 			}
 			else
 			{
-				int num2 = (int)args[0];
-				if (num2 > GameDataManager.GameData.PlayerAchieve.Value[num])
+				int newValue = (int)args[0];
+				if (newValue > GameDataManager.GameData.PlayerAchieve.Value[achieveIndex])
 				{
-					GameDataManager.GameData.PlayerAchieve.Value[num] = num2;
+					GameDataManager.GameData.PlayerAchieve.Value[achieveIndex] = newValue;
 				}
 			}
 			for (int i = 0; i < 3; i++)
 			{
-				if (!GameDataManager.GameData.PlayerAchieve.LevelData[num].IsAchieved[i] && GameDataManager.GameData.PlayerAchieve.Value[num] >= XmlConfigManager.Init._XmlConfig.AchievementList.AItem[num].ALevel[i].Target)
+				if (!GameDataManager.GameData.PlayerAchieve.LevelData[achieveIndex].IsAchieved[i] && GameDataManager.GameData.PlayerAchieve.Value[achieveIndex] >= XmlConfigManager.Init._XmlConfig.AchievementList.AItem[achieveIndex].ALevel[i].Target)
 				{
-					GameDataManager.GameData.PlayerAchieve.LevelData[num].IsAchieved[i] = true;
+					GameDataManager.GameData.PlayerAchieve.LevelData[achieveIndex].IsAchieved[i] = true;
 					if (Global.GetAchieve != null)
 					{
 						Global.GetAchieve(at);
