@@ -48,7 +48,7 @@ public class HiLoScene : MonoBehaviour
     private bool win = false;
     private bool exiting = false;
     private Vector3 center = new Vector3(0, 280, 0);
-    private ChipErupt cf;
+    private ChipErupt chipErupt;
 
     private int lastBall = -1;
     private int currentBall = -1;
@@ -61,8 +61,8 @@ public class HiLoScene : MonoBehaviour
     private int showReward = 0;
 
     private float time = 8f;
-    private float R = 150f;
-    private float r = 55f;
+    private float radiusX = 150f;
+    private float radiusY = 55f;
 
     private GameObject hilo;
     private float quitDelay = 0f;
@@ -107,23 +107,23 @@ public class HiLoScene : MonoBehaviour
         im_lastBall.sprite = sprite[currentBall];
         // This finds the ball with the highest y, which sits furthest back. Siblings are then
         // added outward from it, so balls nearer the front render on top of those behind.
-        int two = 0;
-        float temp = -100;
+        int backIndex = 0;
+        float maxY = -100;
         for (int i = 0; i < BallList.Length; i++)
         {
-            if (temp < BallList[i].transform.localPosition.y)
+            if (maxY < BallList[i].transform.localPosition.y)
             {
-                temp = BallList[i].transform.localPosition.y;
-                two = i;
+                maxY = BallList[i].transform.localPosition.y;
+                backIndex = i;
             }
         }
-        BallList[two].transform.SetParent(balls.transform, false);
+        BallList[backIndex].transform.SetParent(balls.transform, false);
         for (int i = 0; i <= 7; i++)
         {
             // Indices wrap modulo 15 around the ring. At i=7 both sides reach the two frontmost
             // balls. At i=0 the back ball is re-added, which is harmless.
-            BallList[(two - i < 0 ? 15 + two - i : two - i)].transform.SetParent(balls.transform, false);
-            BallList[(two + i >= 15 ? two + i - 15 : two + i)].transform.SetParent(balls.transform, false);
+            BallList[(backIndex - i < 0 ? 15 + backIndex - i : backIndex - i)].transform.SetParent(balls.transform, false);
+            BallList[(backIndex + i >= 15 ? backIndex + i - 15 : backIndex + i)].transform.SetParent(balls.transform, false);
         }
 
         point_bg = transform.Find("bg/table/point_bg").gameObject;
@@ -179,21 +179,21 @@ public class HiLoScene : MonoBehaviour
                 rewardText.AddComponent<RectTransform>();
                 rewardText.AddComponent<Text>();
                 rewardText.name = "rewardText";
-                Text t = rewardText.GetComponent<Text>();
+                Text label = rewardText.GetComponent<Text>();
                 // Rewards are shown in thousands. For example, 2500 displays as "2.5K".
-                t.text = (XmlConfigManager.Init._XmlConfig.HiLo.Multiple[costID].List[i].reward / 1000f).ToString() + "K";
+                label.text = (XmlConfigManager.Init._XmlConfig.HiLo.Multiple[costID].List[i].reward / 1000f).ToString() + "K";
                 // Only the top rung, and only if it has showReward set, is tinted gold and fills
                 // the jackpot header.
                 if (i == XmlConfigManager.Init._XmlConfig.HiLo.Multiple[costID].List.Count - 1)
                 {
-                    t.color = new Color(1, 0.83f, 0.164f);
+                    label.color = new Color(1, 0.83f, 0.164f);
                     SetJackPotVisable(true, XmlConfigManager.Init._XmlConfig.HiLo.Multiple[costID].List[i].reward);
                 }
                 else
-                    t.color = Color.white;
-                t.alignment = TextAnchor.MiddleCenter;
-                t.font = Resources.Load<Font>("Font/MyriadWebPro-Bold");
-                t.fontSize = 12;
+                    label.color = Color.white;
+                label.alignment = TextAnchor.MiddleCenter;
+                label.font = Resources.Load<Font>("Font/MyriadWebPro-Bold");
+                label.fontSize = 12;
                 rewardText.transform.SetParent(point_bg.transform, false);
                 rewardText.transform.localPosition = new Vector3(-168 + distance * i, 20, 0);
             }
@@ -207,22 +207,22 @@ public class HiLoScene : MonoBehaviour
     /// </summary>
     void Sequence()
     {
-        int two = 0;
-        float temp = -100;
+        int backIndex = 0;
+        float maxY = -100;
         for (int i = 0; i < BallList.Length; i++)
         {
-            if (temp < BallList[i].transform.localPosition.y)
+            if (maxY < BallList[i].transform.localPosition.y)
             {
-                temp = BallList[i].transform.localPosition.y;
-                two = i;
+                maxY = BallList[i].transform.localPosition.y;
+                backIndex = i;
             }
         }
-        if (maxNo != two)
+        if (maxNo != backIndex)
         {
             for (int i = 0; i <= 7; i++)
             {
-                BallList[two + i >= 15 ? two + i - 15 : two + i].transform.SetAsLastSibling();
-                BallList[two - i < 0 ? 15 + two - i : two - i].transform.SetAsLastSibling();
+                BallList[backIndex + i >= 15 ? backIndex + i - 15 : backIndex + i].transform.SetAsLastSibling();
+                BallList[backIndex - i < 0 ? 15 + backIndex - i : backIndex - i].transform.SetAsLastSibling();
             }
         }
     }
@@ -345,9 +345,9 @@ public class HiLoScene : MonoBehaviour
 
     Vector3 GetScreenPoint(float angle)
     {
-        float Angle = angle / 180 * Mathf.PI;
-        float x = center.x + this.R * Mathf.Cos(Angle);
-        float y = center.y + this.r * Mathf.Sin(Angle);
+        float radians = angle / 180 * Mathf.PI;
+        float x = center.x + this.radiusX * Mathf.Cos(radians);
+        float y = center.y + this.radiusY * Mathf.Sin(radians);
         return new Vector3(x, y, 0);
     }
 
@@ -363,11 +363,11 @@ public class HiLoScene : MonoBehaviour
     void Fly()
     {
         GameObject go = Instantiate(chipFly);
-        this.cf = go.GetComponent<ChipErupt>();
-        this.cf.Amount = 100;
-        Vector2 local = transform.Find("bg/reward").position;
-        this.cf.start = new Rect(local, Vector2.zero);
-        this.cf.Speed = new Rect(-5, 5, 10 * screenScale, 10 * screenScale);
+        this.chipErupt = go.GetComponent<ChipErupt>();
+        this.chipErupt.Amount = 100;
+        Vector2 rewardPosition = transform.Find("bg/reward").position;
+        this.chipErupt.start = new Rect(rewardPosition, Vector2.zero);
+        this.chipErupt.Speed = new Rect(-5, 5, 10 * screenScale, 10 * screenScale);
         go.transform.SetParent(transform, false);
     }
 
@@ -379,13 +379,13 @@ public class HiLoScene : MonoBehaviour
             case "btn_help":
                 GameObject help = Instantiate(HelpPrefab);
                 help.transform.SetParent(transform, false);
-                HelpScript hs = help.transform.GetComponent<HelpScript>();
-                hs.alpha = 1.0f;
-                hs.textKey = new List<string>() { "hilo" };
-                hs.current = 0;
-                Transform t = help.transform.Find("bg");
-                t.localPosition = new Vector3(0, -430, 0);
-                t.DOLocalMoveY(-30, 0.5f).SetUpdate(true);
+                HelpScript helpScript = help.transform.GetComponent<HelpScript>();
+                helpScript.alpha = 1.0f;
+                helpScript.textKey = new List<string>() { "hilo" };
+                helpScript.current = 0;
+                Transform helpBg = help.transform.Find("bg");
+                helpBg.localPosition = new Vector3(0, -430, 0);
+                helpBg.DOLocalMoveY(-30, 0.5f).SetUpdate(true);
                 break;
             case "hi":
                 if (!exiting && !spin && !cashOut)
@@ -764,8 +764,8 @@ public class HiLoScene : MonoBehaviour
             {
                 this.rewardText.text = "0";
                 // This caps the chip particles once the count ends, so the effect fades out.
-                if (cf && cf.Amount > 15)
-                    cf.Amount = 15;
+                if (chipErupt && chipErupt.Amount > 15)
+                    chipErupt.Amount = 15;
             }
         }
         else if (showReward < winReward)
