@@ -22,7 +22,7 @@ public class InfoManager : MonoBehaviour
         choise = transform.Find("choisePortrait").gameObject;
         Image img = transform.Find("bg/portrait/bg2/icon").GetComponent<Image>();
         img.sprite = Global.portrait;
-        if(GameDataManager.GameData.state == 2)
+        if(GameDataManager.GameData.state == (int)InterfaceType.Facebook)
         {
             transform.Find("bg/portrait/bg2").GetComponent<Button>().enabled = false;
             transform.Find("bg/portrait/NameInputField").GetComponent<InputField>().enabled = false;
@@ -77,23 +77,23 @@ public class InfoManager : MonoBehaviour
             int count = XmlConfigManager.Init._PortraitSetting.Count;
             ABManager.Init.LoadAllAsset("portrait", (ob, args) =>
             {
-                int h = 0;
-                int l = 0;
+                int row = 0;
+                int column = 0;
                 Sprite sprite = null;
                 for (int i = 0; i < count; i++)
                 {
                     if (i < count)
                     {
-                        GameObject hat = Instantiate(Port);
-                        hat.transform.SetParent(choise.transform, false);
+                        GameObject portraitButton = Instantiate(Port);
+                        portraitButton.transform.SetParent(choise.transform, false);
                         // Grid of six columns, 92 units apart and 100 rows apart, starting at
                         // (-230, 60); the seventh portrait lands at (-230, -40).
-                        hat.transform.localPosition = new Vector3((-230) + (92 * l), 60 - (100 * h), 0);
-                        l++;
-                        if (l >= 6)
+                        portraitButton.transform.localPosition = new Vector3((-230) + (92 * column), 60 - (100 * row), 0);
+                        column++;
+                        if (column >= 6)
                         {
-                            h++;
-                            l = 0;
+                            row++;
+                            column = 0;
                         }
 
                         if (ob[i].GetType() == typeof(Texture2D))
@@ -109,12 +109,12 @@ public class InfoManager : MonoBehaviour
                         // Asset names must be numeric and 1-based; "3" is stored as portrait 2. A
                         // non-numeric name throws FormatException.
                         int pNo = int.Parse(ob[i].name) - 1;
-                        hat.transform.Find("icon").GetComponent<Image>().sprite = sprite;
-                        hat.GetComponent<Button>().onClick.AddListener(delegate ()
+                        portraitButton.transform.Find("icon").GetComponent<Image>().sprite = sprite;
+                        portraitButton.GetComponent<Button>().onClick.AddListener(delegate ()
                         {
                             // Reads the sprite from the icon at click time rather than capturing
                             // the loop variable, which is shared across iterations.
-                            ChoisePort(pNo, hat.transform.Find("icon").GetComponent<Image>().sprite);
+                            ChoisePort(pNo, portraitButton.transform.Find("icon").GetComponent<Image>().sprite);
                         });
                     }
                 }
@@ -150,8 +150,7 @@ public class InfoManager : MonoBehaviour
         for (int i = 1; i < 7;i++)
         {
             lab = transform.Find("bg/Text"+i).GetComponent<Text>();
-            string text = LanguageService.Instance.GetFromFile("Select&Menu", "Text" + i,string.Empty);
-            lab.text = text;
+            lab.text = LanguageService.Instance.GetFromFile("Select&Menu", "Text" + i,string.Empty);
         }
         transform.Find("bg/portrait/NameInputField").GetComponent<InputField>().text = GameDataManager.GameData.Name;
 
@@ -239,7 +238,7 @@ public class InfoManager : MonoBehaviour
 
     public void ChangeName(string name)
     {
-        string text = transform.Find("bg/portrait/NameInputField/Text").GetComponent<Text>().text;
+        string newName = transform.Find("bg/portrait/NameInputField/Text").GetComponent<Text>().text;
         // Punctuation and spaces are stripped from the typed name; multi-character entries such as
         // "'delete" are removed only where they still survive earlier single-character removals.
         string[] replaceStr = new string[] { "'", "'delete", "?", "<",
@@ -251,13 +250,13 @@ public class InfoManager : MonoBehaviour
             "}"};
         for (int i = 0; i < replaceStr.Length; i++)
         {
-            text = text.Replace(replaceStr[i], string.Empty);
+            newName = newName.Replace(replaceStr[i], string.Empty);
         }
-        text = text.Replace(" ", string.Empty);
+        newName = newName.Replace(" ", string.Empty);
         // An empty result leaves the stored name unchanged.
-        if (!string.IsNullOrEmpty(text))
+        if (!string.IsNullOrEmpty(newName))
         {
-            GameDataManager.GameData.Name = text;
+            GameDataManager.GameData.Name = newName;
             GameObject.Find("cvs_Main").GetComponent<MenuScene>().SetNewName();
         }
     }
