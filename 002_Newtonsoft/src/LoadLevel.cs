@@ -41,9 +41,9 @@ public class LoadLevel : MonoBehaviour { //status control
         Instance = this;
     }
 
-    IEnumerator LoadWWW(string url, int v, int package, int level, Action<string> LoadComple)
+    IEnumerator LoadWWW(string url, int version, int package, int level, Action<string> LoadComple)
     {
-        WWW www = WWW.LoadFromCacheOrDownload(url, v);
+        WWW www = WWW.LoadFromCacheOrDownload(url, version);
         yield return www;
         XmlDocument xmlDoc = new XmlDocument();
         if (!string.IsNullOrEmpty(www.error))
@@ -55,10 +55,10 @@ public class LoadLevel : MonoBehaviour { //status control
             AssetBundle ab = www.assetBundle;
             // The bundle asset is named from chapter and level, e.g. chapter 2 level 5 reads
             // "P2L5"; its text is passed on as XML.
-            UnityEngine.Object ob = ab.LoadAsset("P" + package + "L" + level);
+            UnityEngine.Object levelAsset = ab.LoadAsset("P" + package + "L" + level);
             if (LoadComple != null)
             {
-                LoadComple(ob.ToString());
+                LoadComple(levelAsset.ToString());
             }
             // Unload(false) frees the bundle while keeping the loaded asset.
             ab.Unload(false);
@@ -129,8 +129,8 @@ public class LoadLevel : MonoBehaviour { //status control
 
         foreach (XmlElement xmlelment in nodeList)
         {
-            string inString = xmlelment.GetAttribute("name");
-            string ballPrefab = "Prefabs/" + inString;
+            string ballName = xmlelment.GetAttribute("name");
+            string ballPrefab = "Prefabs/" + ballName;
             Vector3 position = Vector3.zero;
             Vector3 rotation = Vector3.zero;
             Vector3 scale = Vector3.zero;
@@ -201,23 +201,23 @@ public class LoadLevel : MonoBehaviour { //status control
 
                 // The cue ball already exists in the scene and is only repositioned; every other
                 // name is spawned from Resources/Prefabs.
-                if (inString == "CueBall")//母球比较特殊
+                if (ballName == "CueBall")//母球比较特殊
                 {
-                    GameObject CUE = PoolGameController.GameInstance.cueBall;
-                    CUE.transform.eulerAngles = rotation;
-                    CUE.transform.localScale = scale;
-                    CUE.transform.position = position;
+                    GameObject cueBall = PoolGameController.GameInstance.cueBall;
+                    cueBall.transform.eulerAngles = rotation;
+                    cueBall.transform.localScale = scale;
+                    cueBall.transform.position = position;
                 }
                 else
                 {//目标球
-                    GameObject gameObject = Instantiate(Resources.Load(ballPrefab), position, Quaternion.Euler(rotation)) as GameObject;
-                    gameObject.transform.localScale = scale;
+                    GameObject ball = Instantiate(Resources.Load(ballPrefab), position, Quaternion.Euler(rotation)) as GameObject;
+                    ball.transform.localScale = scale;
                     // Removes the seven-character "(Clone)" suffix Unity appends on instantiation,
                     // so the name matches the prefab name.
-                    gameObject.name = gameObject.name.Substring(0, gameObject.name.Length - 7);
+                    ball.name = ball.name.Substring(0, ball.name.Length - 7);
                     // Parenting with worldPositionStays false makes the XML position relative to
                     // the Balls container.
-                    gameObject.transform.SetParent(PoolGameController.GameInstance.redBalls.transform, false);
+                    ball.transform.SetParent(PoolGameController.GameInstance.redBalls.transform, false);
                 }
 
 
@@ -253,17 +253,16 @@ public class LoadLevel : MonoBehaviour { //status control
         // the container is empty.
         for (int i = 0; i < PoolGameController.GameInstance.redBalls.transform.childCount; i--, i++)
         {
-            GameObject gameObject = PoolGameController.GameInstance.redBalls.transform.GetChild(i).gameObject;
-            DestroyImmediate(gameObject);
+            DestroyImmediate(PoolGameController.GameInstance.redBalls.transform.GetChild(i).gameObject);
         }
 
         string url;
-        int v = 0;
+        int version = 0;
         int id = 0;
-        XmlConfigManager.GetABVersion("level", ref v, ref id);
+        XmlConfigManager.GetABVersion("level", ref version, ref id);
         // A version of zero or less means the bundle shipped with the app is used instead of a
         // download.
-        if (v <= 0)
+        if (version <= 0)
         {
             url = Application.streamingAssetsPath + "/level";
         }
@@ -271,12 +270,12 @@ public class LoadLevel : MonoBehaviour { //status control
         {
             url = "http://assets.example/8ball/Asset/level";
         }
-        StartCoroutine(LoadWWW(url, v, LevelPackage, LevelNo, (ob) =>
+        StartCoroutine(LoadWWW(url, version, LevelPackage, LevelNo, (xmlText) =>
         {
             XmlDocument xmlDoc = new XmlDocument();
             // A null XmlResolver stops the parser from fetching external entities or DTDs.
             xmlDoc.XmlResolver = null;
-            xmlDoc.LoadXml(ob);
+            xmlDoc.LoadXml(xmlText);
             analysisXml(xmlDoc);
         }));     
     }
