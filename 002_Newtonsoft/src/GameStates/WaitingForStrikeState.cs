@@ -154,23 +154,23 @@ namespace  GameStates
 
                 if (moveCueBall)
                 {
-                    Vector3 pO = new Vector3(hitInfo.point.x, -1f, hitInfo.point.z);
+                    Vector3 placePosition = new Vector3(hitInfo.point.x, -1f, hitInfo.point.z);
                     // With a limited free hit the ball may not go past z = -6.8, which keeps
                     // placement behind that line.
-                    if (gameController.CurrentPlayer.resetCueBall == BasePlayer.FreeHitting.limit && pO.z > -6.8f)
+                    if (gameController.CurrentPlayer.resetCueBall == BasePlayer.FreeHitting.limit && placePosition.z > -6.8f)
                     {
-                        pO.z = -6.8f;
+                        placePosition.z = -6.8f;
                     }
 
                     // A second ray cast straight down from 10 units above checks that the chosen
                     // spot is on the table cloth.
-                    Ray ray1 = new Ray(pO + new Vector3(0, 10, 0), Vector3.down);
-                    if (Physics.Raycast(ray1, out hitInfo) && hitInfo.collider.name.Contains("table"))
+                    Ray downRay = new Ray(placePosition + new Vector3(0, 10, 0), Vector3.down);
+                    if (Physics.Raycast(downRay, out hitInfo) && hitInfo.collider.name.Contains("table"))
                     {
                         // Clamps x to [-5.8, 5.8] and z to [-12.1, 12.1] and sets height to 0.42,
                         // so the ball stays inside the cushions at resting height.
-                        pO = new Vector3(Mathf.Max(Mathf.Min(5.8f, hitInfo.point.x), -5.8f), 0.42f, Mathf.Max(Mathf.Min(12.1f, hitInfo.point.z), -12.1f));
-                        cueBall.transform.position = pO;
+                        placePosition = new Vector3(Mathf.Max(Mathf.Min(5.8f, hitInfo.point.x), -5.8f), 0.42f, Mathf.Max(Mathf.Min(12.1f, hitInfo.point.z), -12.1f));
+                        cueBall.transform.position = placePosition;
 
                         cueBallController.InstantiateShadow();
                         // Sleeping the body keeps the ball from drifting away from the spot it was
@@ -333,9 +333,9 @@ namespace  GameStates
 		{
 			// The sign of the 2D cross product shows turn direction: (1,0)×(0,1) = 1 is
 			// counter-clockwise, so 1. A result of zero also returns -1.
-			float temp=0;
-			temp=(A.x*B.y-A.y*B.x);
-			return temp>0?1:-1;
+			float cross=0;
+			cross=(A.x*B.y-A.y*B.x);
+			return cross>0?1:-1;
 		}
 
 
