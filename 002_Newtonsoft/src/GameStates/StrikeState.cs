@@ -37,9 +37,9 @@ namespace GameStates
 			insideLine3 = gameController.insideLine3;
 			// Force scales with the pull-back at release. A distance of 14 gives (14 - 9.25) /
 			// 4.75 = 1.0, and 9.25 gives 0.
-			float f = (Vector3.Distance (PoolGameController.GameInstance.cue.transform.position, cueBall.transform.position) - 9.25f) / 4.75f;
+			float pullBack = (Vector3.Distance (PoolGameController.GameInstance.cue.transform.position, cueBall.transform.position) - 9.25f) / 4.75f;
 
-			force = Global.Force * f;
+			force = Global.Force * pullBack;
 		}
 
 
@@ -47,7 +47,7 @@ namespace GameStates
 		{
 			#region 击球动画停止
 			float dis = Vector3.Distance (PoolGameController.GameInstance.cue.transform.position, cueBall.transform.position);
-			// This is the same contact distance subtracted when computing f.
+			// This is the same contact distance subtracted when computing pullBack.
 			if (dis < 9.25f) {
 				cueBall.GetComponent<CueBallScript> ().sidenable = true;
 				PoolGameController.GameInstance.cue.GetComponent<Renderer> ().enabled = false;
