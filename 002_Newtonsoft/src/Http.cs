@@ -32,8 +32,7 @@ public class Http : MonoBehaviour
 		{
 			return;
 		}
-		GameObject gameObject = GameObject.Find("SocialManager");
-		Http._current = gameObject.AddComponent<Http>();
+		Http._current = GameObject.Find("SocialManager").AddComponent<Http>();
 		Http._requests = new Dictionary<string, HttpRequest>();
 	}
 
