@@ -17,7 +17,7 @@ public class GameOverLevelScript : MonoBehaviour
     private int award;
     private int star;
     private bool pass;
-    private int getStarTmp = 1;
+    private int nextStar = 1;
 
     private BasePlayer player1;
     private BasePlayer player2;
@@ -69,7 +69,7 @@ public class GameOverLevelScript : MonoBehaviour
         backKey = BackKeyManager.Init.ReceiveDelegateArgsFunc(null, BackKeyPressed);
         ReportManager.Init.LevelEnd(Global.LevelPackage, Global.Level,star, consume);
         // Reset so the star animation always begins with Star1.
-        getStarTmp = 1;
+        nextStar = 1;
         Time.timeScale = 0f;
         this.award = award;
         this.star = star;
@@ -152,15 +152,15 @@ public class GameOverLevelScript : MonoBehaviour
         // Otherwise back moves left to make room for retry or next.
         if (Global.Level < XmlConfigManager.Init._LevelSetting.List[Global.LevelPackage - 1].levelCount || retry)
         {
-            var tp = btn_back.transform.localPosition;
-            btn_back.transform.localPosition = new Vector3(-100, tp.y, 0);
+            var backPosition = btn_back.transform.localPosition;
+            btn_back.transform.localPosition = new Vector3(-100, backPosition.y, 0);
             btn_back.SetActive(true);
             btn_again.SetActive(true);
         }
         else
         {
-            var tp = btn_back.transform.localPosition;
-            btn_back.transform.localPosition = new Vector3(0, tp.y, 0);
+            var backPosition = btn_back.transform.localPosition;
+            btn_back.transform.localPosition = new Vector3(0, backPosition.y, 0);
             btn_back.SetActive(true);
         }
     }
@@ -180,12 +180,12 @@ public class GameOverLevelScript : MonoBehaviour
                 awarttext.text = ((int)(award * (animTotaltime - goldNumtime) / animTotaltime)).ToString();
                 if (animtime <= 0)
                 {
-                    var img = transform.Find("bg/Secc/Star/Star" + getStarTmp.ToString()).GetComponent<Image>();
+                    var img = transform.Find("bg/Secc/Star/Star" + nextStar.ToString()).GetComponent<Image>();
                     // SetUpdate(true) lets the tweens run on unscaled time while the time scale is
                     // 0.
                     img.DOFade(1, 0.3f).SetUpdate(true);
                     img.transform.DOScale(Vector3.one, 0.3f).SetUpdate(true);
-                    getStarTmp++;
+                    nextStar++;
                     // The star field doubles as a countdown of stars still to reveal. After the
                     // last one, the exact award replaces the interpolated figure.
                     star--;
