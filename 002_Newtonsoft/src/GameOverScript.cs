@@ -142,21 +142,21 @@ public class GameOverScript : MonoBehaviour
 
 			// The payout is twice the stake minus the fare. For example, 100 required and 20 fare
 			// gives 180.
-			int diff = PhotonPeerBaseBehaviour.CurRequiredGold * 2 - PhotonPeerBaseBehaviour.CurFareGold;
+			int payout = PhotonPeerBaseBehaviour.CurRequiredGold * 2 - PhotonPeerBaseBehaviour.CurFareGold;
 
-			// Gold is credited only when player1 wins. VSGetCoin gets the same diff either way and
+			// Gold is credited only when player1 wins. VSGetCoin gets the same payout either way and
 			// is told whether it was a win.
 			if (winner == player1.name) {
-				GameDataManager.Init.GoldIncomeAndExpenses (diff, "VSPlayWin", null, 0, null);
+				GameDataManager.Init.GoldIncomeAndExpenses (payout, "VSPlayWin", null, 0, null);
 			}
 
 			if (winner == player1.name) {
 
 
-				transform.Find ("GetCoin").GetComponent<VSGetCoin> ().Win (true, diff);
+				transform.Find ("GetCoin").GetComponent<VSGetCoin> ().Win (true, payout);
 
 			} else {
-				transform.Find ("GetCoin").GetComponent<VSGetCoin> ().Win (false, diff);
+				transform.Find ("GetCoin").GetComponent<VSGetCoin> ().Win (false, payout);
 
 			}
 		}
