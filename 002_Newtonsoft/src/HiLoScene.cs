@@ -82,18 +82,18 @@ public class HiLoScene : MonoBehaviour
             go.transform.localPosition = GetScreenPoint((((i - currentBall) * 24 - 90) % 360)) + new Vector3(0, 65, 0);
             // Scale shrinks with y to fake depth. For example, y=560 would give scale 0, and y=280
             // gives 0.5.
-            float d = (560 - go.transform.localPosition.y) / 560;
-            go.transform.localScale = new Vector3(d, d, 0);
+            float depthScale = (560 - go.transform.localPosition.y) / 560;
+            go.transform.localScale = new Vector3(depthScale, depthScale, 0);
             go.name = "Ball" + (i + 1);
             Image im = go.GetComponent<Image>();
             im.sprite = sprite[i];
             im.SetNativeSize();
             // Brightness depends on the angular distance from the back. At the front (180 degrees
-            // away), c = 180/300 + 0.3 = 0.9, which is lifted to 0.95. At the back, c is 0.3.
-            float c = Mathf.Abs((((i - currentBall) * 24 + 720) % 360) - 180f) / 300f + 0.3f;
-            if (c > 0.8f)
-                c = 0.5f + 0.5f * c;
-            im.color = new Color(c, c, c);
+            // away), brightness = 180/300 + 0.3 = 0.9, which is lifted to 0.95. At the back, brightness is 0.3.
+            float brightness = Mathf.Abs((((i - currentBall) * 24 + 720) % 360) - 180f) / 300f + 0.3f;
+            if (brightness > 0.8f)
+                brightness = 0.5f + 0.5f * brightness;
+            im.color = new Color(brightness, brightness, brightness);
             BallList[i] = go;
             BallImList[i] = im;
         }
@@ -232,16 +232,16 @@ public class HiLoScene : MonoBehaviour
         for (int i = 0; i < 15; i++)
         {
             BallList[i].transform.localPosition = GetScreenPoint((i * 24 - 90 + angle)) + new Vector3(0, 65, 0);
-            float d = (560 - BallList[i].transform.localPosition.y) / 560;
-            BallList[i].transform.localScale = new Vector3(d, d, 0);
+            float depthScale = (560 - BallList[i].transform.localPosition.y) / 560;
+            BallList[i].transform.localScale = new Vector3(depthScale, depthScale, 0);
             // This uses the same shading rule as Start. Here the angle comes in already reduced
             // modulo 360. The slot offset is absolute, because Angle already holds
             // -currentBall*24.
-            float c = Mathf.Abs(((i * 24 + angle) % 360) - 180) / 300 + 0.3f;
-            if (c > 0.8f)
-                c = 0.5f + 0.5f * c;
-            BallList[i].transform.localScale = new Vector3(d, d, 0);
-            BallImList[i].color = new Color(c, c, c);
+            float brightness = Mathf.Abs(((i * 24 + angle) % 360) - 180) / 300 + 0.3f;
+            if (brightness > 0.8f)
+                brightness = 0.5f + 0.5f * brightness;
+            BallList[i].transform.localScale = new Vector3(depthScale, depthScale, 0);
+            BallImList[i].color = new Color(brightness, brightness, brightness);
         }
     }
 
