@@ -16,7 +16,7 @@ public class HandedCoin : MonoBehaviour
 
     private int chipsCount = 0;
     private int showCount = 0;
-    private ChipFly cf;
+    private ChipFly chipFly;
 
     /// <summary>
     /// Activates the object first, because a coroutine can't be started on an inactive GameObject.
@@ -34,37 +34,37 @@ public class HandedCoin : MonoBehaviour
         Vector2 p0 = transform.Find("Left/Image").transform.position;
         {
             GameObject go = Instantiate(ChipFlyPrefab);
-            cf = go.GetComponent<ChipFly>();
-            cf.propType = PropertyType.Gold;
+            chipFly = go.GetComponent<ChipFly>();
+            chipFly.propType = PropertyType.Gold;
             Vector2 p2 = Vector2.zero;
-            cf.Amount = 100;
+            chipFly.Amount = 100;
             p2 = transform.Find("Center/Image").transform.position;
             // The control point sits above the midpoint between start and end, so the chips travel
             // along a curve instead of a straight line.
             Vector2 p1 = (p0 + p2) * 0.5f + new Vector2(5, 45);
-            cf.start = new Rect(p0, Vector2.zero);
-            cf.end = new Rect(p2, Vector2.zero);
-            cf.p1 = new Rect(p1, new Vector2(30, 30));
+            chipFly.start = new Rect(p0, Vector2.zero);
+            chipFly.end = new Rect(p2, Vector2.zero);
+            chipFly.p1 = new Rect(p1, new Vector2(30, 30));
             // The earlier Amount of 100 is overwritten here, so each stream flies 15 chips.
-            cf.Amount = 15;
+            chipFly.Amount = 15;
             go.transform.SetParent(transform, false);
         }
 
         Vector2 p3 = transform.Find("Right/Image").transform.position;
         {
             GameObject go = Instantiate(ChipFlyPrefab);
-            cf = go.GetComponent<ChipFly>();
-            cf.propType = PropertyType.Gold;
+            chipFly = go.GetComponent<ChipFly>();
+            chipFly.propType = PropertyType.Gold;
             Vector2 p2 = Vector2.zero;
-            cf.Amount = 100;
+            chipFly.Amount = 100;
             p2 = transform.Find("Center/Image").transform.position;
             // The horizontal offset is mirrored from the left stream (-5 instead of 5), so the two
             // arcs bow symmetrically.
             Vector2 p1 = (p3 + p2) * 0.5f + new Vector2(-5, 45);
-            cf.start = new Rect(p3, Vector2.zero);
-            cf.end = new Rect(p2, Vector2.zero);
-            cf.p1 = new Rect(p1, new Vector2(30, 30));
-            cf.Amount = 15;
+            chipFly.start = new Rect(p3, Vector2.zero);
+            chipFly.end = new Rect(p2, Vector2.zero);
+            chipFly.p1 = new Rect(p1, new Vector2(30, 30));
+            chipFly.Amount = 15;
             go.transform.SetParent(transform, false);
         }
 
