@@ -60,12 +60,12 @@ public class HelpScript : MonoBehaviour {
 
 		if (textKey.Count > 0) {
 
-			string str = Language.LanguageService.Instance.GetFromFile ("Help", textKey [current], string.Empty, arg);
-			string size = str.Substring (0, 3);
+			string helpText = Language.LanguageService.Instance.GetFromFile ("Help", textKey [current], string.Empty, arg);
+			string size = helpText.Substring (0, 3);
 		
-			str = str.Substring (3, str.Length-3);
+			helpText = helpText.Substring (3, helpText.Length-3);
 			
-			transform.Find ("bg/Text").GetComponent<Text> ().text = str;
+			transform.Find ("bg/Text").GetComponent<Text> ().text = helpText;
 
 			RectTransform rt =  transform.Find ("bg").GetComponent<RectTransform> ();
 
