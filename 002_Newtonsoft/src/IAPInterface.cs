@@ -210,8 +210,8 @@ public class IAPInterface : MonoBehaviour
     {
         if (SceneManager.GetActiveScene().name != CurrentLevelName)
         {
-            string type = SceneManager.GetActiveScene().name;
-            switch (type)
+            string sceneName = SceneManager.GetActiveScene().name;
+            switch (sceneName)
             {
                 case "Shop":
                     break;
@@ -220,7 +220,7 @@ public class IAPInterface : MonoBehaviour
                     break;
             }           
             
-            CurrentLevelName = type;
+            CurrentLevelName = sceneName;
 
             try
             {
