@@ -33,8 +33,8 @@ namespace Language
         /// </summary>
         public void LoadContent()
         {
-            TextAsset ta = Resources.Load<TextAsset>("Language/" + CurrentLanguage.Language) ?? Resources.Load<TextAsset>("Language/English");
-            Language = new LanguageFile(ta.name, ta.text);
+            TextAsset textAsset = Resources.Load<TextAsset>("Language/" + CurrentLanguage.Language) ?? Resources.Load<TextAsset>("Language/English");
+            Language = new LanguageFile(textAsset.name, textAsset.text);
             if (Changed != null)
             {
                 Changed();
