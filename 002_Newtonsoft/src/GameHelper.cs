@@ -153,9 +153,9 @@ public class GameHelper
     {
         UnityEngine.EventSystems.PointerEventData data = new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current);
         data.position = screenPosition;
-        UnityEngine.UI.GraphicRaycaster gr = canvas.gameObject.GetComponent<UnityEngine.UI.GraphicRaycaster>();
+        UnityEngine.UI.GraphicRaycaster raycaster = canvas.gameObject.GetComponent<UnityEngine.UI.GraphicRaycaster>();
         List<UnityEngine.EventSystems.RaycastResult> results = new List<UnityEngine.EventSystems.RaycastResult>();
-        gr.Raycast(data, results);
+        raycaster.Raycast(data, results);
         return results.Count > 0;
     }
 
