@@ -345,7 +345,7 @@ namespace  GameStates
 			// A release within 0.4 s and less than 3% of screen width from the press point counts
 			// as a tap and aims at that point.
 			if ( !moveCueBall&&(Input.GetMouseButtonUp(0) || (Input.touchCount > 0 &&Input.GetTouch (0).phase == TouchPhase.Ended))) {
-				if ((Time.realtimeSinceStartup - touchDownTime < 0.4f) && Vector2.Distance((Vector2)Input.mousePosition, touchDownPos)<Screen.width*0.03f)
+				if ((Time.realtimeSinceStartup - touchDownTime < 0.4f) && Vector2.Distance(Input.mousePosition, touchDownPos)<Screen.width*0.03f)
 				{
 					 Aim(true);
 				}
@@ -420,7 +420,7 @@ namespace  GameStates
 				{
 					// A drag starts after 0.4 s or more than 4% of screen width of travel; the tap
 					// limit is 3%, which leaves a gap where neither applies.
-					if (Time.realtimeSinceStartup-touchDownTime>0.4f || Vector2.Distance((Vector2)Input.mousePosition, touchDownPos)>Screen.width*0.04f)
+					if (Time.realtimeSinceStartup-touchDownTime>0.4f || Vector2.Distance(Input.mousePosition, touchDownPos)>Screen.width*0.04f)
 					{
 						// The first qualifying frame only decides if this is a board drag (not
 						// over UI); turning starts from the frame after.
