@@ -72,10 +72,10 @@ public class InfoManager : MonoBehaviour
             choise.transform.localScale = new Vector3(1, 0, 1);
             choise.transform.DOScaleY(1, 0.5f);
             choiceBackKey = BackKeyManager.Init.ReceiveDelegateArgsFunc(null, BackKeyPressed, false);
-            // The button count comes from the config list, while sprites come from the bundle; ob
+            // The button count comes from the config list, while sprites come from the bundle; assets
             // must hold at least count entries or indexing throws.
             int count = XmlConfigManager.Init._PortraitSetting.Count;
-            ABManager.Init.LoadAllAsset("portrait", (ob, args) =>
+            ABManager.Init.LoadAllAsset("portrait", (assets, args) =>
             {
                 int row = 0;
                 int column = 0;
@@ -96,19 +96,19 @@ public class InfoManager : MonoBehaviour
                             column = 0;
                         }
 
-                        if (ob[i].GetType() == typeof(Texture2D))
+                        if (assets[i].GetType() == typeof(Texture2D))
                         {
-                            Texture2D texture2D = ob[i] as Texture2D;
+                            Texture2D texture2D = assets[i] as Texture2D;
                             sprite = Sprite.Create(texture2D, new Rect(0.0f, 0.0f, texture2D.width, texture2D.height), new Vector2(0.5f, 0.5f));
                         }
-                        else if (ob[i].GetType() == typeof(Sprite))
+                        else if (assets[i].GetType() == typeof(Sprite))
                         {
-                            sprite = ob[i] as Sprite;
+                            sprite = assets[i] as Sprite;
                         }
 
                         // Asset names must be numeric and 1-based; "3" is stored as portrait 2. A
                         // non-numeric name throws FormatException.
-                        int pNo = int.Parse(ob[i].name) - 1;
+                        int pNo = int.Parse(assets[i].name) - 1;
                         portraitButton.transform.Find("icon").GetComponent<Image>().sprite = sprite;
                         portraitButton.GetComponent<Button>().onClick.AddListener(delegate ()
                         {
@@ -224,12 +224,12 @@ public class InfoManager : MonoBehaviour
         Text_frame.text = GameDataManager.GameData.Cushion.Count + "/" + XmlConfigManager.Init._CushionSetting.Item.Count;
 
         var itemCfg = XmlConfigManager.Init._CueSetting.cueItem[GameDataManager.GameData.currentCue];
-        ABManager.Init.LoadAsset("cueprefab", itemCfg.preview, typeof(Sprite), (ob, args) =>
+        ABManager.Init.LoadAsset("cueprefab", itemCfg.preview, typeof(Sprite), (asset, args) =>
         {
             Sprite sprite = null;
-            if (ob.GetType() == typeof(Sprite))
+            if (asset.GetType() == typeof(Sprite))
             {
-                sprite = ob as Sprite;
+                sprite = asset as Sprite;
             }
             transform.Find("bg/cue_bg/cue").GetComponent<Image>().sprite = sprite;
             transform.Find("bg/cue_bg/cue").gameObject.SetActive(true);
