@@ -24,7 +24,7 @@ public class Global
 
 	public static bool Pause = false;
 
-	public static int chshing = 0;
+	public static int pocketedBallCount = 0;
 
 	public static bool Strike = false;
 

@@ -93,7 +93,7 @@ public class MenuScene : MonoBehaviour
 
         refreshAD();
 
-        if (GameDataManager.GameData.state == 2)
+        if (GameDataManager.GameData.state == (int)InterfaceType.Facebook)
         {
             transform.Find("btn_facebook/bubble").gameObject.SetActive(false);
         }

@@ -25,7 +25,7 @@ public class PocketsController : MonoBehaviour
     public void pocket(GameObject go)
     {
 		// Counts every ball sent to the pocket container, whatever the game mode.
-		Global.chshing++;
+		Global.pocketedBallCount++;
         if (go.GetComponent<SnookerBallController>() != null)
         {
             go.GetComponent<SnookerBallController>().unload();

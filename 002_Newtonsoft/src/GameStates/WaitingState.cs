@@ -24,7 +24,7 @@ namespace  GameStates
 			: base(parent)
 		{
 			Global.Strike = false;
-			Global.chshing = 0;
+			Global.pocketedBallCount = 0;
 			Global.CheckSleep = false;
 			gameController = (PoolGameController)parent;
 			cueBall = gameController.cueBall;
