@@ -71,40 +71,40 @@ public class ReportManager : MonoBehaviour
     {
         var guid = Guid.NewGuid().ToString();
 
-        WWWForm loginForm = new WWWForm();
+        WWWForm form = new WWWForm();
 
-        loginForm.AddField("UserId", GameDataManager.GameData.DataID.ToString());
-        loginForm.AddField("DeviceId", SystemInfo.deviceUniqueIdentifier);
-        loginForm.AddField("OrderId", OrderId);
-        loginForm.AddField("Time", TimeManager.Init.UtcNow().ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture.DateTimeFormat));
-        loginForm.AddField("Version", UWPUnityUtilities.PackageManager.GetAppVersion());
-        loginForm.AddField("Country", string.IsNullOrEmpty(GameDataManager.GameData.Country) ? Global.Country : GameDataManager.GameData.Country);
-        loginForm.AddField("PayType", PayType);
-        loginForm.AddField("Lang", Application.systemLanguage.ToString());
-        loginForm.AddField("GoodsId", goodsID);
-        loginForm.AddField("Num", goodsAmount);
-        loginForm.AddField("Currency", currency + ":" + buyAmount.ToString() + ":" + balance.ToString());
+        form.AddField("UserId", GameDataManager.GameData.DataID.ToString());
+        form.AddField("DeviceId", SystemInfo.deviceUniqueIdentifier);
+        form.AddField("OrderId", OrderId);
+        form.AddField("Time", TimeManager.Init.UtcNow().ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture.DateTimeFormat));
+        form.AddField("Version", UWPUnityUtilities.PackageManager.GetAppVersion());
+        form.AddField("Country", string.IsNullOrEmpty(GameDataManager.GameData.Country) ? Global.Country : GameDataManager.GameData.Country);
+        form.AddField("PayType", PayType);
+        form.AddField("Lang", Application.systemLanguage.ToString());
+        form.AddField("GoodsId", goodsID);
+        form.AddField("Num", goodsAmount);
+        form.AddField("Currency", currency + ":" + buyAmount.ToString() + ":" + balance.ToString());
 
-        AddData(loginForm.data, guid, 5, "IAP");
+        AddData(form.data, guid, 5, "IAP");
     }
 
     public void LevelEnd(int lp, int level, int star, float step)
     {
         var guid = Guid.NewGuid().ToString();
-        WWWForm loginForm = new WWWForm();
-        loginForm.AddField("userid", GameDataManager.GameData.DataID.ToString());
-        loginForm.AddField("versionid", UWPUnityUtilities.PackageManager.GetAppVersion());
+        WWWForm form = new WWWForm();
+        form.AddField("userid", GameDataManager.GameData.DataID.ToString());
+        form.AddField("versionid", UWPUnityUtilities.PackageManager.GetAppVersion());
         // Encodes package and level as one number, e.g. lp 2, level 15 gives 215; level must stay
         // below 100 for this to be unique.
-        loginForm.AddField("level", (lp * 100 + level).ToString());
-        loginForm.AddField("score", 0);
-        loginForm.AddField("star", Mathf.Max(0, star).ToString());
-        loginForm.AddField("step", step.ToString());
-        loginForm.AddField("useProp", "false");
+        form.AddField("level", (lp * 100 + level).ToString());
+        form.AddField("score", 0);
+        form.AddField("star", Mathf.Max(0, star).ToString());
+        form.AddField("step", step.ToString());
+        form.AddField("useProp", "false");
         // A result with any star counts as a win; star is clamped to zero above so negative values
         // report as 0.
-        loginForm.AddField("levelPass", star > 0 ? "win" : "lose");
-        AddData(loginForm.data, guid, 3, "levelsmall");
+        form.AddField("levelPass", star > 0 ? "win" : "lose");
+        AddData(form.data, guid, 3, "levelsmall");
     }
 
     public void Login()
@@ -334,29 +334,29 @@ public class ReportManager : MonoBehaviour
 
     public void UserInfo2()
     {
-        WWWForm loginForm = new WWWForm();
-        loginForm.AddField("PackageId", getPackageName());
-        loginForm.AddField("ServerId", XmlConfigManager.Init.Group.ToString());
-        loginForm.AddField("UserId", GameDataManager.GameData.DataID.ToString());
-        StartCoroutine(Report2WWWUpload("UserInfo", loginForm));
+        WWWForm form = new WWWForm();
+        form.AddField("PackageId", getPackageName());
+        form.AddField("ServerId", XmlConfigManager.Init.Group.ToString());
+        form.AddField("UserId", GameDataManager.GameData.DataID.ToString());
+        StartCoroutine(Report2WWWUpload("UserInfo", form));
     }
 
     public void Pay2(string OrderId, string PayType, string goodsID, int goodsAmount, string currency, int buyAmount, int balance)
     {
-        WWWForm loginForm = new WWWForm();
-        loginForm.AddField("PackageId", getPackageName());
-        loginForm.AddField("ServerId", XmlConfigManager.Init.Group.ToString());
-        loginForm.AddField("UserId", GameDataManager.GameData.DataID.ToString());
+        WWWForm form = new WWWForm();
+        form.AddField("PackageId", getPackageName());
+        form.AddField("ServerId", XmlConfigManager.Init.Group.ToString());
+        form.AddField("UserId", GameDataManager.GameData.DataID.ToString());
 
-        loginForm.AddField("OrderId", OrderId);
-        loginForm.AddField("Version", Filter(UWPUnityUtilities.PackageManager.GetAppVersion()));
-        loginForm.AddField("Country", Filter(string.IsNullOrEmpty(GameDataManager.GameData.Country) ? Global.Country : GameDataManager.GameData.Country));
-        loginForm.AddField("PayType", Filter(PayType));
-        loginForm.AddField("Lang", Application.systemLanguage.ToString());
-        loginForm.AddField("GoodsId", goodsID);
-        loginForm.AddField("Num", goodsAmount);
-        loginForm.AddField("Coin", currency + ":" + buyAmount.ToString() + ":" + balance.ToString());
-        StartCoroutine(Report2WWWUpload("Pay", loginForm));
+        form.AddField("OrderId", OrderId);
+        form.AddField("Version", Filter(UWPUnityUtilities.PackageManager.GetAppVersion()));
+        form.AddField("Country", Filter(string.IsNullOrEmpty(GameDataManager.GameData.Country) ? Global.Country : GameDataManager.GameData.Country));
+        form.AddField("PayType", Filter(PayType));
+        form.AddField("Lang", Application.systemLanguage.ToString());
+        form.AddField("GoodsId", goodsID);
+        form.AddField("Num", goodsAmount);
+        form.AddField("Coin", currency + ":" + buyAmount.ToString() + ":" + balance.ToString());
+        StartCoroutine(Report2WWWUpload("Pay", form));
     }
 
     public static string getPackageName()
@@ -418,26 +418,26 @@ public class ReportManager : MonoBehaviour
         try
         {
                   
-            WWWForm loginForm = new WWWForm();
-            loginForm.AddField("PackageId", getPackageName());
-            loginForm.AddField("ServerId", XmlConfigManager.Init.Group.ToString());
-            loginForm.AddField("UserId", GameDataManager.GameData.DataID.ToString());
-            loginForm.AddField("Version", Filter(UWPUnityUtilities.PackageManager.GetAppVersion()));
-            loginForm.AddField("Lang", Filter(Application.systemLanguage.ToString()));
+            WWWForm form = new WWWForm();
+            form.AddField("PackageId", getPackageName());
+            form.AddField("ServerId", XmlConfigManager.Init.Group.ToString());
+            form.AddField("UserId", GameDataManager.GameData.DataID.ToString());
+            form.AddField("Version", Filter(UWPUnityUtilities.PackageManager.GetAppVersion()));
+            form.AddField("Lang", Filter(Application.systemLanguage.ToString()));
             if (!string.IsNullOrEmpty(LostItem))
-                loginForm.AddField("LostItem", LostItem);
+                form.AddField("LostItem", LostItem);
             if (!string.IsNullOrEmpty(LostCoin))
-                loginForm.AddField("LostCoin", LostCoin);
+                form.AddField("LostCoin", LostCoin);
             if (!string.IsNullOrEmpty(LostReason))
-                loginForm.AddField("LostReason", LostReason);
+                form.AddField("LostReason", LostReason);
             if (!string.IsNullOrEmpty(GainItem))
-                loginForm.AddField("GainItem", GainItem);
+                form.AddField("GainItem", GainItem);
             if (!string.IsNullOrEmpty(GainCoin))
-                loginForm.AddField("GainCoin", GainCoin);
+                form.AddField("GainCoin", GainCoin);
             if (!string.IsNullOrEmpty(GainReason))
-                loginForm.AddField("GainReason", GainReason);
+                form.AddField("GainReason", GainReason);
 
-            	StartCoroutine(Report2WWWUpload("CoinItem", loginForm));
+            	StartCoroutine(Report2WWWUpload("CoinItem", form));
                   
         }
         catch
