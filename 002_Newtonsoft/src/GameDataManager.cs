@@ -700,43 +700,43 @@ public class GameDataManager : MonoBehaviour
 				{
 					if (args.ToString() == "sprite_cloth")
 					{
-						for (int j2 = 0; j2 < ab.Length; j2++)
+						for (int j = 0; j < ab.Length; j++)
 						{
-							if (ab[j2].name == XmlConfigManager.Init._ClothSetting.Item[GameDataManager.GameData.currentCloth].texture)
+							if (ab[j].name == XmlConfigManager.Init._ClothSetting.Item[GameDataManager.GameData.currentCloth].texture)
 							{
-								Global.clothTexture = (ab[j2] as Texture2D);
+								Global.clothTexture = (ab[j] as Texture2D);
 							}
 						}
 					}
 					if (args.ToString() == "portrait")
 					{
-						for (int j3 = 0; j3 < ab.Length; j3++)
+						for (int j = 0; j < ab.Length; j++)
 						{
-							if (ab[j3].name == (GameDataManager.GameData.Portrait + 1).ToString())
+							if (ab[j].name == (GameDataManager.GameData.Portrait + 1).ToString())
 							{
-								if (ab[j3].GetType() == typeof(Texture2D))
+								if (ab[j].GetType() == typeof(Texture2D))
 								{
-									Texture2D texture2D = ab[j3] as Texture2D;
+									Texture2D texture2D = ab[j] as Texture2D;
 									Global.portrait = Sprite.Create(texture2D, new Rect(0f, 0f, texture2D.width, texture2D.height), new Vector2(0.5f, 0.5f));
 								}
-								else if (ab[j3].GetType() == typeof(Sprite))
+								else if (ab[j].GetType() == typeof(Sprite))
 								{
-									Global.portrait = (ab[j3] as Sprite);
+									Global.portrait = (ab[j] as Sprite);
 								}
 							}
 						}
 					}
 					if (args.ToString() == "sprite_cushion" && !string.IsNullOrEmpty(XmlConfigManager.Init._CushionSetting.Item[GameDataManager.GameData.currentCushion].model))
 					{
-						for (int j4 = 0; j4 < ab.Length; j4++)
+						for (int j = 0; j < ab.Length; j++)
 						{
-							if (ab[j4].name == XmlConfigManager.Init._CushionSetting.Item[GameDataManager.GameData.currentCushion].texture)
+							if (ab[j].name == XmlConfigManager.Init._CushionSetting.Item[GameDataManager.GameData.currentCushion].texture)
 							{
-								Global.frameTexture = (ab[j4] as Texture2D);
+								Global.frameTexture = (ab[j] as Texture2D);
 							}
-							if (ab[j4].name == XmlConfigManager.Init._CushionSetting.Item[GameDataManager.GameData.currentCushion].model)
+							if (ab[j].name == XmlConfigManager.Init._CushionSetting.Item[GameDataManager.GameData.currentCushion].model)
 							{
-								Global.frame = (ab[j4] as GameObject);
+								Global.frame = (ab[j] as GameObject);
 							}
 						}
 					}
