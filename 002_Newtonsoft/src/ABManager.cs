@@ -81,12 +81,12 @@ public class ABManager : MonoBehaviour
         // The asset name is pid + 1, so pid 0 loads asset "1". The callback gets null if loading
         // fails or the asset is not a Sprite.
         LoadAsset(abName, (pid + 1).ToString(), typeof(Sprite),
-            (ob, args) =>
+            (asset, args) =>
             {
                 Sprite sp = null;
-                if (ob != null && ob.GetType() == typeof(Sprite))
+                if (asset != null && asset.GetType() == typeof(Sprite))
                 {
-                    sp = ob as Sprite;
+                    sp = asset as Sprite;
                 }
                 if (LoadComple != null)
                 {

@@ -41,9 +41,9 @@ public class RepairScript : MonoBehaviour {
         transform.Find("Aim_ap/bar").GetComponent<Image>().fillAmount = theAim / 100.0f;
 
         // The cue preview loads asynchronously; the icon stays hidden until the sprite arrives.
-        ABManager.Init.LoadAsset("cueprefab", XmlConfigManager.Init._CueSetting.cueItem[cueID].preview, typeof(Sprite), (ob, args) =>
+        ABManager.Init.LoadAsset("cueprefab", XmlConfigManager.Init._CueSetting.cueItem[cueID].preview, typeof(Sprite), (asset, args) =>
         {
-            transform.Find("Icon").GetComponent<Image>().sprite = ob as Sprite;
+            transform.Find("Icon").GetComponent<Image>().sprite = asset as Sprite;
             transform.Find("Icon").gameObject.SetActive(true);
         });
 

@@ -40,18 +40,18 @@ public class ReplaceCueScript : MonoBehaviour
 	        CueItem itemCfg = XmlConfigManager.Init._CueSetting.cueItem[i];
 	        // Loading is asynchronous and rows may be created in any order, so the index travels
 	        // through args rather than relying on the loop variable.
-	        ABManager.Init.LoadAsset("cueprefab", itemCfg.preview, typeof (Sprite), (ob, args) =>
+	        ABManager.Init.LoadAsset("cueprefab", itemCfg.preview, typeof (Sprite), (asset, args) =>
 	        {
                 Sprite icon = null;
-	            if (ob.GetType() == typeof (Texture2D))
+	            if (asset.GetType() == typeof (Texture2D))
 	            {
-	                Texture2D tex = ob as Texture2D;
+	                Texture2D tex = asset as Texture2D;
                     // Sprite.Create takes the pivot as a normalized 0..1 value: 0.5 is the centre.
                     icon = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
                 }
-	            else if (ob.GetType() == typeof (Sprite))
+	            else if (asset.GetType() == typeof (Sprite))
 	            {
-	                icon = ob as Sprite;
+	                icon = asset as Sprite;
 	            }
 
 	            CreateCueItem(XmlConfigManager.Init._CueSetting.cueItem[(int)args], icon, (int)args, XmlConfigManager.Init._CueSetting.cueItem.Count);

@@ -134,28 +134,28 @@ public class StoreScene : MonoBehaviour
                     // Rows are built inside the load callback, so they appear only after the
                     // bundle is loaded. A cue whose preview name matches no asset gets a null
                     // sprite.
-                    ABManager.Init.LoadAllAsset("cueprefab", (ob, args) => {
+                    ABManager.Init.LoadAllAsset("cueprefab", (assets, args) => {
                         for (int i = 0; i < XmlConfigManager.Init._CueSetting.cueItem.Count; i++)
                         {
                             var itemCfg = XmlConfigManager.Init._CueSetting.cueItem[i];
                             Sprite sprite = null;
-                            for (int j = 0; j < ob.Length; j++)
+                            for (int j = 0; j < assets.Length; j++)
                             {
-                                if (itemCfg.preview == ob[j].name)
+                                if (itemCfg.preview == assets[j].name)
                                 {
                                     // A Texture2D asset is wrapped in a new Sprite. A Sprite asset
                                     // is used as it is. The first asset whose name matches ends
                                     // the search, whatever its type.
-                                    if (ob[j].GetType() == typeof(Texture2D))
+                                    if (assets[j].GetType() == typeof(Texture2D))
                                     {
-                                        Texture2D texture = ob[j] as Texture2D;
+                                        Texture2D texture = assets[j] as Texture2D;
                                         sprite = Sprite.Create(texture,
                                             new Rect(0, 0, texture.width, texture.height),
                                             new Vector2(0.5f, 0.5f));
                                     }
-                                    else if (ob[j].GetType() == typeof(Sprite))
+                                    else if (assets[j].GetType() == typeof(Sprite))
                                     {
-                                        sprite = ob[j] as Sprite;
+                                        sprite = assets[j] as Sprite;
                                     }
                                     break;
                                 }
@@ -166,25 +166,25 @@ public class StoreScene : MonoBehaviour
                     });
                     break;
                 case StoreTab.Cloth:
-                    ABManager.Init.LoadAllAsset("sprite_cloth", (ob, args) => {
+                    ABManager.Init.LoadAllAsset("sprite_cloth", (assets, args) => {
                         for (int i = 0; i < XmlConfigManager.Init._ClothSetting.Item.Count; i++)
                         {
                             var itemCfg = XmlConfigManager.Init._ClothSetting.Item[i];
                             Sprite sprite = null;
-                            for (int j = 0; j < ob.Length; j++)
+                            for (int j = 0; j < assets.Length; j++)
                             {
-                                if (itemCfg.preview == ob[j].name)
+                                if (itemCfg.preview == assets[j].name)
                                 {
-                                    if (ob[j].GetType() == typeof(Texture2D))
+                                    if (assets[j].GetType() == typeof(Texture2D))
                                     {
-                                        Texture2D texture = ob[j] as Texture2D;
+                                        Texture2D texture = assets[j] as Texture2D;
                                         sprite = Sprite.Create(texture,
                                             new Rect(0, 0, texture.width, texture.height),
                                             new Vector2(0.5f, 0.5f));
                                     }
-                                    else if (ob[j].GetType() == typeof(Sprite))
+                                    else if (assets[j].GetType() == typeof(Sprite))
                                     {
-                                        sprite = ob[j] as Sprite;
+                                        sprite = assets[j] as Sprite;
                                     }
                                     break;
                                 }
@@ -211,25 +211,25 @@ public class StoreScene : MonoBehaviour
                     });
                     break;
                 case StoreTab.Cushion:
-                    ABManager.Init.LoadAllAsset("sprite_cushion", (ob, args) => {
+                    ABManager.Init.LoadAllAsset("sprite_cushion", (assets, args) => {
                         for (int i = 0; i < XmlConfigManager.Init._CushionSetting.Item.Count; i++)
                         {
                             var itemCfg = XmlConfigManager.Init._CushionSetting.Item[i];
                             Sprite sprite = null;
-                            for (int j = 0; j < ob.Length; j++)
+                            for (int j = 0; j < assets.Length; j++)
                             {
-                                if (itemCfg.preview == ob[j].name)
+                                if (itemCfg.preview == assets[j].name)
                                 {
-                                    if (ob[j].GetType() == typeof(Texture2D))
+                                    if (assets[j].GetType() == typeof(Texture2D))
                                     {
-                                        Texture2D texture = ob[j] as Texture2D;
+                                        Texture2D texture = assets[j] as Texture2D;
                                         sprite = Sprite.Create(texture,
                                             new Rect(0, 0, texture.width, texture.height),
                                             new Vector2(0.5f, 0.5f));
                                     }
-                                    else if (ob[j].GetType() == typeof(Sprite))
+                                    else if (assets[j].GetType() == typeof(Sprite))
                                     {
-                                        sprite = ob[j] as Sprite;
+                                        sprite = assets[j] as Sprite;
                                     }
                                     break;
                                 }
@@ -594,20 +594,20 @@ public class StoreScene : MonoBehaviour
 
     private void UseFrame()
     {
-        ABManager.Init.LoadAllAsset("sprite_cushion", (ob, args) => {
+        ABManager.Init.LoadAllAsset("sprite_cushion", (assets, args) => {
             // A cushion with no model name clears both frame globals, which means the default
             // frame. Otherwise the texture and model are picked by name from the bundle.
             if (!string.IsNullOrEmpty(XmlConfigManager.Init._CushionSetting.Item[GameDataManager.GameData.currentCushion].model))
             {
-                for (int i = 0; i < ob.Length; i++)
+                for (int i = 0; i < assets.Length; i++)
                 {
-                    if (ob[i].name == XmlConfigManager.Init._CushionSetting.Item[GameDataManager.GameData.currentCushion].texture)
+                    if (assets[i].name == XmlConfigManager.Init._CushionSetting.Item[GameDataManager.GameData.currentCushion].texture)
                     {
-                        Global.frameTexture = ob[i] as Texture2D;
+                        Global.frameTexture = assets[i] as Texture2D;
                     }
-                    else if (ob[i].name == XmlConfigManager.Init._CushionSetting.Item[GameDataManager.GameData.currentCushion].model)
+                    else if (assets[i].name == XmlConfigManager.Init._CushionSetting.Item[GameDataManager.GameData.currentCushion].model)
                     {
-                        Global.frame = ob[i] as GameObject;
+                        Global.frame = assets[i] as GameObject;
                     }
                 }
             }
@@ -621,12 +621,12 @@ public class StoreScene : MonoBehaviour
 
     private void UseCloth()
     {
-        ABManager.Init.LoadAllAsset("sprite_cloth", (ob, args) => {
-            for (int i = 0; i < ob.Length; i++)
+        ABManager.Init.LoadAllAsset("sprite_cloth", (assets, args) => {
+            for (int i = 0; i < assets.Length; i++)
             {
-                if (ob[i].name == XmlConfigManager.Init._ClothSetting.Item[GameDataManager.GameData.currentCloth].texture)
+                if (assets[i].name == XmlConfigManager.Init._ClothSetting.Item[GameDataManager.GameData.currentCloth].texture)
                 {
-                    Global.clothTexture = ob[i] as Texture2D;
+                    Global.clothTexture = assets[i] as Texture2D;
                     break;
                 }
             }
