@@ -694,49 +694,49 @@ public class GameDataManager : MonoBehaviour
 	{
 		for (int i = 0; i < XmlConfigManager.Init._AssetBundleSetting.abList.Count; i++)
 		{
-			ABManager.Init.LoadAllAsset(XmlConfigManager.Init._AssetBundleSetting.abList[i].name, delegate(UnityEngine.Object[] ab, object args)
+			ABManager.Init.LoadAllAsset(XmlConfigManager.Init._AssetBundleSetting.abList[i].name, delegate(UnityEngine.Object[] assets, object args)
 			{
-				if (ab != null)
+				if (assets != null)
 				{
 					if (args.ToString() == "sprite_cloth")
 					{
-						for (int j = 0; j < ab.Length; j++)
+						for (int j = 0; j < assets.Length; j++)
 						{
-							if (ab[j].name == XmlConfigManager.Init._ClothSetting.Item[GameDataManager.GameData.currentCloth].texture)
+							if (assets[j].name == XmlConfigManager.Init._ClothSetting.Item[GameDataManager.GameData.currentCloth].texture)
 							{
-								Global.clothTexture = (ab[j] as Texture2D);
+								Global.clothTexture = (assets[j] as Texture2D);
 							}
 						}
 					}
 					if (args.ToString() == "portrait")
 					{
-						for (int j = 0; j < ab.Length; j++)
+						for (int j = 0; j < assets.Length; j++)
 						{
-							if (ab[j].name == (GameDataManager.GameData.Portrait + 1).ToString())
+							if (assets[j].name == (GameDataManager.GameData.Portrait + 1).ToString())
 							{
-								if (ab[j].GetType() == typeof(Texture2D))
+								if (assets[j].GetType() == typeof(Texture2D))
 								{
-									Texture2D texture2D = ab[j] as Texture2D;
+									Texture2D texture2D = assets[j] as Texture2D;
 									Global.portrait = Sprite.Create(texture2D, new Rect(0f, 0f, texture2D.width, texture2D.height), new Vector2(0.5f, 0.5f));
 								}
-								else if (ab[j].GetType() == typeof(Sprite))
+								else if (assets[j].GetType() == typeof(Sprite))
 								{
-									Global.portrait = (ab[j] as Sprite);
+									Global.portrait = (assets[j] as Sprite);
 								}
 							}
 						}
 					}
 					if (args.ToString() == "sprite_cushion" && !string.IsNullOrEmpty(XmlConfigManager.Init._CushionSetting.Item[GameDataManager.GameData.currentCushion].model))
 					{
-						for (int j = 0; j < ab.Length; j++)
+						for (int j = 0; j < assets.Length; j++)
 						{
-							if (ab[j].name == XmlConfigManager.Init._CushionSetting.Item[GameDataManager.GameData.currentCushion].texture)
+							if (assets[j].name == XmlConfigManager.Init._CushionSetting.Item[GameDataManager.GameData.currentCushion].texture)
 							{
-								Global.frameTexture = (ab[j] as Texture2D);
+								Global.frameTexture = (assets[j] as Texture2D);
 							}
-							if (ab[j].name == XmlConfigManager.Init._CushionSetting.Item[GameDataManager.GameData.currentCushion].model)
+							if (assets[j].name == XmlConfigManager.Init._CushionSetting.Item[GameDataManager.GameData.currentCushion].model)
 							{
-								Global.frame = (ab[j] as GameObject);
+								Global.frame = (assets[j] as GameObject);
 							}
 						}
 					}

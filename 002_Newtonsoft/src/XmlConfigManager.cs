@@ -97,21 +97,21 @@ public class XmlConfigManager : MonoBehaviour
 		{
             // The bundle name is passed as args, so the callback switches on args to know which
             // bundle arrived.
-            ABManager.Init.LoadAllAsset(_AssetBundleSetting.abList[i].name, delegate(UnityEngine.Object[] ab, object args)
+            ABManager.Init.LoadAllAsset(_AssetBundleSetting.abList[i].name, delegate(UnityEngine.Object[] assets, object args)
             {
-                if (ab != null)
+                if (assets != null)
                 {
-                    for (int j = 0; j < ab.Length; j++)
+                    for (int j = 0; j < assets.Length; j++)
                     {
                         // Only the first asset named "Setting" in a bundle is parsed; the break
                         // stops the scan after it.
-                        if (ab[j].name == "Setting")
+                        if (assets[j].name == "Setting")
                         {
                             switch (args.ToString())
                             {
                                 case "cueprefab":
                                     SerializeHelper<Cue> helper = new SerializeHelper<Cue>();
-                                    _CueSetting = helper.DeserializeObjectToString(ab[j].ToString());
+                                    _CueSetting = helper.DeserializeObjectToString(assets[j].ToString());
                                     // Adds default unpurchased entries for any cue ids new in this
                                     // setting, so saved cue data grows with the list.
                                     while (GameDataManager.GameData.Cue.Count < Init._CueSetting.cueItem.Count)
@@ -121,19 +121,19 @@ public class XmlConfigManager : MonoBehaviour
                                     break;
                                 case "level":
                                     SerializeHelper<LevelSetting> level_helper = new SerializeHelper<LevelSetting>();
-                                    _LevelSetting = level_helper.DeserializeObjectToString(ab[j].ToString());
+                                    _LevelSetting = level_helper.DeserializeObjectToString(assets[j].ToString());
                                     break;
                                 case "sprite_cushion":
                                     SerializeHelper<StoreItemList> cushion_helper = new SerializeHelper<StoreItemList>();
-                                    _CushionSetting = cushion_helper.DeserializeObjectToString(ab[j].ToString());
+                                    _CushionSetting = cushion_helper.DeserializeObjectToString(assets[j].ToString());
                                     break;
                                 case "sprite_cloth":
                                     SerializeHelper<StoreItemList> cloth_helper = new SerializeHelper<StoreItemList>();
-                                    _ClothSetting = cloth_helper.DeserializeObjectToString(ab[j].ToString());
+                                    _ClothSetting = cloth_helper.DeserializeObjectToString(assets[j].ToString());
                                     break;
                                 case "portrait":
                                     SerializeHelper<PortraitConfig> portrait_helper = new SerializeHelper<PortraitConfig>();
-                                    _PortraitSetting = portrait_helper.DeserializeObjectToString(ab[j].ToString());
+                                    _PortraitSetting = portrait_helper.DeserializeObjectToString(assets[j].ToString());
                                     break;
                             }
                             break;
@@ -143,11 +143,11 @@ public class XmlConfigManager : MonoBehaviour
                     // this same callback.
                     if (args.ToString() == "sprite_cloth")
                     {
-                        for (int m = 0; m < ab.Length; m++)
+                        for (int m = 0; m < assets.Length; m++)
                         {
-                            if (ab[m].name == _ClothSetting.Item[GameDataManager.GameData.currentCloth].texture)
+                            if (assets[m].name == _ClothSetting.Item[GameDataManager.GameData.currentCloth].texture)
                             {
-                                Global.clothTexture = ab[m] as Texture2D;
+                                Global.clothTexture = assets[m] as Texture2D;
                             }
                         }
                     }
@@ -162,20 +162,20 @@ public class XmlConfigManager : MonoBehaviour
                         }
                         else
                         {
-                            for (int k = 0; k < ab.Length; k++)
+                            for (int k = 0; k < assets.Length; k++)
                             {
                                 // Saved portrait indexes are zero-based while asset names are
                                 // one-based: Portrait 0 matches the asset named "1".
-                                if (ab[k].name == (GameDataManager.GameData.Portrait + 1).ToString())
+                                if (assets[k].name == (GameDataManager.GameData.Portrait + 1).ToString())
                                 {
-                                    if (ab[k].GetType() == typeof(Texture2D))
+                                    if (assets[k].GetType() == typeof(Texture2D))
                                     {
-                                        Texture2D tempTexture = ab[k] as Texture2D;
+                                        Texture2D tempTexture = assets[k] as Texture2D;
                                         Global.portrait = Sprite.Create(tempTexture, new Rect(0, 0, tempTexture.width, tempTexture.height), new Vector2(0.5f, 0.5f));
                                     }
-                                    else if (ab[k].GetType() == typeof(Sprite))
+                                    else if (assets[k].GetType() == typeof(Sprite))
                                     {
-                                        Global.portrait = ab[k] as Sprite;
+                                        Global.portrait = assets[k] as Sprite;
                                     }
                                 }
                             }
@@ -184,15 +184,15 @@ public class XmlConfigManager : MonoBehaviour
                     // The cushion frame is only picked when the selected item names a model.
                     if (args.ToString() == "sprite_cushion" && !string.IsNullOrEmpty(_CushionSetting.Item[GameDataManager.GameData.currentCushion].model))
                     {
-                        for (int n = 0; n < ab.Length; n++)
+                        for (int n = 0; n < assets.Length; n++)
                         {
-                            if (ab[n].name == _CushionSetting.Item[GameDataManager.GameData.currentCushion].texture)
+                            if (assets[n].name == _CushionSetting.Item[GameDataManager.GameData.currentCushion].texture)
                             {
-                                Global.frameTexture = ab[n] as Texture2D;
+                                Global.frameTexture = assets[n] as Texture2D;
                             }
-                            if (ab[n].name == _CushionSetting.Item[GameDataManager.GameData.currentCushion].model)
+                            if (assets[n].name == _CushionSetting.Item[GameDataManager.GameData.currentCushion].model)
                             {
-                                Global.frame = ab[n] as GameObject;
+                                Global.frame = assets[n] as GameObject;
                             }
                         }
                     }
