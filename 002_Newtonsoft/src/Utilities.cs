@@ -63,11 +63,9 @@ public static  class Extensions{
 		
 		string[] strs = str.Split(',');
 		int[] values = new int[strs.Length];
-		int value=0;
 		for(int i=0;i<strs.Length;i++)
 		{
-			value=int.Parse(strs[i].Replace(" ", ""),CultureInfo.InvariantCulture );
-			values[i] = value;
+			values[i]=int.Parse(strs[i].Replace(" ", ""),CultureInfo.InvariantCulture );
 		}
 		return values;
 	}
@@ -75,11 +73,9 @@ public static  class Extensions{
 	public static float[] GetFloatArrary(this string str){
 		string[] strs = str.Split(',');
 		float[] values = new float[strs.Length];
-		float value=0;
 		for(int i=0;i<strs.Length;i++)
 		{
-			value=float.Parse(strs[i].Replace(" ", ""),CultureInfo.InvariantCulture );
-			values[i] = value;
+			values[i]=float.Parse(strs[i].Replace(" ", ""),CultureInfo.InvariantCulture );
 		}
 		return values;
 	}
